@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class DynamicTexture : MonoBehaviour
+{
+	[SerializeField]
+	private List<TextureData> TexttureList;
+
+	[SerializeField]
+	private Renderer RendererObject;
+
+	private Material mMaterial;
+
+	// Start is called before the first frame update
+	private void Start()
+	{
+		// First matching entry wins. Renderer.material gives this renderer its own copy, so shared
+		// materials keep their texture.
+		TextureData source = TexttureList.Where(delegate(TextureData x)
+		{
+			LocalizationManager.Country selectedCountry = LocalizationManager.instance.SelectedCountry;
+			return x.country == selectedCountry;
+		}).FirstOrDefault();
+		if (source != null)
+		{
+			RendererObject.material.mainTexture = source.texture;
+		}
+	}
+}
