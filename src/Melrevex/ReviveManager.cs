@@ -10,7 +10,6 @@ using LANRAREX.Server;
 using LANRAREX.Classes;
 using LANRAREX.Notice;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Facebook.Unity;
 using System;
 
 namespace Melrevex{

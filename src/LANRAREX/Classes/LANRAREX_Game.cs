@@ -13,7 +13,6 @@ using LANRAREX.Unity;
 using LANRAREX.Purchasing;
 
 
-using Facebook.Unity;
 
 using Firebase.Analytics;
 
