@@ -33,7 +33,8 @@ public class LocalizationManager : MonoBehaviour
 	{
 		MYS = 0,
 		IDN = 1,
-		LKA = 2
+		LKA = 2,
+		PH = 3
 	}
 
 	[HideInInspector]

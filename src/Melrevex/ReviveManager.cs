@@ -73,10 +73,10 @@ namespace Melrevex{
 			}
 
 			foreach(ReselectVehicleEntry Entry in ReselectVehicleEntries){
-				ReselectVehicleEntriesLookupTable[Entry.id] = Entry.objects;
+				ReselectVehicleEntriesLookupTable[Entry.get_id] = Entry.get_objects;
 				// Dictionary.Add throws if two entries share a type and color; a duplicate id in
 				// the other table silently overwrites instead.
-				VehicleIDLookupList[Entry.type].Add(Entry.color, Entry.id);
+				VehicleIDLookupList[Entry.get_type].Add(Entry.get_color, Entry.get_id);
 			}
 
 			// The list is seeded before the inventory callback runs, so server-owned ids are

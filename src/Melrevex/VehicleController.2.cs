@@ -544,7 +544,7 @@ public class VehicleController : MonoBehaviour {
       if (ObscuredPrefs.GetInt("CURRENTLEVEL",1) >= 4) {
         Manager.ToggleMessage(true,LocalizationManager.GetLocalizedValue("game_over","Game Over"),LocalizationManager.GetLocalizedValue("max_level","Max level reached.\nJoin Tournament for more levels."));
         GameOverManagerShard.TriggerComplete();
-        GameOverManagerShard.FinalStage();
+        GameOverManagerShard.FinalStage(true);
       }
       GameOverManagerShard.Endgame();
       AttachedRigidbody.isKinematic = true;

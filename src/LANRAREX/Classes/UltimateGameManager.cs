@@ -424,7 +424,7 @@ namespace LANRAREX.Classes
 		{
 			return API.Deserialize<T>(result);
 		}
-		public void PlaySFX(LANRAREX.Audio.SFX sfx)
+		public void PlaySFX(LANRAREX.Audio.SFX sfx = LANRAREX.Audio.SFX.SELECT)
 		{
 			if (CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("SFX", true))
 				Audio.PlaySFX(sfx);

@@ -116,7 +116,7 @@ namespace LANRAREX.UI
                     {
                         Manager.ToggleLoading(false);
                         GetStoreItem(result.account_item);
-                    }, error_callback: error =>
+                    }, failed_callback: error =>
                     {
                     });
                 }
@@ -181,7 +181,7 @@ namespace LANRAREX.UI
                 if (account_itme != null)
                     Manager.SetupUserInventory(account_itme);
                 SceneManager.LoadSceneAsync("Menu");
-            }, error_callback: error =>
+            }, failed_callback: error =>
             {
                 Manager.ToggleLoading(false);
                 // A store fetch failure offers a retry that restarts the whole Start flow, not
@@ -212,7 +212,7 @@ namespace LANRAREX.UI
                 {
                     Manager.ToggleLoading(false);
                     GetStoreItem(account_detail_data.account_item);
-                }, error_callback: error2 =>
+                }, failed_callback: error2 =>
                 {
                     Manager.ToggleLoading(false);
                     Manager.ToggleRetryAPI(true, true, () =>
@@ -274,7 +274,7 @@ namespace LANRAREX.UI
                     Manager.ToggleLoading(false);
                     GetStoreItem(account_detail_data.account_item);
                 },
-                    error_callback: error =>
+                    failed_callback: error =>
                     {
                         Debug.Log("%%%%%% get Msisdn failed");
                         Manager.ToggleLoading(true);
@@ -282,7 +282,7 @@ namespace LANRAREX.UI
                         {
                             Manager.ToggleLoading(false);
                             GetStoreItem(account_detail_data.account_item);
-                        }, error_callback: error2 =>
+                        }, failed_callback: error2 =>
                         {
                             Manager.ToggleLoading(false);
                             Manager.ToggleRetryAPI(true, true, () =>
@@ -306,7 +306,7 @@ namespace LANRAREX.UI
                     Manager.ToggleLoading(false);
                     Manager.SetupUserInventory(account_detail_data.account_item);
                     SceneManager.LoadSceneAsync("Menu");
-                }, error_callback: error =>
+                }, failed_callback: error =>
                 {
                     Manager.ToggleLoading(false);
                     Manager.ToggleRetryAPI(true, true, () =>
@@ -493,7 +493,7 @@ namespace LANRAREX.UI
                 Manager.ToggleLoading(false);
                 Manager.SetupUserInventory(account_detail_data.account_item);
                 SceneManager.LoadSceneAsync("Menu");
-            }, error_callback: error2 =>
+            }, failed_callback: error2 =>
             {
                 Manager.ToggleLoading(false);
                 Manager.ToggleRetryAPI(true, true, () =>

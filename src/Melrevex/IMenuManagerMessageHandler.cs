@@ -1,0 +1,8 @@
+namespace Melrevex
+{
+    public interface IMenuManagerMessageHandler
+    {
+        void OnClosePanel();
+        void OnRankingsLoaded();
+    }
+}
