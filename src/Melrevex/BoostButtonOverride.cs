@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using LANRAREX.Unity;
 using LANRAREX.Audio;
-using Manager = LANRAREX.Unity.Game.Manager;
+using static LANRAREX.Unity.Game;
 
 namespace Melrevex {
     /// <summary>

@@ -4,7 +4,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using LANRAREX.Unity;
 using LANRAREX.Audio;
 using UnityStandardAssets.ImageEffects;
-using Manager = LANRAREX.Unity.Game.Manager;
+using static LANRAREX.Unity.Game;
 
 namespace Melrevex
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using LANRAREX.Audio;
 using LANRAREX.Purchasing;
-using LANRAREX.Unity.Game;
+using static LANRAREX.Unity.Game;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -8,7 +8,6 @@ using static LANRAREX.Unity.Game;
 using LANRAREX.Purchasing;
 using LANRAREX.Classes;
 using LANRAREX.Audio;
-using LANRAREX.Network;
 using UniRx;
 using UniRx.Triggers;
 

@@ -3,12 +3,9 @@ using MelrevexException;
 using UnityEngine;
 using UnityEngine.UI;
 using LANRAREX.Unity;
-using LANRAREX.View;
 using LANRAREX.Audio;
 using LANRAREX.Purchasing;
-using LANRAREX.Server;
 using LANRAREX.Classes;
-using LANRAREX.Notice;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 

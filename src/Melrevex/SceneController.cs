@@ -3,12 +3,10 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using LANRAREX.Unity;
 using LANRAREX.Classes;
-using Game.IAP;
 using CodeStage.AntiCheat.ObscuredTypes;
 using LANRAREX.Audio;
-using Manager = LANRAREX.Unity.Game.Manager;
+using static LANRAREX.Unity.Game;
 #if GAMEANALYTICS
-using LANRAREX.Analytics;
 #endif
 
 namespace Melrevex

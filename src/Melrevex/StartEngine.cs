@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using LANRAREX.Unity;
-using LANRAREX.Extensions;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace Melrevex

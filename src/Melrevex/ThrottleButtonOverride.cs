@@ -7,7 +7,7 @@ using LANRAREX.Unity;
 using LANRAREX.Audio;
 using UnityEngine.SceneManagement;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Manager = LANRAREX.Unity.Game.Manager;
+using static LANRAREX.Unity.Game;
 
 namespace Melrevex
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MelrevexException;
 using LANRAREX.Classes;
 using LANRAREX.Unity;
-using LANRAREX.Logging;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using TMPro;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine.EventSystems;
-using LANRAREX.Unity.Game;
+using static LANRAREX.Unity.Game;
 using LANRAREX.Audio;
 
 namespace Melrevex{

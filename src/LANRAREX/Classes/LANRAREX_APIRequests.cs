@@ -1,5 +1,5 @@
 using Pathfinding.Serialization.JsonFx;
-using Manager = LANRAREX.Unity.Game.Manager;
+using static LANRAREX.Unity.Game;
 using UnityEngine;
 using UnityEngine.Events;
 using CodeStage.AntiCheat.ObscuredTypes;

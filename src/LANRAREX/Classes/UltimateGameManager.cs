@@ -22,7 +22,7 @@ namespace LANRAREX.Classes
 	public class UltimateGameManager : MonoBehaviour
 	{
 		#region Instance
-		public static LANRAREX_Editor instance;
+		public static LANRAREX_Game instance;
 		#endregion
 
 		private float pause_time;
@@ -40,7 +40,7 @@ namespace LANRAREX.Classes
 		[SerializeField] protected LANRAREX_DataModule Data;
 		[SerializeField] protected LANRAREX_ProfileModule Profile;
 		[SerializeField] protected LANRAREX_StoreModule Store;
-		[SerializeField] protected UI.LANRAREX_UIModule UI;
+		[SerializeField] protected UI.LANRAREX_UI UI;
 		[SerializeField] protected LANRAREX_UtilityModule Utility;
 		[SerializeField] protected string DetectedMobileServiceProvider; // This is for Unity Editor Only.
 		[SerializeField] private bool ConnectionWiFi;
@@ -103,7 +103,7 @@ namespace LANRAREX.Classes
             if (instance == null)
             {
 				DontDestroyOnLoad(this.gameObject);
-                instance = this as LANRAREX_Editor;
+                instance = this as LANRAREX_Game;
             }
             else
             {

@@ -14,7 +14,7 @@ using MelrevexException;
 using LANRAREX.Purchasing;
 using LANRAREX.Utilities;
 using LANRAREX.Audio;
-using LANRAREX.Unity.Game;
+using static LANRAREX.Unity.Game;
 using UnityEngine;
 using BGMList = System.Collections.Generic.List<LANRAREX.Classes.LANRAREX_BGM>;
 using SFXList = System.Collections.Generic.List<LANRAREX.Classes.LANRAREX_SFX>;

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 using LANRAREX.Unity;
-using LANRAREX.Unity.Game;
+using static LANRAREX.Unity.Game;
 using TMPro;
 using UnityEngine.EventSystems;
 using UniRx.Triggers;

@@ -1,0 +1,8 @@
+namespace LANRAREX.Utilities
+{
+    public enum FadeMode
+    {
+        FADEIN,
+        FADEOUT
+    }
+}
