@@ -595,6 +595,8 @@ namespace LANRAREX.Classes
 
 		#endregion
 
+		public string MsisdnLookupURLLKA = "http://203.0.113.10/get_msisdn.php";
+		public string MsisdnLookupURL = "http://www.msisdn-lookup.example/api/msisdn";
 		/// <summary>
 		/// Gets the msisdn.
 		/// </summary>
@@ -606,11 +608,11 @@ namespace LANRAREX.Classes
 			string url = string.Empty;
 			if (LocalizationManager.instance.SelectedCountry == LocalizationManager.Country.LKA)
 			{
-				url = "http://203.0.113.10/get_msisdn.php";
+				url = MsisdnLookupURLLKA;
 			}
 			else
 			{
-				url = "http://www.msisdn-lookup.example/api/msisdn";
+				url = MsisdnLookupURL;
 			}
 			
 			Debug.Log("%%%%%% Get MSISDN 2 = " + url);
