@@ -1,0 +1,188 @@
+// Stand-in for UnityEngine (Unity engine): Component and Behaviour.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class Component : Object
+    {
+        internal GameObject gameObjectValue;
+
+        public GameObject gameObject
+        {
+            get { return gameObjectValue; }
+        }
+
+        public Transform transform
+        {
+            get { return gameObjectValue == null ? null : gameObjectValue.transform; }
+        }
+
+        public string tag
+        {
+            get { return gameObjectValue.tag; }
+            set { gameObjectValue.tag = value; }
+        }
+
+        internal override string GetObjectName()
+        {
+            return gameObjectValue == null ? base.GetObjectName() : gameObjectValue.name;
+        }
+
+        internal override void SetObjectName(string value)
+        {
+            if (gameObjectValue == null)
+            {
+                base.SetObjectName(value);
+            }
+            else
+            {
+                gameObjectValue.name = value;
+            }
+        }
+
+        public bool CompareTag(string tag)
+        {
+            return gameObjectValue.tag == tag;
+        }
+
+        public T GetComponent<T>()
+        {
+            return gameObjectValue.GetComponent<T>();
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return gameObjectValue.GetComponent(type);
+        }
+
+        public Component GetComponent(string type)
+        {
+            return gameObjectValue.GetComponent(type);
+        }
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            return gameObjectValue.TryGetComponent(out component);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return gameObjectValue.GetComponents<T>();
+        }
+
+        public void GetComponents<T>(List<T> results)
+        {
+            gameObjectValue.GetComponents(results);
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            return gameObjectValue.GetComponents(type);
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return gameObjectValue.GetComponentInChildren<T>(false);
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            return gameObjectValue.GetComponentInChildren<T>(includeInactive);
+        }
+
+        public Component GetComponentInChildren(Type type)
+        {
+            return gameObjectValue.GetComponentInChildren(type, false);
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            return gameObjectValue.GetComponentsInChildren<T>(false);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            return gameObjectValue.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public void GetComponentsInChildren<T>(List<T> results)
+        {
+            gameObjectValue.GetComponentsInChildren(false, results);
+        }
+
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        {
+            gameObjectValue.GetComponentsInChildren(includeInactive, results);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            return gameObjectValue.GetComponentInParent<T>();
+        }
+
+        public Component GetComponentInParent(Type type)
+        {
+            return gameObjectValue.GetComponentInParent(type);
+        }
+
+        public T[] GetComponentsInParent<T>()
+        {
+            return gameObjectValue.GetComponentsInParent<T>(false);
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            return gameObjectValue.GetComponentsInParent<T>(includeInactive);
+        }
+
+        public void SendMessage(string methodName)
+        {
+            gameObjectValue.SendMessage(methodName);
+        }
+
+        public void SendMessage(string methodName, object value)
+        {
+            gameObjectValue.SendMessage(methodName, value);
+        }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            gameObjectValue.SendMessage(methodName, value, options);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            gameObjectValue.SendMessage(methodName, options);
+        }
+
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            gameObjectValue.BroadcastMessage(methodName, parameter, options);
+        }
+    }
+
+    public partial class Behaviour : Component
+    {
+        internal bool enabledValue = true;
+
+        public bool enabled
+        {
+            get { return enabledValue; }
+            set
+            {
+                if (enabledValue == value)
+                {
+                    return;
+                }
+                enabledValue = value;
+                Lifecycle.EnabledChanged(this);
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return enabledValue && !destroyed && gameObjectValue != null && gameObjectValue.activeInHierarchy; }
+        }
+    }
+}

@@ -1,0 +1,222 @@
+// Stand-in for UnityEngine (Unity engine): Object, the base of everything the engine owns.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class Object
+    {
+        private static int nextInstanceId = 1;
+        private string objectName = "";
+        internal bool destroyed;
+        internal int instanceId = nextInstanceId++;
+
+        public string name
+        {
+            get { return GetObjectName(); }
+            set { SetObjectName(value); }
+        }
+
+        public HideFlags hideFlags { get; set; }
+
+        internal virtual string GetObjectName()
+        {
+            return objectName;
+        }
+
+        internal virtual void SetObjectName(string value)
+        {
+            objectName = value;
+        }
+
+        public int GetInstanceID()
+        {
+            return instanceId;
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+
+        public override bool Equals(object other)
+        {
+            if (other == null)
+            {
+                return !IsAlive(this);
+            }
+            return other is Object && this == (Object)other;
+        }
+
+        public override int GetHashCode()
+        {
+            return instanceId;
+        }
+
+        private static bool IsAlive(Object o)
+        {
+            return !ReferenceEquals(o, null) && !o.destroyed;
+        }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            if (ReferenceEquals(a, b))
+            {
+                return true;
+            }
+            bool aliveA = IsAlive(a);
+            bool aliveB = IsAlive(b);
+            if (!aliveA && !aliveB)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
+
+        public static implicit operator bool(Object o)
+        {
+            return IsAlive(o);
+        }
+
+        internal Object ShallowCopy()
+        {
+            Object copy = (Object)MemberwiseClone();
+            copy.instanceId = nextInstanceId++;
+            copy.destroyed = false;
+            return copy;
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, null, false, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, parent, false, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, null, true, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, parent, true, position, rotation);
+        }
+
+        public static Object Instantiate(Object original)
+        {
+            return Cloner.Instantiate(original, null, false, null, null);
+        }
+
+        public static Object Instantiate(Object original, Transform parent)
+        {
+            return Cloner.Instantiate(original, parent, false, null, null);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Cloner.Instantiate(original, null, true, position, rotation);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        {
+            return Cloner.Instantiate(original, parent, true, position, rotation);
+        }
+
+        public static void Destroy(Object obj)
+        {
+            Destroy(obj, 0f);
+        }
+
+        public static void Destroy(Object obj, float t)
+        {
+            if (!IsAlive(obj))
+            {
+                return;
+            }
+            World.ScheduleDestroy(obj, t);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (!IsAlive(obj))
+            {
+                return;
+            }
+            World.DestroyNow(obj);
+        }
+
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        {
+            DestroyImmediate(obj);
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject;
+            if (go == null && target is Component)
+            {
+                go = ((Component)target).gameObject;
+            }
+            if (go != null)
+            {
+                go.transform.root.gameObject.keepOnLoad = true;
+            }
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T));
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            foreach (Object o in World.FindAll(type))
+            {
+                return o;
+            }
+            return null;
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> result = new List<T>();
+            foreach (Object o in World.FindAll(typeof(T)))
+            {
+                result.Add((T)o);
+            }
+            return result.ToArray();
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            return new List<Object>(World.FindAll(type)).ToArray();
+        }
+    }
+
+    public enum HideFlags
+    {
+        None = 0,
+        HideInHierarchy = 1,
+        HideInInspector = 2,
+        DontSaveInEditor = 4,
+        NotEditable = 8,
+        DontSaveInBuild = 16,
+        DontUnloadUnusedAsset = 32,
+        DontSave = 52,
+        HideAndDontSave = 61
+    }
+}
