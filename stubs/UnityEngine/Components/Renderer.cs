@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): renderers, mesh filter, lens flare and render settings; they keep state and draw nothing.
+// Stand-in for UnityEngine (Unity engine): renderers, mesh filter, lens flare, render settings and static batching; they keep state and draw nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -83,6 +83,19 @@ namespace UnityEngine
 
     public class LensFlare : Behaviour
     {
+        [field: SerializeField] public float brightness { get; set; } = 1f;
+    }
+
+    // Batching only speeds up drawing, so combining changes nothing here.
+    public static class StaticBatchingUtility
+    {
+        public static void Combine(GameObject staticBatchRoot)
+        {
+        }
+
+        public static void Combine(GameObject[] gos, GameObject staticBatchRoot)
+        {
+        }
     }
 
     public static class RenderSettings

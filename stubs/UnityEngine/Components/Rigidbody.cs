@@ -33,6 +33,10 @@ namespace UnityEngine
         {
         }
 
+        public void ResetInertiaTensor()
+        {
+        }
+
         public void MovePosition(Vector3 position)
         {
             transform.position = position;
