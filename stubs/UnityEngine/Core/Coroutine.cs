@@ -36,6 +36,11 @@ namespace UnityEngine
             Stack.Push(routine);
         }
 
+        internal object WaitingFor
+        {
+            get { return waitingFor; }
+        }
+
         internal void Finish()
         {
             Done = true;

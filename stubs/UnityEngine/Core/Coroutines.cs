@@ -92,6 +92,14 @@ namespace UnityEngine
                 return;
             }
             running.Remove(c);
+            // Whoever yielded this coroutine goes on in the same frame, as in Unity.
+            foreach (Coroutine waiter in running.ToArray())
+            {
+                if (waiter.WaitingFor == c && !waiter.Done)
+                {
+                    Step(waiter);
+                }
+            }
         }
 
         // Coroutine phase (after Update), WaitForFixedUpdate phase and end-of-frame phase.

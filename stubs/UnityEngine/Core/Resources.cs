@@ -105,11 +105,12 @@ namespace UnityEngine
                 List<MemberInfo> members = new List<MemberInfo>();
                 for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
                 {
+                    int at = 0;
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         if (ScriptSerializer.IsSerializedField(f) && !typeof(Object).IsAssignableFrom(f.FieldType))
                         {
-                            members.Insert(0, f);
+                            members.Insert(at++, f);
                         }
                     }
                 }
