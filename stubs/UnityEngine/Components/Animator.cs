@@ -40,21 +40,9 @@ namespace UnityEngine
             floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            float value;
-            return floats.TryGetValue(name, out value) ? value : 0f;
-        }
-
         public void SetInteger(string name, int value)
         {
             ints[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            int value;
-            return ints.TryGetValue(name, out value) ? value : 0;
         }
 
         // There are no states to move between; the host sends animation events itself.

@@ -12,7 +12,8 @@ namespace UnityEngine
         // One client for every request (WWW and UniRx's ObservableWWW); it gives up before Engine.Track stops waiting.
         internal static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 
-        private Action<WWW> done;
+        private readonly string url;
+        private readonly Action<WWW> done;
 
         public WWW(string url) : this(url, null, null, null)
         {
@@ -25,8 +26,6 @@ namespace UnityEngine
             this.done = done;
             Engine.Track(Send(postData, headers));
         }
-
-        public string url { get; }
 
         public bool isDone { get; private set; }
 
