@@ -22,10 +22,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         {
             return obscured is null ? null : obscured.value;
         }
-
-        public override string ToString()
-        {
-            return value;
-        }
     }
 }

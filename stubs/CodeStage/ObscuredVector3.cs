@@ -14,6 +14,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             this.value = value;
         }
 
+        public float z
+        {
+            get { return value.z; }
+            set { this.value.z = value; }
+        }
+
         public static implicit operator ObscuredVector3(Vector3 value)
         {
             return new ObscuredVector3(value);
@@ -22,11 +28,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator Vector3(ObscuredVector3 obscured)
         {
             return obscured.value;
-        }
-
-        public override string ToString()
-        {
-            return value.ToString();
         }
     }
 }
