@@ -34,11 +34,6 @@ namespace UnityEngine
             get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
         }
 
-        public static bool isEditor
-        {
-            get { return true; }
-        }
-
         public static void OpenURL(string url)
         {
             Console.Out.WriteLine("OpenURL: " + url);

@@ -51,34 +51,9 @@ namespace UnityEngine
             return gameObjectValue.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
-        public Component GetComponent(string type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            return gameObjectValue.TryGetComponent(out component);
-        }
-
         public T[] GetComponents<T>()
         {
             return gameObjectValue.GetComponents<T>();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            gameObjectValue.GetComponents(results);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return gameObjectValue.GetComponents(type);
         }
 
         public T GetComponentInChildren<T>()
@@ -91,11 +66,6 @@ namespace UnityEngine
             return gameObjectValue.GetComponentInChildren<T>(includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return gameObjectValue.GetComponentInChildren(type, false);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return gameObjectValue.GetComponentsInChildren<T>(false);
@@ -106,34 +76,9 @@ namespace UnityEngine
             return gameObjectValue.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            gameObjectValue.GetComponentsInChildren(false, results);
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            gameObjectValue.GetComponentsInChildren(includeInactive, results);
-        }
-
         public T GetComponentInParent<T>()
         {
             return gameObjectValue.GetComponentInParent<T>();
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            return gameObjectValue.GetComponentInParent(type);
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return gameObjectValue.GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            return gameObjectValue.GetComponentsInParent<T>(includeInactive);
         }
 
         public void SendMessage(string methodName)
@@ -149,16 +94,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             gameObjectValue.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            gameObjectValue.SendMessage(methodName, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObjectValue.BroadcastMessage(methodName, parameter, options);
         }
     }
 

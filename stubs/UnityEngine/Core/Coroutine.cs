@@ -199,8 +199,6 @@ namespace UnityEngine
 
         public float progress { get; internal set; }
 
-        public int priority { get; set; }
-
         public bool allowSceneActivation
         {
             get { return allowActivation; }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine (Unity engine): GameObject, its components, activation and lookup.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -56,16 +55,9 @@ namespace UnityEngine
             get { return transformValue; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }
-
-        public bool isStatic { get; set; }
 
         public bool activeSelf
         {
@@ -91,17 +83,6 @@ namespace UnityEngine
                 }
                 return true;
             }
-        }
-
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
-
-        public Scene scene
-        {
-            get { return SceneManager.GetActiveScene(); }
         }
 
         public void SetActive(bool value)
@@ -147,51 +128,14 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && c.GetType().Name == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null && !(component is Object && (Object)(object)component == null);
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
-            GetComponents(list);
-            return list.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
             foreach (Component c in components.ToArray())
             {
                 if (!c.destroyed && c is T)
                 {
-                    results.Add((T)(object)c);
-                }
-            }
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && type.IsInstanceOfType(c))
-                {
-                    list.Add(c);
+                    list.Add((T)(object)c);
                 }
             }
             return list.ToArray();
@@ -207,12 +151,7 @@ namespace UnityEngine
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
+        private Component GetComponentInChildren(Type type, bool includeInactive)
         {
             foreach (GameObject go in transformValue.SelfAndDescendants())
             {
@@ -241,11 +180,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
@@ -270,7 +204,7 @@ namespace UnityEngine
             return (T)(object)GetComponentInParent(typeof(T));
         }
 
-        public Component GetComponentInParent(Type type)
+        private Component GetComponentInParent(Type type)
         {
             Transform t = transformValue;
             while (t != null)
@@ -286,32 +220,6 @@ namespace UnityEngine
                 t = t.parentValue;
             }
             return null;
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            Transform t = transformValue;
-            while (t != null)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    foreach (Component c in t.gameObject.components)
-                    {
-                        if (!c.destroyed && c is T)
-                        {
-                            list.Add((T)(object)c);
-                        }
-                    }
-                }
-                t = t.parentValue;
-            }
-            return list.ToArray();
         }
 
         public void SendMessage(string methodName)
@@ -334,37 +242,6 @@ namespace UnityEngine
             if (!Lifecycle.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            Transform t = transformValue;
-            while (t != null)
-            {
-                any |= Lifecycle.SendMessageTo(t.gameObject, methodName, value);
-                t = t.parentValue;
-            }
-            if (!any && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (GameObject go in transformValue.SelfAndDescendants())
-            {
-                if (go.activeInHierarchy)
-                {
-                    any |= Lifecycle.SendMessageTo(go, methodName, parameter);
-                }
-            }
-            if (!any && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
             }
         }
 
@@ -402,11 +279,6 @@ namespace UnityEngine
 
         public static GameObject FindWithTag(string tag)
         {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
             foreach (GameObject go in World.AllObjects())
             {
                 if (go.activeInHierarchy && go.tag == tag)
@@ -416,39 +288,11 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in World.AllObjects())
-            {
-                if (go.activeInHierarchy && go.tag == tag)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
-        }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            return new GameObject(type.ToString());
-        }
     }
 
     public enum SendMessageOptions
     {
         RequireReceiver = 0,
         DontRequireReceiver = 1
-    }
-
-    public enum PrimitiveType
-    {
-        Sphere = 0,
-        Capsule = 1,
-        Cylinder = 2,
-        Cube = 3,
-        Plane = 4,
-        Quad = 5
     }
 }

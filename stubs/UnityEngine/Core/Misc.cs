@@ -25,27 +25,15 @@ namespace UnityEngine
             get { return directionValue; }
             set { directionValue = value.normalized; }
         }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return originValue + directionValue * distance;
-        }
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
 
-        public Vector3 normal { get; set; }
-
         public float distance { get; set; }
 
         public Collider collider
-        {
-            get { return null; }
-        }
-
-        public Transform transform
         {
             get { return null; }
         }
@@ -56,32 +44,9 @@ namespace UnityEngine
     {
         private int mask;
 
-        public int value
-        {
-            get { return mask; }
-            set { mask = value; }
-        }
-
         public static implicit operator int(LayerMask m)
         {
             return m.mask;
-        }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            LayerMask m = new LayerMask();
-            m.mask = intVal;
-            return m;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            return 0;
-        }
-
-        public static int NameToLayer(string layerName)
-        {
-            return -1;
         }
     }
 
@@ -135,17 +100,11 @@ namespace UnityEngine
         }
     }
 
-    public delegate void AndroidJavaRunnable();
-
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args)
         {
             throw new Exception("JNI: Unable to find Java class " + className + " (no Android player).");
-        }
-
-        public void Call(string methodName, params object[] args)
-        {
         }
 
         public T Call<T>(string methodName, params object[] args)
@@ -156,15 +115,6 @@ namespace UnityEngine
         public T CallStatic<T>(string methodName, params object[] args)
         {
             return default(T);
-        }
-
-        public T GetStatic<T>(string fieldName)
-        {
-            return default(T);
-        }
-
-        public void Dispose()
-        {
         }
     }
 

@@ -10,27 +10,9 @@ namespace UnityEngine
         internal bool onEnableCalled;
         internal bool tornDown;
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Coroutines.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = Lifecycle.CallByName(this, methodName, value) as IEnumerator;
-            if (routine == null)
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            return Coroutines.Start(this, routine, methodName);
         }
 
         public void StopCoroutine(IEnumerator routine)
@@ -43,44 +25,9 @@ namespace UnityEngine
             Coroutines.Stop(this, c => c == routine);
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            Coroutines.Stop(this, c => c.MethodName == methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Coroutines.Stop(this, c => true);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Invokes.Add(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Invokes.Add(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Invokes.Cancel(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Invokes.Cancel(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Invokes.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Invokes.IsInvoking(this, methodName);
         }
 
         public static void print(object message)

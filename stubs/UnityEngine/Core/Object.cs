@@ -17,8 +17,6 @@ namespace UnityEngine
             set { SetObjectName(value); }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         internal virtual string GetObjectName()
         {
             return objectName;
@@ -27,11 +25,6 @@ namespace UnityEngine
         internal virtual void SetObjectName(string value)
         {
             objectName = value;
-        }
-
-        public int GetInstanceID()
-        {
-            return instanceId;
         }
 
         public override string ToString()
@@ -101,11 +94,6 @@ namespace UnityEngine
             return (T)Cloner.Instantiate(original, parent, false, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Cloner.Instantiate(original, null, true, position, rotation);
@@ -116,38 +104,13 @@ namespace UnityEngine
             return (T)Cloner.Instantiate(original, parent, true, position, rotation);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, true, position, rotation);
-        }
-
         public static void Destroy(Object obj)
-        {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
         {
             if (!IsAlive(obj))
             {
                 return;
             }
-            World.ScheduleDestroy(obj, t);
+            World.ScheduleDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -157,11 +120,6 @@ namespace UnityEngine
                 return;
             }
             World.DestroyNow(obj);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -179,14 +137,9 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in World.FindAll(type))
+            foreach (Object o in World.FindAll(typeof(T)))
             {
-                return o;
+                return (T)o;
             }
             return null;
         }
@@ -200,23 +153,5 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(World.FindAll(type)).ToArray();
-        }
-    }
-
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
@@ -56,7 +55,6 @@ namespace UnityEngine
         private static void Remove(Store s, string key)
         {
             s.ints.Remove(key);
-            s.floats.Remove(key);
             s.strings.Remove(key);
         }
 
@@ -66,16 +64,6 @@ namespace UnityEngine
             {
                 Remove(Data, key);
                 Data.ints[key] = value;
-            }
-            Save();
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            lock (gate)
-            {
-                Remove(Data, key);
-                Data.floats[key] = value;
             }
             Save();
         }
@@ -104,20 +92,6 @@ namespace UnityEngine
             }
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            lock (gate)
-            {
-                float value;
-                return Data.floats.TryGetValue(key, out value) ? value : defaultValue;
-            }
-        }
-
         public static string GetString(string key)
         {
             return GetString(key, "");
@@ -136,7 +110,7 @@ namespace UnityEngine
         {
             lock (gate)
             {
-                return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
+                return Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key);
             }
         }
 

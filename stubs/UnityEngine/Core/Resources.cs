@@ -12,10 +12,6 @@ namespace UnityEngine
     {
         private readonly string content;
 
-        public TextAsset() : this("")
-        {
-        }
-
         public TextAsset(string text)
         {
             content = text;
@@ -26,11 +22,6 @@ namespace UnityEngine
             get { return content; }
         }
 
-        public byte[] bytes
-        {
-            get { return System.Text.Encoding.UTF8.GetBytes(content); }
-        }
-
         public override string ToString()
         {
             return content;
@@ -39,20 +30,10 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static T Load<T>(string path) where T : Object
-        {
-            return (T)Load(path, typeof(T));
-        }
-
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         // TextAsset from <ResourcesPath>/<path>.*; any other type: a blank placeholder with that name.
         public static Object Load(string path, Type systemTypeInstance)
         {
-            if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object))
+            if (systemTypeInstance == typeof(TextAsset))
             {
                 string file = FindFile(path);
                 if (file != null)
@@ -134,35 +115,12 @@ namespace UnityEngine
 
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null)
-            {
-                return "";
-            }
-            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+            return obj == null ? "" : JsonConvert.SerializeObject(obj, Formatting.None, settings);
         }
 
         public static T FromJson<T>(string json)
         {
-            return (T)FromJson(json, typeof(T));
-        }
-
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json))
-            {
-                return null;
-            }
-            return JsonConvert.DeserializeObject(json, type, settings);
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            JsonConvert.PopulateObject(json, objectToOverwrite, settings);
+            return string.IsNullOrEmpty(json) ? default(T) : JsonConvert.DeserializeObject<T>(json, settings);
         }
     }
 }

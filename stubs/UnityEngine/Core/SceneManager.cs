@@ -180,7 +180,6 @@ namespace UnityEngine.SceneManagement
             {
                 World.DestroySceneObjects();
                 active = scene;
-                Time.levelLoadTime = Time.timeValue;
             }
             scenes[index].Value();
             UnityAction<Scene, LoadSceneMode> handler = sceneLoaded;

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         internal static double timeValue;
         internal static double unscaledTimeValue;
-        internal static double levelLoadTime;
         internal static bool inFixedUpdate;
         private static float scale = 1f;
 
@@ -24,11 +23,6 @@ namespace UnityEngine
             get { return (float)unscaledTimeValue; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return (float)(timeValue - levelLoadTime); }
-        }
-
         public static float deltaTime
         {
             get { return Engine.FrameTime * scale; }
@@ -37,12 +31,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime
         {
             get { return Engine.FrameTime; }
-        }
-
-        public static float fixedDeltaTime
-        {
-            get { return Engine.FrameTime * scale; }
-            set { }
         }
 
         public static float timeScale
@@ -64,7 +52,6 @@ namespace UnityEngine
         {
             timeValue = 0;
             unscaledTimeValue = 0;
-            levelLoadTime = 0;
             scale = 1f;
             frameCount = 0;
             inFixedUpdate = false;

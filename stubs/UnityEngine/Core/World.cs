@@ -7,7 +7,7 @@ namespace UnityEngine
     internal static class World
     {
         private static readonly List<GameObject> objects = new List<GameObject>();
-        private static readonly List<KeyValuePair<Object, double>> pendingDestroy = new List<KeyValuePair<Object, double>>();
+        private static readonly List<Object> pendingDestroy = new List<Object>();
 
         public static void Register(GameObject go)
         {
@@ -50,28 +50,21 @@ namespace UnityEngine
             }
         }
 
-        public static void ScheduleDestroy(Object obj, float delay)
+        public static void ScheduleDestroy(Object obj)
         {
-            pendingDestroy.Add(new KeyValuePair<Object, double>(obj, Time.timeValue + delay));
+            pendingDestroy.Add(obj);
         }
 
-        // End of frame: destroy what is due.
+        // End of frame: destroy what Destroy was called on.
         public static void ProcessPendingDestroy()
         {
-            List<KeyValuePair<Object, double>> due = new List<KeyValuePair<Object, double>>();
-            foreach (KeyValuePair<Object, double> p in pendingDestroy.ToArray())
+            while (pendingDestroy.Count > 0)
             {
-                if (p.Value <= Time.timeValue + 1e-6)
+                Object obj = pendingDestroy[0];
+                pendingDestroy.RemoveAt(0);
+                if (!obj.destroyed)
                 {
-                    pendingDestroy.Remove(p);
-                    due.Add(p);
-                }
-            }
-            foreach (KeyValuePair<Object, double> p in due)
-            {
-                if (!p.Key.destroyed)
-                {
-                    DestroyNow(p.Key);
+                    DestroyNow(obj);
                 }
             }
         }
