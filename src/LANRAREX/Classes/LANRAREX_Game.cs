@@ -2179,7 +2179,7 @@ namespace LANRAREX.Classes
 
                         string appVersionToCompare = string.Empty;
 					
-					    if (Game.Manager.GetOSVersion.Equals(OS_TYPE.ANDROID) || Game.Manager.GetOSVersion.Equals(OS_TYPE.PC))
+					    if (Game.Manager.GetOSVersion.Equals(OS_TYPE.ANDROID) || Game.Manager.GetOSVersion.Equals(OS_TYPE.PC) || Game.Manager.GetOSVersion.Equals(OS_TYPE.EDITOR))
 					    {
 						    appVersionToCompare = json_object.data.android_version;
 					    }

@@ -235,8 +235,8 @@ namespace LANRAREX.UI
         /// </summary>
         public void Launch()
         {
-            // Launch is skipped entirely while the saved isRoot flag is true.
-            if (!ObscuredPrefs.GetBool("isRoot")) // for anti-root plugin
+            // Launch is skipped entirely while the saved IsRoot flag is true.
+            if (!ObscuredPrefs.GetBool("IsRoot")) // for anti-root plugin
             {
                 Manager.Launch();
                 gameObject.SetActive(false);
