@@ -30,6 +30,7 @@ namespace UnityEngine
 
         public static void Reset(string persistentDataPath)
         {
+            WaitForTracked();
             World.Clear();
             Coroutines.Clear();
             Invokes.Clear();
@@ -38,10 +39,6 @@ namespace UnityEngine
             Action ignored;
             while (posted.TryDequeue(out ignored))
             {
-            }
-            lock (tracked)
-            {
-                tracked.Clear();
             }
             Time.ResetAll();
             Random.InitState(0);

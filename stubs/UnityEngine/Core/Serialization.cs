@@ -59,17 +59,15 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (t.Assembly == StubAssembly)
-            {
-                return true;
-            }
             return t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
         }
 
-        private static IEnumerable<FieldInfo> Fields(Type type, bool all)
+        // Serialized fields; with copyState, every field that an engine stand-in type declares.
+        private static IEnumerable<FieldInfo> Fields(Type type, bool copyState)
         {
             for (Type t = type; t != null && !IsCoreBase(t); t = t.BaseType)
             {
+                bool all = copyState && t.Assembly == StubAssembly;
                 foreach (FieldInfo f in t.GetFields(Declared))
                 {
                     if (all ? !f.IsStatic && !f.IsLiteral : IsSerializedField(f))
@@ -137,8 +135,7 @@ namespace UnityEngine
         // game scripts their serialized fields (as Unity does).
         public static void CopyFields(object source, object target, Cloner cloner)
         {
-            bool all = source.GetType().Assembly == StubAssembly;
-            foreach (FieldInfo f in Fields(source.GetType(), all))
+            foreach (FieldInfo f in Fields(source.GetType(), true))
             {
                 f.SetValue(target, cloner.Copy(f.GetValue(source)));
             }
