@@ -62,6 +62,11 @@ namespace UnityEngine
                 Debug.LogException(e.InnerException ?? e);
                 return null;
             }
+            catch (ArgumentException)
+            {
+                Debug.LogError("Failed to call function " + m.Name + " of class " + mb.GetType().Name + ": wrong argument type.");
+                return null;
+            }
         }
 
         // Calls a message with no arguments, if the script has it.
