@@ -201,15 +201,5 @@ namespace Host
             Build.Root("UnityDeeplinks").AddComponent<UnityDeeplinks>();
             Build.Activate();
         }
-
-        /// <summary>"Menu": built with the Menu issue; until then an empty scene.</summary>
-        static void Menu()
-        {
-        }
-
-        /// <summary>"Game": built with the race issue; until then an empty scene.</summary>
-        static void Game()
-        {
-        }
     }
 }
