@@ -190,37 +190,21 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         private bool done;
-        private bool allowActivation = true;
 
         public bool isDone
         {
             get { return done; }
         }
 
-        public float progress { get; internal set; }
-
-        public bool allowSceneActivation
+        public float progress
         {
-            get { return allowActivation; }
-            set { allowActivation = value; }
+            get { return done ? 1f : 0f; }
         }
 
-        public event Action<AsyncOperation> completed;
-
-        // Stand-in: whoever runs the operation marks it done (scene loads, web requests).
+        // Stand-in: whoever runs the operation marks it done (scene loads).
         internal void Complete()
         {
-            if (done)
-            {
-                return;
-            }
             done = true;
-            progress = 1f;
-            Action<AsyncOperation> handler = completed;
-            if (handler != null)
-            {
-                handler(this);
-            }
         }
     }
 }

@@ -31,36 +31,6 @@ namespace UnityEngine.SceneManagement
         {
             get { return sceneName == null ? -1 : index; }
         }
-
-        public bool isLoaded
-        {
-            get { return sceneName != null; }
-        }
-
-        public bool IsValid()
-        {
-            return sceneName != null;
-        }
-
-        public static bool operator ==(Scene a, Scene b)
-        {
-            return a.index == b.index && a.sceneName == b.sceneName;
-        }
-
-        public static bool operator !=(Scene a, Scene b)
-        {
-            return !(a == b);
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Scene && this == (Scene)other;
-        }
-
-        public override int GetHashCode()
-        {
-            return index;
-        }
     }
 
     public static class SceneManager
@@ -68,7 +38,6 @@ namespace UnityEngine.SceneManagement
         private static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
         private static Scene active;
         private static int pendingIndex = -1;
-        private static LoadSceneMode pendingMode;
         private static AsyncOperation pendingOperation;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
@@ -79,11 +48,6 @@ namespace UnityEngine.SceneManagement
             scenes.Add(new KeyValuePair<string, Action>(name, build));
         }
 
-        public static int sceneCountInBuildSettings
-        {
-            get { return scenes.Count; }
-        }
-
         public static Scene GetActiveScene()
         {
             return active;
@@ -91,42 +55,17 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName)
         {
-            LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            LoadScene(IndexOf(sceneName), mode);
+            Request(IndexOf(sceneName));
         }
 
         public static void LoadScene(int sceneBuildIndex)
         {
-            LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            Request(sceneBuildIndex, mode);
+            Request(sceneBuildIndex);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            return LoadSceneAsync(IndexOf(sceneName), LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            return LoadSceneAsync(IndexOf(sceneName), mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            if (!Request(sceneBuildIndex, mode))
+            if (!Request(IndexOf(sceneName)))
             {
                 return null;
             }
@@ -146,7 +85,7 @@ namespace UnityEngine.SceneManagement
             return -1;
         }
 
-        private static bool Request(int index, LoadSceneMode mode)
+        private static bool Request(int index)
         {
             if (index < 0 || index >= scenes.Count)
             {
@@ -154,38 +93,29 @@ namespace UnityEngine.SceneManagement
                 return false;
             }
             pendingIndex = index;
-            pendingMode = mode;
             pendingOperation = null;
             return true;
         }
 
+        // End of frame: destroy what is not kept, build the scene, tell the listeners.
         internal static void ProcessPendingLoad()
         {
             if (pendingIndex < 0)
             {
                 return;
             }
-            AsyncOperation op = pendingOperation;
-            if (op != null && !op.allowSceneActivation)
-            {
-                op.progress = 0.9f;
-                return;
-            }
             int index = pendingIndex;
-            LoadSceneMode mode = pendingMode;
+            AsyncOperation op = pendingOperation;
             pendingIndex = -1;
             pendingOperation = null;
             Scene scene = new Scene(index, scenes[index].Key);
-            if (mode == LoadSceneMode.Single)
-            {
-                World.DestroySceneObjects();
-                active = scene;
-            }
+            World.DestroySceneObjects();
+            active = scene;
             scenes[index].Value();
             UnityAction<Scene, LoadSceneMode> handler = sceneLoaded;
             if (handler != null)
             {
-                handler(scene, mode);
+                handler(scene, LoadSceneMode.Single);
             }
             if (op != null)
             {
