@@ -111,6 +111,20 @@ namespace Host
             Build.Set(ui, "MessageText", Build.Label(message.gameObject, "MessageText"));
             Build.Set(ui, "MessageReceivedButton", Build.Button(message.gameObject, "OK", null, "OK"));
 
+            Animator name = Build.Panel(canvas, "UpdateNamePanel");
+            Build.Set(ui, "UpdateProfilePanelAnimator", name);
+            Build.Label(name.gameObject, "UpdateNameTitle", "Your name");
+            Build.Set(ui, "NameUpdateField", Build.Input(name.gameObject, "NameInput"));
+            Build.Set(ui, "UpdateNameButton", Build.Button(name.gameObject, "UpdateName", null, "Save"));
+            Build.Set(ui, "CancelUpdateNameButton", Build.Button(name.gameObject, "CancelUpdateName", null, "Cancel"));
+            Build.Set(ui, "ShopPanelAnimator", Build.Panel(canvas, "ShopPanel"));
+            Build.Set(ui, "HelpPanelAnimator", Build.Panel(canvas, "HelpPanel"));
+            Animator settings = Build.Panel(canvas, "SettingsPanel");
+            Build.Set(ui, "SettingsPanelAnimator", settings);
+            Build.Set(ui, "CountrySettingsSelection", Build.Child(settings.gameObject, "CountrySettings"));
+            Build.Set(ui, "LeaderboardPanelAnimator", Build.Panel(canvas, "LeaderboardPanel"));
+            Build.Set(ui, "LinkAccountAnimator", Build.Panel(canvas, "LinkAccountPanel"));
+
             GameObject loading = Build.Child(canvas, "Loading", false);
             loading.AddComponent<Animator>();
             Build.Set(ui, "LoadingPanel", loading);
@@ -198,7 +212,11 @@ namespace Host
             Build.Label(check.caughtPanel, "RootedMessage", "This game does not run on a rooted phone.");
             check.cleanEvent.AddListener(launcher.Launch);
 
-            Build.Root("UnityDeeplinks").AddComponent<UnityDeeplinks>();
+            UnityDeeplinks deeplinks = Build.Root("UnityDeeplinks").AddComponent<UnityDeeplinks>();
+            GameObject browser = Build.Child(root, "WebBrowser", false);
+            Build.Set(deeplinks, "WebBrowser", browser);
+            Build.Set(deeplinks, "WebBrowserArea", Build.Add<RectTransform>(browser, "WebBrowserArea").gameObject);
+            Build.Button(browser, "CloseBrowser", deeplinks.CloseBrowser, "Close");
             Build.Activate();
         }
     }
