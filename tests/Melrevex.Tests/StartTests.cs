@@ -1,0 +1,123 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Melrevex.Tests
+{
+    /// <summary>A player's first start, sign-in and returning start, up to the Menu.</summary>
+    public class StartTests
+    {
+        [Fact]
+        public void MalaysiaIsSavedAndTheNextStartSkipsThePickers()
+        {
+            using (Play play = new Play())
+            {
+                Assert.Contains("[Malaysia]", play.Do());
+                string screen = play.Do("tap Malaysia", "wait 2");
+                Assert.StartsWith("== Launch ==", screen);
+                Assert.Contains("Are you a Celcom Game Hero subscriber?", screen);
+                Assert.Equal("MYS", Play.Pref(LocalizationManager.PrefSelectedContry));
+                Assert.Equal("ENG", Play.Pref(LocalizationManager.PrefSelectedLanguage));
+
+                play.Restart();
+                screen = play.Do("wait 2");
+                Assert.StartsWith("== Launch ==", screen);
+                Assert.DoesNotContain("[Malaysia]", screen);
+            }
+        }
+
+        [Fact]
+        public void GuestSignInOpensTheMenuWithANewAccount()
+        {
+            using (Play play = new Play())
+            {
+                string screen = play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                Assert.StartsWith("== Menu ==", screen);
+                string token = Play.Pref("TOKEN");
+                Assert.NotEmpty(token);
+                Assert.Contains(play.Session.Server.ReadState().accounts, account => account.token == token);
+            }
+        }
+
+        [Fact]
+        public void CarrierSignInLooksUpThePhoneNumber()
+        {
+            using (Play play = new Play())
+            {
+                Assert.StartsWith("== Menu ==", play.Do("tap Malaysia", "wait 2", "tap Yes", "wait 2"));
+                Assert.Equal("60120000001", play.Session.Server.ReadState().accounts.Single().msisdn);
+            }
+        }
+
+        [Fact]
+        public void IndonesiaAsksLanguageThenMobileAndPassword()
+        {
+            using (Play play = new Play())
+            {
+                Assert.Contains("[Bahasa]", play.Do("tap Indonesia"));
+                string screen = play.Do("tap Bahasa", "wait 2", "tap Next");
+                Assert.Contains("Nomor ponsel tidak boleh kosong.", screen);
+                screen = play.Do("tap OK", "type MobileInput 0812345", "tap Next", "tap Login");
+                Assert.Contains("Kata sandi tidak boleh kosong.", screen);
+                screen = play.Do("tap OK", "type PasswordInput secret", "tap Login", "wait 2");
+                Assert.StartsWith("== Menu ==", screen);
+                Assert.Equal("0812345", play.Session.Server.ReadState().accounts.Single().msisdn);
+            }
+        }
+
+        [Fact]
+        public void ResetCodeAndNewPassword()
+        {
+            using (Play play = new Play())
+            {
+                play.Do("tap Indonesia", "tap Bahasa", "wait 2", "type MobileInput 0812345", "tap Next", "tap ForgotPassword");
+                string screen = play.Do("type ResetMobileInput 0812345", "tap SendReset", "wait 1");
+                Assert.Contains("[SendCode]", screen);
+                screen = play.Do("type ResetCodeInput 1234", "tap SendCode", "wait 1");
+                Assert.Contains("Kata sandi diatur ulang. Silakan masuk dengan kata sandi baru.", screen);
+            }
+        }
+
+        [Fact]
+        public void ReturningPlayerGoesStraightToTheMenu()
+        {
+            using (Play play = new Play())
+            {
+                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                play.Restart();
+                Assert.StartsWith("== Menu ==", play.Do("wait 3"));
+            }
+        }
+
+        [Fact]
+        public void UnknownTokenClearsTheDataAndRelaunchesIntoSignIn()
+        {
+            using (Play play = new Play())
+            {
+                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                play.Session.Dispose();
+                File.Delete(Path.Combine(play.Data, "server_state.json"));
+                play.Restart();
+                string screen = play.Do("wait 3");
+                Assert.Contains("Session Not Found", screen);
+                Assert.Equal(string.Empty, Play.Pref("TOKEN"));
+                screen = play.Do("tap OK", "wait 3");
+                Assert.StartsWith("== Launch ==", screen);
+                Assert.Contains("Are you a Celcom Game Hero subscriber?", screen);
+            }
+        }
+
+        [Fact]
+        public void ServerNotAnsweringOffersARetry()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "melrevex-test-" + System.Guid.NewGuid().ToString("N"));
+            using (Host.Session session = new Host.Session(data, Host.Session.DefaultCarrier, "http://127.0.0.1:9/"))
+            {
+                session.Do("tap Malaysia");
+                session.Do("wait 2");
+                Assert.Contains("Request failed. Please check your connection. Retry?", session.Screen());
+            }
+            Directory.Delete(data, true);
+        }
+    }
+}
