@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Ionic.Zip;
+using LANRAREX.Purchasing;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static LANRAREX.Unity.Game;
+
+namespace Melrevex.Tests
+{
+    /// <summary>What the phone does to the game: logs, deeplink returns and web pages, idle relaunch.</summary>
+    public class PhoneTests
+    {
+        static string Count(string text, string part)
+        {
+            return (text.Split(part).Length - 1).ToString();
+        }
+
+        [Fact]
+        public void DebugMessagesLandOnceInTheDatedFilesAndZip()
+        {
+            using (Play play = new Play())
+            {
+                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                string log = File.ReadAllText(Directory.GetFiles(play.Data + "/error", "log_*.text").Single());
+                string errors = File.ReadAllText(Directory.GetFiles(play.Data + "/error", "exception_*.text").Single());
+                Assert.Equal("1", Count(log, "[Condition]=here!|"));
+                Assert.Equal(Count(log, "&&&&&&"), Count(log, "%%%%%% \r\n"));
+                Assert.Contains("[App Name]=Melrevex|", log);
+                Assert.Contains("[Type]=Error| \r\n[Condition]=JNI", errors);
+
+                LoggingManager.Instance.logToFile("Level", "1");
+                LoggingManager.Instance.uploadLog(LoggingManager.LogTypes.GameLog);
+                Assert.Contains("[Log Type]=Level|[Log Data]=1", File.ReadAllText(Directory.GetFiles(play.Data + "/log").Single()));
+                using (ZipFile zip = ZipFile.Read(play.Data + "/log.zip"))
+                    Assert.StartsWith("log/data_", zip.Entries.Single(e => !e.IsDirectory).FileName);
+            }
+        }
+
+        [Fact]
+        public void SubscriptionReturnClosesTheWebPageAndSignsIn()
+        {
+            using (Play play = new Play())
+            {
+                string screen = play.Do("tap Malaysia", "wait 2", "send UnityDeeplinks OpenWeb http://www.subscribe-portal.example/in-game-aoc");
+                Assert.Contains("[CloseBrowser] Close", screen);
+                screen = play.Do("send UnityDeeplinks onDeeplink sevengearxl://method=Subscribe&amp;status=successful");
+                Assert.Contains("MessageText: Subscription successful.", screen);
+                Assert.DoesNotContain("CloseBrowser", screen);
+                play.Do("tap OK", "wait 2");
+                Assert.NotEqual(string.Empty, Play.Pref("TOKEN"));
+                Assert.Equal(100, Manager.GetItemCount(ProductIdentifier.Credit));
+                Assert.Contains("MessageText: Purchase success!", play.Do("send UnityDeeplinks onDeeplink sevengearxl://method=IOD&status=successful"));
+                Assert.DoesNotContain("Session Not Found", play.Do("tap OK", "wait 2"));
+            }
+        }
+
+        [Fact]
+        public void LongPauseRelaunchesShortPauseDoesNothing()
+        {
+            using (Play play = new Play())
+            {
+                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                List<string> loaded = new List<string>();
+                SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+                Assert.DoesNotContain("IDLE", play.Do("send LANRAREX OnApplicationPause true", "wait 100", "send LANRAREX OnApplicationPause false"));
+                string screen = play.Do("send LANRAREX OnApplicationPause true", "wait 121", "send LANRAREX OnApplicationPause false");
+                Assert.Contains("MessageText: You have been idle for too long. Tap anywhere to relaunch the app.", screen);
+                Assert.Contains("== Menu ==", play.Do("tap OK", "wait 2"));
+                Assert.Equal(new[] { "Launch", "Menu" }, loaded);
+            }
+        }
+    }
+}
