@@ -12,6 +12,7 @@ namespace Host
             string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".melrevex");
             string carrier = Session.DefaultCarrier;
             string server = null;
+            string connection = "wifi";
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
@@ -19,13 +20,14 @@ namespace Host
                     case "--data": data = args[i + 1]; break;
                     case "--carrier": carrier = args[i + 1]; break;
                     case "--server": server = args[i + 1]; break;
+                    case "--connection": connection = args[i + 1]; break;
                     default:
-                        Console.Error.WriteLine("usage: host [--data DIR] [--carrier NAME] [--server URL]");
+                        Console.Error.WriteLine("usage: host [--data DIR] [--carrier NAME] [--server URL] [--connection wifi|mobile|none]");
                         return 2;
                 }
             }
 
-            using (Session session = new Session(data, carrier, server))
+            using (Session session = new Session(data, carrier, server, connection))
             {
                 Console.WriteLine("Server: " + session.ServerUrl + "  Data: " + data);
                 Console.WriteLine(session.Screen());

@@ -14,11 +14,13 @@ namespace Host
     {
         static string serverUrl;
         static string carrier;
+        static string connection;
 
-        public static void Register(string server_url, string carrier_name)
+        public static void Register(string server_url, string carrier_name, string connection_name = "wifi")
         {
             serverUrl = server_url;
             carrier = carrier_name;
+            connection = connection_name;
             Build.Panels.Clear();
             SceneManager.Register("Country", Country);
             SceneManager.Register("Launch", Launch);
@@ -62,7 +64,8 @@ namespace Host
             GameObject root = Build.Root("LANRAREX");
             LANRAREX_Game manager = root.AddComponent<LANRAREX_Game>();
             Build.Set(manager, "DetectedMobileServiceProvider", carrier);
-            Build.Set(manager, "ConnectionWiFi", true);
+            Build.Set(manager, "ConnectionWiFi", connection == "wifi");
+            Build.Set(manager, "ConnectionMobile", connection == "mobile");
             Build.Set(manager, "ConnectionStable", true);
             manager.MsisdnLookupURL = serverUrl + "msisdn";
             manager.MsisdnLookupURLLKA = serverUrl + "msisdn";

@@ -24,7 +24,7 @@ namespace Host
         public readonly string ServerUrl;
         public readonly GameServer Server;
 
-        public Session(string dataFolder, string carrier = DefaultCarrier, string serverUrl = null)
+        public Session(string dataFolder, string carrier = DefaultCarrier, string serverUrl = null, string connection = "wifi")
         {
             Directory.CreateDirectory(dataFolder);
             if (serverUrl == null)
@@ -35,7 +35,7 @@ namespace Host
             }
             ServerUrl = serverUrl.TrimEnd('/') + "/";
             Engine.Reset(dataFolder);
-            Scenes.Register(ServerUrl, carrier);
+            Scenes.Register(ServerUrl, carrier, connection);
             SceneManager.LoadScene(0);
             Engine.Run(Settle);
         }

@@ -20,7 +20,8 @@ namespace LANRAREX.Classes
         public bool SetBackPressable { set { back_pressable = value; } }
 
         /// <summary>
-        /// The back key (Escape) calls the action while back press is allowed and its source object lives.
+        /// The back key (Escape) calls the action while back press is allowed and its source object lives;
+        /// with no live source (the menu) it asks to exit the game.
         /// </summary>
         public void SetBackButtonPressedEvent(GameObject source, UnityAction<bool> pressed_action)
         {
@@ -30,8 +31,13 @@ namespace LANRAREX.Classes
 
         void Update()
         {
-            if (back_pressable && back_button_source != null && Input.GetKeyDown(KeyCode.Escape))
-                back_button_pressed_action(true);
+            if (back_pressable && Input.GetKeyDown(KeyCode.Escape))
+            {
+                if (back_button_source != null)
+                    back_button_pressed_action(true);
+                else
+                    LANRAREX.Unity.Game.Manager.ToggleExitGame(true);
+            }
         }
 
         public void Log(string log_text)
@@ -80,12 +86,13 @@ namespace LANRAREX.Classes
         }
 
         /// <summary>
-        /// Sharing is the phone's service; where there is none the share fails.
+        /// Sharing is the phone's service: the phone hands the screen's picture to its share sheet and
+        /// reports it shared (printed on the console, as the phone would show it).
         /// </summary>
         public void ShareScreenshot(OS_TYPE os_type, Action successful_action, Action failed_action)
         {
-            Debug.Log("Share screenshot: no share service on " + os_type);
-            failed_action();
+            Console.Out.WriteLine("Share: screenshot of " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " shared");
+            successful_action();
         }
 
         public void ExitApplication(OS_TYPE os_type)
