@@ -43,7 +43,7 @@ namespace Host
             // Shop: one tab of gem packages; each entry's buy button is set up by the code.
             Animator shop = Build.Panel(canvas, "ShopPanel");
             Build.Set(ui, "ShopPanelAnimator", shop);
-            Build.Button(shop.gameObject, "CloseShop", () => Lanrarex.Manager.ClosePanelsEvent(), "Close");
+            Close(shop, "CloseShop", ui.DisplayShopPanel);
             Build.Set(ui, "ShopSelectorTransform", Build.Add<RectTransform>(shop.gameObject, "ShopSelectors"));
             Build.Set(ui, "ShopTabTransform", Build.Add<RectTransform>(shop.gameObject, "ShopTabs"));
             Build.Set(ui, "ShopSelectorPrefab", Build.Child(prefabs, "ShopSelector"));
@@ -69,7 +69,7 @@ namespace Host
             // Settings: four switches, and the country and language choices.
             Animator settings = Build.Panel(canvas, "SettingsPanel");
             Build.Set(ui, "SettingsPanelAnimator", settings);
-            Build.Button(settings.gameObject, "CloseSettings", () => Lanrarex.Manager.ClosePanelsEvent(), "Close");
+            Close(settings, "CloseSettings", ui.DisplaySettingsPanel);
             SettingsSwitch(settings.gameObject, "BGMSwitch", SettingsType.BGM, () => Lanrarex.Manager.ToggleBGM());
             SettingsSwitch(settings.gameObject, "SFXSwitch", SettingsType.SFX, () => Lanrarex.Manager.ToggleSFX());
             SettingsSwitch(settings.gameObject, "VibrationSwitch", SettingsType.VIBRATION, () => Lanrarex.Manager.ToggleVibration());
@@ -95,7 +95,7 @@ namespace Host
             // Rankings: rows made from the entry template, the player's own row or the subscribe button.
             Animator board = Build.Panel(canvas, "LeaderboardPanel");
             Build.Set(ui, "LeaderboardPanelAnimator", board);
-            Build.Button(board.gameObject, "CloseLeaderboard", () => Lanrarex.Manager.ClosePanelsEvent(), "Close");
+            Close(board, "CloseLeaderboard", ui.DisplayLeaderboardPanel);
             VerticalLayoutGroup rows = Build.Add<VerticalLayoutGroup>(board.gameObject, "LeaderboardRows");
             RectTransform holder = rows.gameObject.AddComponent<RectTransform>();
             Build.Set(ui, "LeaderboardLayoutGroup", rows);
@@ -112,7 +112,7 @@ namespace Host
             // Help: pages in a snapping scroll rect, with arrows.
             Animator help = Build.Panel(canvas, "HelpPanel");
             Build.Set(ui, "HelpPanelAnimator", help);
-            Build.Button(help.gameObject, "CloseHelp", () => Lanrarex.Manager.ClosePanelsEvent(), "Close");
+            Close(help, "CloseHelp", ui.DisplayHelpPanel);
             SnappingScrollRect helpScroll = Build.Add<SnappingScrollRect>(help.gameObject, "HelpScroll");
             RectTransform pages = Build.Add<RectTransform>(helpScroll.gameObject, "HelpPages");
             pages.sizeDelta = new Vector2(3000f, 600f);
@@ -132,7 +132,7 @@ namespace Host
             // Link account: the player, and the Facebook, Google and phone-number links.
             Animator link = Build.Panel(canvas, "LinkAccountPanel");
             Build.Set(ui, "LinkAccountAnimator", link);
-            Build.Button(link.gameObject, "CloseLink", () => Lanrarex.Manager.ClosePanelsEvent(), "Close");
+            Close(link, "CloseLink", ui.DisplayLinkAccount);
             Build.Set(ui, "PlayerProfile", Build.Label(link.gameObject, "PlayerProfile"));
             Build.Set(ui, "LinkFacebookButton", Build.Button(link.gameObject, "LinkFacebook", ui.LinkFacebook, "Facebook"));
             Build.Set(ui, "FacebookLinkStatus", Build.Label(link.gameObject, "FacebookStatus"));
@@ -173,6 +173,16 @@ namespace Host
             Build.Set(ui, "SubscribeReceivedButton", subscribeButton.AddComponent<Button>());
             Build.Label(subscribeButton, "SubscribeText", "Subscribe");
             Build.Button(subscribe.gameObject, "CloseSubscribe", () => Lanrarex.Manager.DisplaySubscribe(false), "Not now");
+        }
+
+        /// <summary>A panel's close button: it hides the panel, then the menu goes back to the garage.</summary>
+        static void Close(Animator panel, string name, UnityAction<bool> display)
+        {
+            Build.Button(panel.gameObject, name, () =>
+            {
+                display(false);
+                Lanrarex.Manager.ClosePanelsEvent();
+            }, "Close");
         }
 
         /// <summary>A settings switch: its image shows the state, a tap flips the setting.</summary>

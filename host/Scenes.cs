@@ -114,19 +114,7 @@ namespace Host
             Build.Set(ui, "MessageText", Build.Label(message.gameObject, "MessageText"));
             Build.Set(ui, "MessageReceivedButton", Build.Button(message.gameObject, "OK", null, "OK"));
 
-            Animator name = Build.Panel(canvas, "UpdateNamePanel");
-            Build.Set(ui, "UpdateProfilePanelAnimator", name);
-            Build.Label(name.gameObject, "UpdateNameTitle", "Your name");
-            Build.Set(ui, "NameUpdateField", Build.Input(name.gameObject, "NameInput"));
-            Build.Set(ui, "UpdateNameButton", Build.Button(name.gameObject, "UpdateName", null, "Save"));
-            Build.Set(ui, "CancelUpdateNameButton", Build.Button(name.gameObject, "CancelUpdateName", null, "Cancel"));
-            Build.Set(ui, "ShopPanelAnimator", Build.Panel(canvas, "ShopPanel"));
-            Build.Set(ui, "HelpPanelAnimator", Build.Panel(canvas, "HelpPanel"));
-            Animator settings = Build.Panel(canvas, "SettingsPanel");
-            Build.Set(ui, "SettingsPanelAnimator", settings);
-            Build.Set(ui, "CountrySettingsSelection", Build.Child(settings.gameObject, "CountrySettings"));
-            Build.Set(ui, "LeaderboardPanelAnimator", Build.Panel(canvas, "LeaderboardPanel"));
-            Build.Set(ui, "LinkAccountAnimator", Build.Panel(canvas, "LinkAccountPanel"));
+            Panels(ui, canvas);
 
             GameObject loading = Build.Child(canvas, "Loading", false);
             loading.AddComponent<Animator>();
