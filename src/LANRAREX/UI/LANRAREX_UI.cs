@@ -1346,9 +1346,9 @@ namespace LANRAREX.UI
             {
                 // When the social profile already belongs to another account, the player must
                 // confirm before linking. Otherwise the link goes ahead at once.
+                Game.Manager.ToggleLoading(false);
                 if (account_exists)
                 {
-                    Game.Manager.ToggleLoading(false);
                     DisplayConfirmationPanel(true, false, UIPosition.CENTER, LocalizationManager.GetLocalizedValue("this", "This ") + social_provider + LocalizationManager.GetLocalizedValue("link_again", " profile is already linked to another game account.\nLink to this game account instead?"),
                         LocalizationManager.GetLocalizedValue("account_link", "Account Link"), () =>
                         {
