@@ -19,17 +19,122 @@ namespace Melrevex.Tests
             ObscuredPrefs.SetInt("CURRENTLEVEL", 1);
             ObscuredPrefs.Save();
             SceneManager.LoadScene("Game");
-            return play.Do(new[] { "wait 1" }.Concat(commands).ToArray());
+            return play.Do(new[] { "wait 0.06" }.Concat(commands).ToArray());
         }
+
+        const string Go = "send StartCountdown StartGame";
+
+        static VehicleController Car { get { return Object.FindObjectOfType<VehicleController>(); } }
+
+        static float Fuel { get { return (ObscuredFloat)Host.Build.Get(Car, "BoostFuelGaugeRemainder"); } }
 
         [Fact]
         public void LevelStartBuildsTrackGridAndCar()
         {
             using (Play play = new Play())
             {
-                string screen = Race(play, "screen");
-                System.Console.Error.WriteLine(screen);
-                Assert.Contains("LevelText: Level 1", screen);
+                Assert.Contains("LoadingMessage: Launching...", Race(play, "screen"));
+                Assert.Contains("LevelText: Level 1", play.Do("wait 1"));
+                Transform[] track = Object.FindObjectOfType<TrackManager>().transform.Cast<Transform>().ToArray();
+                Assert.Equal("StartTunnel(Clone)", track.First().name);
+                Assert.Equal("EndTunnel(Clone)", track.Last().name);
+                Assert.True(track.Length >= 8);
+                string[] paints = Object.FindObjectsOfType<GhostCar>()
+                    .Select(ai => ai.VehicleElementList.Single(v => v.GetObject.activeSelf).GetObject.transform.Find("Paint").GetComponent<MeshRenderer>().sharedMaterial.name).ToArray();
+                Assert.Equal(2, paints.Distinct().Count());
+                Assert.DoesNotContain("FERRARI CHOICE_TWO", paints);
+                Assert.Equal("FERRARI CHOICE_TWO", GameObject.Find("Car/FERRARI/Body/Paint").GetComponent<MeshRenderer>().sharedMaterial.name);
+                AudioSource music = GameObject.Find("BGMChannel").GetComponent<AudioSource>();
+                Assert.True(!music.mute && music.clip.name == "GAME");
+            }
+        }
+
+        [Fact]
+        public void CountdownStartsTimerAndAICars()
+        {
+            using (Play play = new Play())
+            {
+                Assert.Contains("Time: 1:00", Race(play, "wait 1", "send StartCountdown PlayCountdownSFX 1", "wait 3", "send StartCountdown PlayCountdownSFX 4", "screen"));
+                string screen = play.Do(Go, "wait 2", "send StartCountdown RemoveUI");
+                Assert.Contains("Time: 0:58", screen);
+                Assert.DoesNotContain("Level 1", screen);
+                Assert.DoesNotContain("Launching", screen);
+                Assert.All(Object.FindObjectsOfType<GhostCar>(), ai => Assert.True(ai.DriveWheels[0].motorTorque > 0));
+                Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "Target(Clone)"));
+            }
+        }
+
+        [Fact]
+        public void BoostBurnsFuelAndTiltSteers()
+        {
+            using (Play play = new Play())
+            {
+                string screen = Race(play, "wait 1", Go, "hold BoostButton 1", "tilt 0.4", "screen");
+                Assert.InRange(Fuel, 47f, 48f);
+                Assert.InRange(GameObject.Find("FuelGauge").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.47f, 0.48f);
+                Assert.Contains("Speed: 0.0", screen);
+                Assert.Contains("Steer: 24", screen);
+                Assert.Equal(24f, GameObject.Find("Car/FERRARI/Body/FrontWheel").GetComponent<WheelCollider>().steerAngle);
+
+                Host.Build.Set(Car, "BoostFuelGaugeRemainder", (ObscuredFloat)0f);
+                play.Do("hold BoostButton 1");
+                Assert.Equal(0f, Fuel);
+                Assert.Equal(1f, (float)(ObscuredFloat)Host.Build.Get(Car, "BoostMultiplier"));
+            }
+        }
+
+        [Fact]
+        public void PickupsHitsAndReviveAtLastReviveBox()
+        {
+            using (Play play = new Play())
+            {
+                Race(play, "wait 1", Go, "enter Car FuelCan", "enter Car FuelCan");
+                Assert.Equal(100f, Fuel);
+                string screen = play.Do("enter Car Star", "enter Car Wall", "enter Car AICar(Clone)");
+                Assert.Contains("Points: 1", screen);
+                Assert.Contains("Durability: 98", screen);
+                Assert.True(GameObject.Find("DurabilityGauge").GetComponent<UnityEngine.UI.Image>().color.b < 1f);
+                Assert.Contains("OilSlickSeconds: 5", play.Do("enter Car Barrel(Clone)"));
+
+                Vector3 box = play.Session.Do("enter Car ReviveBox") == "" ? Host.Session.Find("ReviveBox").transform.position : Vector3.zero;
+                play.Do("key X", "wait 2");
+                Assert.Equal(box, Car.transform.position);
+                Assert.Equal(VehicleController.CARSTATE.CRUISING, Car.currentState);
+
+                play.Do("enter CopSpawner MainCamera");
+                Assert.Equal(2000f, Object.FindObjectOfType<Cops>().GetComponentInChildren<WheelCollider>().motorTorque);
+            }
+        }
+
+        [Fact]
+        public void TimerEndsWithFinalSecondsAndOutOfTimePanel()
+        {
+            using (Play play = new Play())
+            {
+                Assert.Matches("FinalSecondsText: [1-9]", Race(play, "wait 1", Go, "wait 52", "screen"));
+                string screen = play.Do("wait 10");
+                Assert.Contains("Time: 0\n", screen + "\n");
+                Assert.Contains("ReviveTitle: Out of time!", screen);
+                Assert.Equal(VehicleController.CARSTATE.DEAD, Car.currentState);
+            }
+        }
+
+        [Fact]
+        public void BackKeyPausesAndMenuSwitchesSound()
+        {
+            using (Play play = new Play())
+            {
+                string screen = Race(play, "wait 1", Go, "wait 1", "key Escape", "wait 3", "tap Music", "tap Sound", "screen");
+                Assert.Contains("PausedTitle: Paused", screen);
+                Assert.Contains("Time: 0:59", screen);
+                Assert.Equal(0f, Time.timeScale);
+                Assert.True(GameObject.Find("BGMChannel").GetComponent<AudioSource>().mute);
+                Assert.False(ObscuredPrefs.GetBool("SFX", true));
+                Assert.Equal("MusicOff", GameObject.Find("Music").GetComponent<UnityEngine.UI.Image>().sprite.name);
+
+                screen = play.Do("tap Resume", "wait 2");
+                Assert.DoesNotContain("Paused", screen);
+                Assert.Contains("Time: 0:57", screen);
             }
         }
     }
