@@ -45,6 +45,9 @@ namespace Host
             LevelManager levels = levelObject.AddComponent<LevelManager>();
             SceneController scenes = Build.Root("SceneController").AddComponent<SceneController>();
             GameOverManager gameOver = Build.Root("GameOverManager").AddComponent<GameOverManager>();
+            GameObject endPanel = Build.Child(canvas, "EndPanel", false);
+            Build.Set(gameOver, "EndPanel", endPanel);
+            Build.Button(endPanel, "Share", () => LANRAREX.Unity.Game.Manager.ToggleShareReward(true), "Share");
             ReviveManager revive = Revive(canvas);
             ScoreManager score = Build.Root("ScoreManager").AddComponent<ScoreManager>();
             TrackManager track = Build.Root("TrackManager").AddComponent<TrackManager>();

@@ -43,6 +43,21 @@ namespace Melrevex.Tests
         }
 
         [Fact]
+        public void ShareOnTheEndPanelAsksThenThePhoneShares()
+        {
+            using (Play play = new Play())
+            {
+                play.Do(ToMenu);
+                UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
+                play.Do("wait 1");
+                GameObject.Find("GameCanvas").transform.Find("EndPanel").gameObject.SetActive(true); // the race's end (built with the race-end issue)
+                Assert.Contains("ConfirmationText: Share screenshot?", play.Do("tap Share"));
+                Assert.Contains("Share: screenshot of Game shared", Printed(play, "tap Yes"));
+                Assert.DoesNotContain("Share screenshot?", play.Do());
+            }
+        }
+
+        [Fact]
         public void SubscribingOnWiFiAsksForMobileData()
         {
             using (Play play = new Play())
