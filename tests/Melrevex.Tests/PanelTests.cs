@@ -1,0 +1,161 @@
+using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Host;
+using MelrevexServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static LANRAREX.Unity.Game;
+
+namespace Melrevex.Tests
+{
+    /// <summary>The manager's menu panels: shop, settings, rankings, help, link account, name, war chest.</summary>
+    public class PanelTests
+    {
+        static readonly string[] ToMenu = { "tap Malaysia", "wait 2", "tap No", "wait 2", "tap OK", "type NameInput Speedy", "tap UpdateName", "wait 1", "tap OK", "wait 1" };
+
+        static string Sprite(string name)
+        {
+            return GameObject.Find(name).GetComponent<Image>().sprite.name;
+        }
+
+        static void OnMobileData()
+        {
+            Build.Set(Manager, "ConnectionWiFi", false);
+            Build.Set(Manager, "ConnectionMobile", true);
+        }
+
+        [Fact]
+        public void ShopListsGemPackagesAndBuyingEndsUnpaid()
+        {
+            using (Play play = new Play())
+            {
+                play.Do(ToMenu);
+                string screen = play.Do("tap ShopButton", "wait 1");
+                Assert.Contains("ProductName: Gem Pouch <size=20>X</size><size=25>50</size>", screen);
+                Assert.Contains("ProductName: Gem Chest <size=20>X</size><size=25>300</size>", screen);
+                Assert.Contains("Request failed. Please check your connection. Retry?", play.Do("tap Buy", "wait 1"));
+                screen = play.Do("tap No");
+                Assert.Contains("MessageText: Purchase cancelled.", screen);
+                Assert.Contains("Gems: 100 gems", screen);
+                Assert.Equal(100, play.Session.Server.ReadState().accounts.Single().gem_balance);
+            }
+        }
+
+        [Fact]
+        public void SettingsSwitchesFlipAndCountryChangeRelaunches()
+        {
+            using (Play play = new Play())
+            {
+                play.Do(ToMenu);
+                play.Do("tap SettingsButton");
+                Assert.Equal("On", Sprite("BGMSwitch"));
+                Assert.Equal("Off", Sprite("VFXSwitch"));
+                play.Do("tap BGMSwitch", "tap VFXSwitch");
+                Assert.Equal("Off", Sprite("BGMSwitch"));
+                Assert.Equal("On", Sprite("VFXSwitch"));
+                Assert.False(ObscuredPrefs.GetBool("BGM", true));
+                Assert.True(GameObject.Find("BGMChannel").GetComponent<AudioSource>().mute);
+
+                Assert.Contains("to Indonesia ?", play.Do("tap Country", "tap SetIndonesia"));
+                Assert.StartsWith("== Menu ==\n[Splash] Tap to start", play.Do("tap Yes", "wait 3"));
+                Assert.Equal("IDN", Play.Pref(LocalizationManager.PrefSelectedContry));
+                Assert.Equal("IDN", play.Session.Server.ReadState().accounts.Single().country);
+            }
+        }
+
+        [Fact]
+        public void RankingsListTheServersRowsAndAnErrorClosesThePanel()
+        {
+            using (Play play = new Play())
+            {
+                play.Do(ToMenu);
+                ServerState state = play.Session.Server.ReadState();
+                state.accounts.Add(new Account { id = 99, token = "other", name = "Ace" });
+                state.scores.Add(new ScoreRecord { account_id = 99, total = 5200, time = 1 });
+                state.scores.Add(new ScoreRecord { account_id = state.accounts[0].id, total = 3100, time = 2 });
+                state.Save(play.Session.Server.StatePath);
+                play.Restart();
+                string screen = play.Do("wait 3", "tap RankingsButton", "wait 1");
+                Assert.Contains("Rank: 1\nName: Ace\nScore: 5200\nRank: 2\nName: Speedy\nScore: 3100", screen);
+                Assert.Contains("[LeaderboardSubscribe]", screen);
+                Assert.DoesNotContain("Name: You", screen);
+
+                play.Session.Server.Stop();
+                screen = play.Do("tap GarageButton", "tap RankingsButton", "wait 1");
+                Assert.Contains("MessageText: Server not responsive. Please try again later.", screen);
+                Assert.DoesNotContain("CloseLeaderboard", screen);
+                Assert.Contains("PlayerName: Speedy", play.Do("tap OK"));
+            }
+        }
+
+        [Fact]
+        public void HelpPagesStepAndCloseGoesBackToTheGarage()
+        {
+            using (Play play = new Play())
+            {
+                play.Do(ToMenu);
+                string screen = play.Do("tap Splash", "tap HelpButton");
+                Assert.Contains("[HelpRight]", screen);
+                Assert.DoesNotContain("[HelpLeft]", screen);
+                screen = play.Do("tap HelpRight", "tap HelpRight");
+                Assert.Contains("[HelpLeft]", screen);
+                Assert.DoesNotContain("[HelpRight]", screen);
+                screen = play.Do("tap CloseHelp");
+                Assert.DoesNotContain("HelpPage1", screen);
+                Assert.Contains("PlayerName: Speedy", screen);
+            }
+        }
+
+        [Fact]
+        public void LinkingThePhoneNumberLinksIt()
+        {
+            using (Play play = new Play())
+            {
+                play.Do(ToMenu);
+                string screen = play.Do("tap LinkButton", "wait 1");
+                Assert.Contains("GoogleStatus: <color=#969696>Logged Out</color>", screen);
+                Assert.Contains("TelcoStatus: <color=#969696>Not Subscribed</color>", screen);
+                Assert.Contains("Please turn off WiFi", play.Do("tap LinkTelco"));
+
+                OnMobileData();
+                screen = play.Do("tap OK", "tap LinkTelco", "wait 1");
+                Assert.Contains("MessageText: Account linking successful.", screen);
+                Assert.DoesNotContain("LoadingMessage", screen);
+                Assert.Equal("123", play.Session.Server.ReadState().accounts.Single().msisdn);
+
+                // Google sign-in is not here: the code waits for it with its loading text up.
+                Assert.Contains("LoadingMessage: Processing Link Request...", play.Do("tap OK", "tap LinkGoogle", "wait 1"));
+                Assert.Null(play.Session.Server.ReadState().accounts.Single().google_code);
+            }
+        }
+
+        [Fact]
+        public void NameIsAskedForSentAndShown()
+        {
+            using (Play play = new Play())
+            {
+                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2", "tap OK");
+                Assert.Contains("MessageText: Please insert your name.", play.Do("tap UpdateName", "wait 1"));
+                string screen = play.Do("tap OK", "type NameInput Speedy", "tap UpdateName", "wait 1", "tap OK", "wait 1", "tap Splash");
+                Assert.Contains("PlayerName: Speedy", screen);
+                Assert.Equal("Speedy", play.Session.Server.ReadState().accounts.Single().name);
+            }
+        }
+
+        [Fact]
+        public void WarChestAsksANonSubscriberToSubscribeWhichEndsUnpaid()
+        {
+            using (Play play = new Play())
+            {
+                play.Do(ToMenu);
+                OnMobileData();
+                string screen = play.Do("tap Splash", "tap Warchest");
+                Assert.Contains("[Subscribe] Subscribe", screen);
+                Assert.DoesNotContain("ChestDescription", screen);
+                Assert.Contains("MessageText: Insufficient credit.", play.Do("tap Subscribe", "wait 1"));
+                Assert.Equal("N", play.Session.Server.ReadState().accounts.Single().telco_subscription);
+            }
+        }
+    }
+}
