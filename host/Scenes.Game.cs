@@ -465,10 +465,10 @@ namespace Host
         static void Switch(GameObject menu, string name, SettingsType type, UnityEngine.Events.UnityAction click)
         {
             Button button = Build.Button(menu, name, click, name);
-            button.gameObject.AddComponent<Image>();
+            button.gameObject.AddComponent<Image>().sprite = Build.Blank<Sprite>(name + "On");
             LANRAREX_UIToggle toggle = button.gameObject.AddComponent<LANRAREX_UIToggle>();
             Build.Set(toggle, "SettingsType", type);
-            Build.Set(toggle, "OnSprite", Build.Blank<Sprite>(name + "On"));
+            Build.Set(toggle, "OnSprite", button.GetComponent<Image>().sprite);
             Build.Set(toggle, "OffSprite", Build.Blank<Sprite>(name + "Off"));
         }
     }

@@ -96,7 +96,8 @@ namespace Melrevex.Tests
                 Assert.True(GameObject.Find("DurabilityGauge").GetComponent<UnityEngine.UI.Image>().color.b < 1f);
                 Assert.Contains("OilSlickSeconds: 5", play.Do("enter Car Barrel(Clone)"));
 
-                Vector3 box = play.Session.Do("enter Car ReviveBox") == "" ? Host.Session.Find("ReviveBox").transform.position : Vector3.zero;
+                play.Do("enter Car ReviveBox");
+                Vector3 box = Host.Session.Find("ReviveBox").transform.position;
                 play.Do("key X", "wait 2");
                 Assert.Equal(box, Car.transform.position);
                 Assert.Equal(VehicleController.CARSTATE.CRUISING, Car.currentState);
