@@ -53,9 +53,10 @@ public class StartButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 					}
 
 					// Ready goes false on the first fill past 1, so the end sound plays once and
-					// pointer input is ignored after that; the action button is still invoked on
-					// every later frame while the fill stays above 1.
+					// pointer input is ignored until the bar has drained; the bar turns to drain, so
+					// the action button is invoked once per fill.
 					Ready = false;
+					Orientation = KeyCode.DownArrow;
 					ActionButton.onClick.Invoke();
 					StartButtonAnimator.speed = 1f;
 				}
@@ -67,10 +68,11 @@ public class StartButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 				FillBar.fillAmount = Fill;
 				StartButtonSFX.Stop();
 
-				// Started is only reset once the bar has nearly drained, so a quick re-press does
-				// not replay the start sound.
+				// Started and Ready are only reset once the bar has nearly drained, so a quick
+				// re-press does not replay the start sound or fire again.
 				if (Fill < 0.1f) {
 					Started = false;
+					Ready = true;
 				}
 
 				break;
