@@ -112,7 +112,9 @@ namespace Host
             Build.Set(inventory, "StartButtonImage", Build.Label(action, "StartImage", "START").gameObject);
             Build.Set(inventory, "ApplyButtonImage", Build.Label(action, "ApplyImage", "APPLY").gameObject);
             Build.Set(inventory, "PurchaseButtonImage", Build.Label(action, "PurchaseImage", "BUY").gameObject);
-            GameObject price = Build.Child(action, "PricePanel");
+            ((GameObject)Build.Get(inventory, "ApplyButtonImage")).SetActive(false);
+            ((GameObject)Build.Get(inventory, "PurchaseButtonImage")).SetActive(false);
+            GameObject price = Build.Child(action, "PricePanel", false);
             Build.Set(inventory, "PricePanel", price);
             Build.Set(inventory, "ActionButtonPriceText", Build.Add<Text>(price, "Price"));
 
