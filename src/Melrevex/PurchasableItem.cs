@@ -72,9 +72,9 @@ namespace Melrevex
 
         public void PreviewProduct()
         {
-            // For LAMBORGHINI outside the PH country, nonTelderiaMaterial is used if it is set;
-            // otherwise material applies.
-            if(attribute_type.Equals(VehicleType.LAMBORGHINI) && !LocalizationManager.instance.SelectedCountry.Equals(LocalizationManager.Country.PH) && nonTelderiaMaterial != null)
+            // For LAMBORGHINI outside Malaysia, nonTelderiaMaterial is used if it is set, as in
+            // VehicleElement.Activate; otherwise material applies.
+            if(attribute_type.Equals(VehicleType.LAMBORGHINI) && !LocalizationManager.instance.SelectedCountry.Equals(LocalizationManager.Country.MYS) && nonTelderiaMaterial != null)
             {
                 foreach (MeshRenderer e in renderer_holder.GetRenderers())
                 {

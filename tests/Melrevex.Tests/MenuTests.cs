@@ -106,7 +106,10 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Assert.Contains("== Game ==", Garage(play, "hold ActionButton 1.2"));
+                // Malaysia races the LAMBORGHINI in its own first paint (VehicleElement.Activate); the garage shows the same.
+                Garage(play);
+                Assert.Equal("LAMBORGHINIPaint1", Session.Find("LAMBORGHINI").GetComponent<UnityEngine.MeshRenderer>().sharedMaterial.name);
+                Assert.Contains("== Game ==", play.Do("hold ActionButton 1.2"));
                 Assert.Equal(1, ObscuredPrefs.GetInt("CURRENTLEVEL", 0));
                 Assert.Equal("LAMBORGHINI", Play.Pref("VEHICLESELECTION"));
                 Assert.Equal("CHOICE_ONE", Play.Pref("COLORSELECTION"));
