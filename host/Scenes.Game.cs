@@ -50,6 +50,7 @@ namespace Host
             Build.Button(endPanel, "Share", () => LANRAREX.Unity.Game.Manager.ToggleShareReward(true), "Share");
             ReviveManager revive = Revive(canvas);
             ScoreManager score = Build.Root("ScoreManager").AddComponent<ScoreManager>();
+            GameOver(canvas, endPanel, gameOver, score, scenes, levels);
             TrackManager track = Build.Root("TrackManager").AddComponent<TrackManager>();
             TrackObjectsManager trackObjects = Build.Root("TrackObjectsManager").AddComponent<TrackObjectsManager>();
             EnvironmentGenerator environment = Build.Root("EnvironmentGenerator").AddComponent<EnvironmentGenerator>();
@@ -170,7 +171,20 @@ namespace Host
             Build.Set(levels, "GameOverManagerShard", gameOver);
             Build.Set(levels, "EndCamera", Build.Add<Camera>(levelObject, "EndCamera", false).gameObject);
             Build.Set(levels, "EndSceneSpawnPoint", Build.Child(levelObject, "EndSceneSpawnPoint").transform);
-            Build.Set(levels, "InGameMenuObject", InGameMenu(canvas, levels, scenes));
+            GameObject pause = InGameMenu(canvas, levels, scenes);
+            Build.Set(levels, "InGameMenuObject", pause);
+            Build.Button(pause, "EndRace", () =>
+            {
+                scenes.DoPause(false);
+                vehicle.PrematureEnd();
+            }, "End race");
+            ((UnityEngine.Events.UnityEvent)Build.Get(revive, "SuccessfulRevive")).AddListener(vehicle.DoRevive);
+            ((UnityEngine.Events.UnityEvent)Build.Get(revive, "CancelledRevive")).AddListener(vehicle.PrematureEnd);
+            Build.Button(revive.gameObject.transform.Find("ReviveMain").gameObject, "ReviveCancel", () =>
+            {
+                revive.TogglePanelOff();
+                vehicle.PrematureEnd();
+            }, "Cancel");
             LevelledTrackSections pieces = Sections();
             levels.LevelAssetsList.Add(Level(levelObject, pieces, 1, 60, 6, Personality.CAUTIOUS, Personality.STEADY));
             levels.LevelAssetsList.Add(Level(levelObject, pieces, 2, 75, 8, Personality.CAUTIOUS, Personality.STEADY, Personality.AGGRESSIVE));
@@ -441,9 +455,47 @@ namespace Host
             Build.Set(revive, "TitleText", Legacy(main, "ReviveTitle"));
             Build.Set(revive, "DescriptionUIText", Legacy(main, "ReviveDescription"));
             Build.Set(revive, "ReviveCostUIText", Legacy(main, "ReviveCost"));
+            Build.Button(main, "ReviveButton", revive.DoRevive, "Revive");
             Build.Set(revive, "DeadTitle", "Wrecked!");
             Build.Set(revive, "OutOfTimeTitle", "Out of time!");
             return revive;
+        }
+
+        /// <summary>The results panel the score and game-over managers fill: scores, titles, Next / Main Menu / Restart, rankings.</summary>
+        static void GameOver(GameObject canvas, GameObject endPanel, GameOverManager gameOver, ScoreManager score, SceneController scenes, LevelManager levels)
+        {
+            GameObject results = Build.Child(canvas, "GameOverUI", false);
+            Animator animator = results.AddComponent<Animator>();
+            score.GameOverSavedScore = Legacy(results, "SavedScore");
+            score.GameOverTimeDisplay = Legacy(results, "TimeScore");
+            score.GameOverPointsDisplay = Legacy(results, "PointsScore");
+            score.GameOverCollisionDisplay = Legacy(results, "CollisionScore");
+            score.GameOverScoreDisplay = Legacy(results, "FinalScore");
+            Image best = Build.Add<Image>(results, "BestScore");
+            best.enabled = false;
+            Build.Set(score, "BestScore", best);
+            Build.Set(score, "GameOverUIAnimator", results);
+            Build.Set(gameOver, "GameOverPanelAnimator", animator);
+            Build.Set(gameOver, "Title", Legacy(results, "ResultTitle"));
+            Build.Set(gameOver, "EndOfRaceTitle", "Race complete!");
+            Build.Set(gameOver, "PrematureEndTitle", "Race ended");
+            Build.Set(gameOver, "EndOfRacePanel", Build.Child(results, "EndOfRace", false));
+            Build.Set(gameOver, "EndOfRaceTotalText", Build.Add<Text>(results, "EndOfRaceTotal", false).gameObject);
+            Build.Set(gameOver, "PrematureEndPanel", Build.Child(results, "PrematureEnd", false));
+            Build.Set(gameOver, "PrematureEndTotalText", Build.Add<Text>(results, "PrematureEndTotal", false).gameObject);
+            Build.Set(gameOver, "Trophy", Build.Child(results, "Trophy", false));
+            Build.Set(gameOver, "Confetti", Build.Child(results, "Confetti", false));
+            GameObject next = Build.Child(results, "ContinuePanel", false);
+            Build.Set(gameOver, "ContinuePanel", next);
+            Build.Button(next, "Next", gameOver.Next, "Next");
+            Build.Button(results, "MainMenu", gameOver.MainMenu, "Main Menu");
+            Build.Button(results, "Restart", gameOver.Restart, "Restart");
+            ((UnityEngine.Events.UnityEvent)Build.Get(gameOver, "NextEvent")).AddListener(() => scenes.ProceedAction(levels));
+            ((UnityEngine.Events.UnityEvent)Build.Get(gameOver, "MainMenuEvent")).AddListener(scenes.MainMenuAction);
+            ((UnityEngine.Events.UnityEvent)Build.Get(gameOver, "RestartEvent")).AddListener(scenes.RestartAction);
+            Build.Set(gameOver, "ChallengeText", Build.Label(endPanel, "ChallengeText"));
+            Build.Set(gameOver, "UploadRankingsText", Build.Label(endPanel, "UploadRankingsText"));
+            Build.Button(endPanel, "Rankings", gameOver.UploadRankings, "Rankings");
         }
 
         /// <summary>The pause menu: resume and the music, sound and vibration switches.</summary>

@@ -1,0 +1,46 @@
+using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Melrevex.Tests
+{
+    /// <summary>The race's end: finish and score, paid revive, game over panel, last stage, quitting early.</summary>
+    public class RaceEndTests
+    {
+        /// <summary>A guest at the Menu starts the given level in a FERRARI of the second paint.</summary>
+        static string Race(Play play, int level, params string[] commands)
+        {
+            play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+            ObscuredPrefs.SetString("VEHICLESELECTION", "FERRARI");
+            ObscuredPrefs.SetString("COLORSELECTION", "CHOICE_TWO");
+            ObscuredPrefs.SetString("VEHICLESELECTIONID", "5011");
+            ObscuredPrefs.SetInt("CURRENTLEVEL", level);
+            ObscuredPrefs.Save();
+            SceneManager.LoadScene("Game");
+            return play.Do(new[] { "wait 1", "send StartCountdown StartGame" }.Concat(commands).ToArray());
+        }
+
+        static MelrevexServer.Account Account(Play play)
+        {
+            return play.Session.Server.ReadState().accounts.Last();
+        }
+
+        [Fact]
+        public void FinishShowsFinalScoreTracesAndKeepsHiScore()
+        {
+            using (Play play = new Play())
+            {
+                string screen = Race(play, 1, "wait 10", "enter Car Star", "enter Car Wall", "enter Car WinBox", "wait 1", "screen");
+                Assert.Contains("TimeScore: 1200", screen);
+                Assert.Contains("PointsScore: 0020", screen);
+                Assert.Contains("CollisionScore: -0020", screen);
+                Assert.Contains("FinalScore: 1200", screen);
+                Assert.Contains("[Next] Next", screen);
+                Assert.Contains("\"request_level\":\"2\"", Account(play).traces.Last());
+                Assert.Equal(1200, (int)ObscuredPrefs.GetInt("HiScore"));
+            }
+        }
+    }
+}
