@@ -29,6 +29,7 @@ namespace Host
             Build.Set(menu, "LogoAnimator", Build.Add<Animator>(root, "Logo"));
             Build.Set(menu, "GarageObject", garage);
             Build.Set(menu, "InventoryManagerShard", inventory);
+            MenuLocalized(root);
             Build.Set(menu, "SplashButton", Build.Button(root, "Splash", () => menu.Garage(true), "Tap to start").gameObject);
             GameObject gems = Build.Child(root, "GemCounter", false);
             LANRAREX_UIProductCounter counter = gems.AddComponent<LANRAREX_UIProductCounter>();

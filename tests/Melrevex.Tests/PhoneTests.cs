@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Ionic.Zip;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
 using LANRAREX.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -9,7 +12,7 @@ using static LANRAREX.Unity.Game;
 
 namespace Melrevex.Tests
 {
-    /// <summary>What the phone does to the game: logs, deeplink returns and web pages, idle relaunch.</summary>
+    /// <summary>What the phone does to the game: logs, deeplink returns and web pages, idle relaunch, localized labels and art.</summary>
     public class PhoneTests
     {
         static string Count(string text, string part)
@@ -69,6 +72,22 @@ namespace Melrevex.Tests
                 Assert.Contains("MessageText: You have been idle for too long. Tap anywhere to relaunch the app.", screen);
                 Assert.Contains("== Menu ==", play.Do("tap OK", "wait 2"));
                 Assert.Equal(new[] { "Launch", "Menu" }, loaded);
+            }
+        }
+        [Fact]
+        public void LabelsAndArtFollowTheCountryAndLanguage()
+        {
+            using (Play play = new Play())
+            {
+                Assert.Contains("Welcome: Celcom Game Hero subscribers race for free!", play.Do("tap Malaysia", "wait 2", "tap No", "wait 2"));
+                Assert.Equal("LogoMYS", GameObject.Find("CarrierLogo").GetComponent<Image>().sprite.name);
+                Assert.Contains("Welcome: XL Game Hero subscribers race for free!", play.Do("tap SettingsButton", "tap Country", "tap SetIndonesia", "tap Yes", "wait 3"));
+                Assert.Equal("LogoIDN", GameObject.Find("CarrierLogo").GetComponent<Image>().sprite.name);
+                Assert.Equal("BillboardIDN", GameObject.Find("Billboard").GetComponent<MeshRenderer>().material.mainTexture.name);
+                Assert.StartsWith("FlagIDN", GameObject.Find("Flag").GetComponent<MeshRenderer>().material.name);
+                TextMeshProUGUI welcome = GameObject.Find("Welcome").GetComponent<TextMeshProUGUI>();
+                play.Do("tap SettingsButton", "tap Language", "tap SetBahasa", "tap Yes");
+                Assert.Equal("Pelanggan XL Game Hero balapan gratis!", welcome.text);
             }
         }
     }
