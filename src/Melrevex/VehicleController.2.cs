@@ -293,11 +293,12 @@ public class VehicleController : MonoBehaviour {
   }
 
   /// <summary>
-  /// This only does anything when full_restore is true. It then stores full durability and puts the
+  /// This only does anything when full_restore is true. It then restores and stores full durability and puts the
   /// star, collision and boost totals back to their values from the start of the run.
   /// </summary>
   public void SaveVehicleDurability(bool full_restore){
     if (full_restore) {
+      VehicleDurability = MaxVehicleDurability;
       ObscuredPrefs.SetInt("VEHICLEDURABILITY",MaxVehicleDurability);
       ObscuredPrefs.SetInt("STARCOLLECTION",StartStarCount);
       ObscuredPrefs.SetInt("COLLISIONS",StartCollisionCount);

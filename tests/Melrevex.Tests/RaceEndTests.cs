@@ -10,13 +10,14 @@ namespace Melrevex.Tests
     public class RaceEndTests
     {
         /// <summary>A guest at the Menu starts the given level in a FERRARI of the second paint.</summary>
-        static string Race(Play play, int level, params string[] commands)
+        static string Race(Play play, int level, int durability, params string[] commands)
         {
             play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
             ObscuredPrefs.SetString("VEHICLESELECTION", "FERRARI");
             ObscuredPrefs.SetString("COLORSELECTION", "CHOICE_TWO");
             ObscuredPrefs.SetString("VEHICLESELECTIONID", "5011");
             ObscuredPrefs.SetInt("CURRENTLEVEL", level);
+            ObscuredPrefs.SetInt("VEHICLEDURABILITY", durability);
             ObscuredPrefs.Save();
             SceneManager.LoadScene("Game");
             return play.Do(new[] { "wait 1", "send StartCountdown StartGame" }.Concat(commands).ToArray());
@@ -32,7 +33,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                string screen = Race(play, 1, "wait 10", "enter Car Star", "enter Car Wall", "enter Car WinBox", "wait 1", "screen");
+                string screen = Race(play, 1, 100, "wait 10", "enter Car Star", "enter Car Wall", "enter Car WinBox", "wait 1", "screen");
                 Assert.Contains("TimeScore: 1200", screen);
                 Assert.Contains("PointsScore: 0020", screen);
                 Assert.Contains("CollisionScore: -0020", screen);
@@ -40,6 +41,36 @@ namespace Melrevex.Tests
                 Assert.Contains("[Next] Next", screen);
                 Assert.Contains("\"request_level\":\"2\"", Account(play).traces.Last());
                 Assert.Equal(1200, (int)ObscuredPrefs.GetInt("HiScore"));
+            }
+        }
+    
+        [Fact]
+        public void PaidReviveChargesLevelGemsAndDrivesOn()
+        {
+            using (Play play = new Play())
+            {
+                Assert.Contains("ReviveCost: 2", Race(play, 2, 1, "enter Car Wall", "wait 1"));
+                string screen = play.Do("tap ReviveButton", "wait 3");
+                Assert.Equal(98, Account(play).gem_balance);
+                Assert.Contains("Durability: 100", screen);
+                Assert.DoesNotContain("Wrecked!", screen);
+                Assert.Equal(VehicleController.CARSTATE.CRUISING, Object.FindObjectOfType<VehicleController>().currentState);
+            }
+        }
+
+        [Fact]
+        public void GameOverPanelNextMainMenuAndRestart()
+        {
+            using (Play play = new Play())
+            {
+                Race(play, 1, 100, "enter Car WinBox", "wait 1", "tap Next", "wait 3");
+                Assert.Equal(2, (int)ObscuredPrefs.GetInt("CURRENTLEVEL"));
+                Assert.Contains("LevelText: Level 2", play.Do());
+                play.Do("send StartCountdown StartGame", "enter Car WinBox", "wait 1", "tap Restart", "wait 3");
+                Assert.Contains("LevelText: Level 1", play.Do());
+                Assert.Equal(0, (int)ObscuredPrefs.GetInt("CURRENTSCORE"));
+                Assert.Contains("== Menu ==", play.Do("send StartCountdown StartGame", "enter Car WinBox", "wait 1", "tap MainMenu", "wait 3"));
+                Assert.Equal("MENU", GameObject.Find("BGMChannel").GetComponent<AudioSource>().clip.name);
             }
         }
     }
