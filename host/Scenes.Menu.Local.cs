@@ -1,6 +1,7 @@
 // The host's builder for the Menu's localized labels and per-country art (see Scenes.Menu.cs).
 using System;
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -30,6 +31,26 @@ namespace Host
                 ((List<TextureData>)Build.Get(texture, "TexttureList")).Add(new TextureData { country = country, texture = Build.Blank<Texture>("Billboard" + country) });
                 ((List<MaterialData>)Build.Get(materials, "MaterialList")).Add(new MaterialData { country = country, material = Build.Blank<Material>("Flag" + country) });
             }
+        }
+        /// <summary>The version and frame-rate readouts, the music and sound buttons, popup paging and the push-test body.</summary>
+        static void MenuExtras(GameObject root, GameObject popups, SnappingScrollRect scroll)
+        {
+            Build.Add<Text>(root, "Version").gameObject.AddComponent<VersionDisplay>();
+            TextMeshProUGUI fps = Build.Label(root, "FPS");
+            Build.Set(fps.gameObject.AddComponent<FPSDisplay>(), "FPSCounter", fps);
+            Settings settings = Build.Add<Settings>(root, "SoundSettings");
+            Build.Button(settings.gameObject, "BGM", settings.ToggleBGM, "Music");
+            Build.Button(settings.gameObject, "SFX", settings.ToggleSFX, "Sound");
+            Build.Button(popups, "PopupLeft", () => scroll.ButtonNavigate(false), "<");
+            Build.Button(popups, "PopupRight", () => scroll.ButtonNavigate(true), ">");
+
+            Test test = Build.Add<Test>(root, "TestBody");
+            Build.Set(test, "AttachedRigidbody", test.gameObject.AddComponent<Rigidbody>());
+            Build.Set(test, "Magnitude", 5f);
+            Build.Button(test.gameObject, "PushUp", test.Up, "Up");
+            Build.Button(test.gameObject, "PushDown", test.Down, "Down");
+            Build.Button(test.gameObject, "PushLeft", test.Left, "Left");
+            Build.Button(test.gameObject, "PushRight", test.Right, "Right");
         }
     }
 }

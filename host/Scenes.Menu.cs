@@ -29,7 +29,6 @@ namespace Host
             Build.Set(menu, "LogoAnimator", Build.Add<Animator>(root, "Logo"));
             Build.Set(menu, "GarageObject", garage);
             Build.Set(menu, "InventoryManagerShard", inventory);
-            MenuLocalized(root);
             Build.Set(menu, "SplashButton", Build.Button(root, "Splash", () => menu.Garage(true), "Tap to start").gameObject);
             GameObject gems = Build.Child(root, "GemCounter", false);
             LANRAREX_UIProductCounter counter = gems.AddComponent<LANRAREX_UIProductCounter>();
@@ -173,6 +172,8 @@ namespace Host
                 }
                 panels.Add(panel);
             }
+            MenuLocalized(root);
+            MenuExtras(root, popups, scroll);
             Build.Activate();
         }
 

@@ -90,5 +90,19 @@ namespace Melrevex.Tests
                 Assert.Equal("Pelanggan XL Game Hero balapan gratis!", welcome.text);
             }
         }
+        [Fact]
+        public void MenuReadoutsSoundButtonsAndPushBody()
+        {
+            using (Play play = new Play())
+            {
+                string screen = play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                Assert.Contains("Version: v" + Application.version + "\n", screen);
+                Assert.Contains("FPS: 50 fps (20.0 ms)\n", screen);
+                bool music = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("BGM", true);
+                play.Do("tap BGM", "tap PushLeft");
+                Assert.NotEqual(music, CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("BGM", true));
+                Assert.Equal(Vector3.left * 5f, GameObject.Find("TestBody").GetComponent<Rigidbody>().velocity);
+            }
+        }
     }
 }
