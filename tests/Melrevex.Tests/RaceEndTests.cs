@@ -73,5 +73,29 @@ namespace Melrevex.Tests
                 Assert.Equal("MENU", GameObject.Find("BGMChannel").GetComponent<AudioSource>().clip.name);
             }
         }
+    
+        [Fact]
+        public void EndRaceFromMenuShowsPrematureEndPanel()
+        {
+            using (Play play = new Play())
+            {
+                string screen = Race(play, 1, 100, "wait 1", "key Escape", "wait 1", "tap EndRace", "wait 2");
+                Assert.Contains("ResultTitle: Race ended", screen);
+                Assert.Contains("FinalScore: 0000", screen);
+            }
+        }
+
+        [Fact]
+        public void LastStageForNonSubscriberEndsWithMaxLevel()
+        {
+            using (Play play = new Play())
+            {
+                string screen = Race(play, 4, 100, "enter Car WinBox", "wait 2");
+                Assert.Contains("Max level reached.", screen);
+                Assert.Contains("[Rankings] Rankings", screen);
+                Assert.DoesNotContain("[Next]", screen);
+                Assert.Contains("[Subscribe] Subscribe", play.Do("tap Rankings", "wait 2"));
+            }
+        }
     }
 }
