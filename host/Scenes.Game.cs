@@ -511,6 +511,7 @@ namespace Host
             Switch(menu, "Music", SettingsType.BGM, levels.ToggleBGM);
             Switch(menu, "Sound", SettingsType.SFX, levels.ToggleSFX);
             Switch(menu, "Vibration", SettingsType.VIBRATION, levels.ToggleVibration);
+            Build.Button(menu, "Quit", scenes.Quit, "Quit game");
             return menu;
         }
 

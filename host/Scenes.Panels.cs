@@ -78,6 +78,8 @@ namespace Host
             Build.Set(ui, "CountrySettingsSelection", countrySettings);
             Build.Button(countrySettings, "Country", () => ui.DisplayCountryPanel(true), "Country");
             Build.Button(settings.gameObject, "Language", () => ui.DisplayLanguagePanel(true), "Language");
+            Build.Button(settings.gameObject, "Terms", () => Lanrarex.Manager.ShowTNC(), "Terms and conditions");
+            Build.Button(settings.gameObject, "Unsubscribe", () => Lanrarex.Manager.ToggleUnsubscribe(), "Unsubscribe");
             Animator countries = Build.Panel(canvas, "CountrySettingsPanel");
             Build.Set(ui, "CountryPanelAnimator", countries);
             Build.Set(ui, "MalaysiaButton", Choice(countries, "SetMalaysia", "Malaysia", () => ui.ChangeCountry(0)));

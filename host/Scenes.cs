@@ -148,7 +148,7 @@ namespace Host
             Build.Set(asset, "TelcoLogo", Build.Blank<Sprite>(telco + "Logo"));
             Build.Set(asset, "NonTelcoUserRedirectLink", serverUrl + "redirect/" + country);
             Build.Set(asset, "ServiceName", service);
-            Build.Set(asset, "ServiceMessage", new List<string> { service + ": play every level for a daily fee." });
+            Build.Set(asset, "ServiceMessage", new List<string> { "Subscribe to " + service, "to race every level and climb the rankings." });
             object assets = Activator.CreateInstance(typeof(List<>).MakeGenericType(assetType));
             assets.GetType().GetMethod("Add").Invoke(assets, new[] { asset });
             Build.Set(wrapper, "TelcoAssets", assets);

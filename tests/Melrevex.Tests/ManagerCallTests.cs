@@ -81,5 +81,29 @@ namespace Melrevex.Tests
                 Assert.Contains("OpenURL: " + play.Session.ServerUrl + "redirect/MYS", Printed(play, "tap OK"));
             }
         }
+
+        [Fact]
+        public void QuitInTheRaceMenuAsksToExit()
+        {
+            using (Play play = new Play())
+            {
+                play.Do(ToMenu);
+                UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
+                string screen = play.Do("wait 1", "key Escape", "tap Quit");
+                Assert.Contains("ConfirmationText: Confirm exit game?", screen);
+            }
+        }
+
+        [Fact]
+        public void SettingsOpenTheCountrysTermsAndTheServersUnsubscribePage()
+        {
+            using (Play play = new Play())
+            {
+                play.Do(ToMenu);
+                play.Do("tap SettingsButton");
+                Assert.Contains("OpenURL: " + play.Session.ServerUrl + "tnc/MYS", Printed(play, "tap Terms"));
+                Assert.Contains("OpenURL: " + Play.Pref("UNSUBSCRIBEURL"), Printed(play, "tap Unsubscribe"));
+            }
+        }
     }
 }

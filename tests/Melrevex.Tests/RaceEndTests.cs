@@ -82,6 +82,7 @@ namespace Melrevex.Tests
                 string screen = Race(play, 1, 100, "wait 1", "key Escape", "wait 1", "tap EndRace", "wait 2");
                 Assert.Contains("ResultTitle: Race ended", screen);
                 Assert.Contains("FinalScore: 0000", screen);
+                Assert.Single(play.Session.Server.ReadState().scores);
             }
         }
 
@@ -94,6 +95,7 @@ namespace Melrevex.Tests
                 Assert.Contains("Max level reached.", screen);
                 Assert.Contains("[Rankings] Rankings", screen);
                 Assert.DoesNotContain("[Next]", screen);
+                Assert.Single(play.Session.Server.ReadState().scores);
                 Assert.Contains("[Subscribe] Subscribe", play.Do("tap Rankings", "wait 2"));
             }
         }
