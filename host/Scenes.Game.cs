@@ -444,14 +444,16 @@ namespace Host
             };
         }
 
-        /// <summary>The revive panel as the race opens it (the paid revive itself is built with the race-end issue).</summary>
+        /// <summary>The revive panel, and the car reselection a paid revive opens.</summary>
         static ReviveManager Revive(GameObject canvas)
         {
             ReviveManager revive = Build.Add<ReviveManager>(canvas, "Revive");
             GameObject main = Build.Child(revive.gameObject, "ReviveMain", false);
             Build.Set(revive, "MainPanel", main);
             Build.Set(revive, "UIBlocker", Build.Child(revive.gameObject, "UIBlocker", false));
-            Build.Set(revive, "ReselectVehiclePanel", Build.Child(revive.gameObject, "ReselectVehicle", false));
+            GameObject reselect = Build.Child(revive.gameObject, "ReselectVehicle", false);
+            Build.Set(revive, "ReselectVehiclePanel", reselect);
+            Reselect(revive, reselect);
             Build.Set(revive, "TitleText", Legacy(main, "ReviveTitle"));
             Build.Set(revive, "DescriptionUIText", Legacy(main, "ReviveDescription"));
             Build.Set(revive, "ReviveCostUIText", Legacy(main, "ReviveCost"));
@@ -459,6 +461,57 @@ namespace Host
             Build.Set(revive, "DeadTitle", "Wrecked!");
             Build.Set(revive, "OutOfTimeTitle", "Out of time!");
             return revive;
+        }
+
+        /// <summary>
+        /// A page per car type and an entry per car and paint (ids as the shop's: 5001 + type + 10 * paint): tapping the
+        /// car picks it, ReselectPrev/ReselectNext page through the owned types, Select saves the choice for the next level.
+        /// </summary>
+        static void Reselect(ReviveManager revive, GameObject panel)
+        {
+            SnappingScrollRect scroll = Build.Add<SnappingScrollRect>(panel, "ReselectScroll");
+            RectTransform holder = Build.Child(scroll.gameObject, "ReselectHolder").AddComponent<RectTransform>();
+            RectTransform pages = Build.Child(holder.gameObject, "ReselectPages").AddComponent<RectTransform>();
+            scroll.content = pages;
+            Build.Set(revive, "ReselectVehicleSwipeHolder", holder);
+            Build.Set(revive, "ReselectVehicleSwipePanel", pages);
+            Build.Set(revive, "SnappingScrollRectReference", scroll);
+            List<ReselectVehicleEntry> entries = (List<ReselectVehicleEntry>)Build.Get(revive, "ReselectVehicleEntries");
+            foreach (VehicleType type in System.Enum.GetValues(typeof(VehicleType)))
+            {
+                GameObject page = Build.Child(pages.gameObject, "Reselect" + type);
+                for (int paint = 0; paint < (type <= VehicleType.LAMBORGHINI ? 4 : 1); paint++)
+                {
+                    int id = 5001 + (int)type + 10 * paint;
+                    VehicleColor color = (VehicleColor)paint;
+                    Button picture = Build.Button(page, "Car" + id, () =>
+                    {
+                        revive.SelectVehicleType((int)type);
+                        revive.SelectVehicleColor((int)color);
+                    }, type + " " + color);
+                    picture.gameObject.AddComponent<Image>();
+                    Button select = Build.Button(page, "Select", () =>
+                    {
+                        revive.SaveSelection();
+                        revive.TogglePanelOff();
+                    }, "Select");
+                    select.gameObject.SetActive(false);
+                    GameObject stats = Legacy(page, "ReselectStats", type.ToString()).gameObject;
+                    stats.SetActive(false);
+                    ReselectVehicleEntry entry = new ReselectVehicleEntry();
+                    Build.Set(entry, "id", id);
+                    Build.Set(entry, "entry_type", type);
+                    Build.Set(entry, "entry_color", color);
+                    Build.Set(entry, "entry_objects", new List<GameObject>
+                    {
+                        Build.Label(picture.gameObject, "Owned", "Owned").gameObject, select.gameObject, picture.gameObject,
+                        stats, Build.Label(picture.gameObject, "NotOwned", "Not owned").gameObject
+                    });
+                    entries.Add(entry);
+                }
+            }
+            Build.Button(panel, "ReselectPrev", () => scroll.ButtonNavigate(false), "<");
+            Build.Button(panel, "ReselectNext", () => scroll.ButtonNavigate(true), ">");
         }
 
         /// <summary>The results panel the score and game-over managers fill: scores, titles, Next / Main Menu / Restart, rankings.</summary>

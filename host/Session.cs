@@ -114,6 +114,8 @@ namespace Host
 
         static void Tap(GameObject target)
         {
+            if (target.GetComponent<Graphic>() != null && !target.GetComponent<Graphic>().raycastTarget)
+                throw new ArgumentException(target.name + " takes no tap");
             PointerEventData data = new PointerEventData(null);
             IPointerClickHandler[] clicks = target.GetComponents<IPointerClickHandler>();
             if (target.GetComponents<IPointerDownHandler>().Length == 0 && clicks.Length == 0)

@@ -159,6 +159,7 @@ namespace Melrevex{
 							
 							TogglePanel(false, true);
 							TriggerSuccessfulRevive();
+							PrepSuccessfulRevive();
 						},(Error error) =>{
 							pending = false;
 							Game.Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("error", "Error [" + error.error_code + "]"), error.error_message);

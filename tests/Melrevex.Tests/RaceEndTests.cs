@@ -1,8 +1,11 @@
 using System.Linq;
+using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
+using LANRAREX.Purchasing;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static LANRAREX.Unity.Game;
 
 namespace Melrevex.Tests
 {
@@ -55,6 +58,27 @@ namespace Melrevex.Tests
                 Assert.Contains("Durability: 100", screen);
                 Assert.DoesNotContain("Wrecked!", screen);
                 Assert.Equal(VehicleController.CARSTATE.CRUISING, Object.FindObjectOfType<VehicleController>().currentState);
+
+                // The reselection opens on the saved car; a car not owned takes no tap; Select saves the pick for the next level.
+                Assert.Contains("[Select] Select\nReselectStats: FERRARI", screen);
+                Assert.Contains("takes no tap", play.Session.Do("tap Car5012"));
+                Assert.DoesNotContain("[Car5002]", play.Do("tap ReselectNext", "tap Car5002", "tap Select"));
+                Assert.Equal("MCLAREN", Play.Pref("VEHICLESELECTION"));
+                Assert.Equal("CHOICE_ONE", Play.Pref("COLORSELECTION"));
+            }
+        }
+
+        [Fact]
+        public void ReviveWithTooFewGemsOpensTheShopAndCancelEndsTheRun()
+        {
+            using (Play play = new Play())
+            {
+                Race(play, 2, 1, "enter Car Wall", "wait 1");
+                Manager.UpdateItemCount(new Dictionary<ProductIdentifier, ObscuredInt> { { ProductIdentifier.Credit, 1 } });
+                Assert.Contains("MessageText: You need more gems to request repairs.", play.Do("tap ReviveButton", "wait 1"));
+                Assert.Contains("ProductName: Gem Pouch", play.Do("tap OK", "wait 1"));
+                Assert.Equal(100, Account(play).gem_balance);
+                Assert.Contains("ResultTitle: Race ended", play.Do("tap ReviveCancel", "wait 2"));
             }
         }
 
@@ -83,6 +107,23 @@ namespace Melrevex.Tests
                 Assert.Contains("ResultTitle: Race ended", screen);
                 Assert.Contains("FinalScore: 0000", screen);
                 Assert.Single(play.Session.Server.ReadState().scores);
+            }
+        }
+
+        [Fact]
+        public void FailedUploadOffersRetryAndSubscriberRankingsShowTheLeaderboard()
+        {
+            using (Play play = new Play())
+            {
+                Race(play, 4, 100);
+                ObscuredPrefs.SetString("SUBSCRIPTIONSTATUS", "A");
+                play.Session.Server.Stop();
+                Assert.Contains("Request failed. Please check your connection. Retry?", play.Do("enter Car WinBox", "wait 2"));
+                play.Session.Server.Start();
+                string screen = play.Do("tap Yes", "wait 2");
+                Assert.Single(play.Session.Server.ReadState().scores);
+                Assert.Contains("ChallengeText: Score uploaded.", screen);
+                Assert.Contains("\nScore: " + play.Session.Server.ReadState().scores[0].total, play.Do("tap Rankings", "wait 2"));
             }
         }
 
