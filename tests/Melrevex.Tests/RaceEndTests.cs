@@ -90,10 +90,12 @@ namespace Melrevex.Tests
                 Race(play, 1, 100, "enter Car WinBox", "wait 1", "tap Next", "wait 3");
                 Assert.Equal(2, (int)ObscuredPrefs.GetInt("CURRENTLEVEL"));
                 Assert.Contains("LevelText: Level 2", play.Do());
-                play.Do("send StartCountdown StartGame", "enter Car WinBox", "wait 1", "tap Restart", "wait 3");
-                Assert.Contains("LevelText: Level 1", play.Do());
+                play.Do("send StartCountdown StartGame", "enter Car WinBox", "wait 1");
+                int best = ObscuredPrefs.GetInt("HiScore");
+                Assert.Contains("LevelText: Level 1", play.Do("tap Restart", "wait 3"));
                 Assert.Equal(0, (int)ObscuredPrefs.GetInt("CURRENTSCORE"));
                 Assert.Contains("== Menu ==", play.Do("send StartCountdown StartGame", "enter Car WinBox", "wait 1", "tap MainMenu", "wait 3"));
+                Assert.Equal(best, (int)ObscuredPrefs.GetInt("HiScore"));
                 Assert.Equal("MENU", GameObject.Find("BGMChannel").GetComponent<AudioSource>().clip.name);
             }
         }
