@@ -266,8 +266,7 @@ namespace Host
             Build.Set(element, "HandlingMultiplier", (ObscuredFloat)3f);
             Build.Set(element, "BrakingMaterial", Build.Blank<Material>("BrakeLights"));
             List<VehicleColorElement> paints = new List<VehicleColorElement>();
-            int count = type <= VehicleType.LAMBORGHINI ? 4 : 1;
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < Paints(type); i++)
                 paints.Add(new VehicleColorElement { SetColor = (VehicleColor)i, SetMaterial = Build.Blank<Material>(type + " " + (VehicleColor)i) });
             Build.Set(element, "VehicleColorList", paints);
             return element;
@@ -464,7 +463,7 @@ namespace Host
         }
 
         /// <summary>
-        /// A page per car type and an entry per car and paint (ids as the shop's: 5001 + type + 10 * paint): tapping the
+        /// A page per car type and an entry per car and paint (the shop's ids): tapping the
         /// car picks it, ReselectPrev/ReselectNext page through the owned types, Select saves the choice for the next level.
         /// </summary>
         static void Reselect(ReviveManager revive, GameObject panel)
@@ -480,9 +479,9 @@ namespace Host
             foreach (VehicleType type in System.Enum.GetValues(typeof(VehicleType)))
             {
                 GameObject page = Build.Child(pages.gameObject, "Reselect" + type);
-                for (int paint = 0; paint < (type <= VehicleType.LAMBORGHINI ? 4 : 1); paint++)
+                for (int paint = 0; paint < Paints(type); paint++)
                 {
-                    int id = 5001 + (int)type + 10 * paint;
+                    int id = ItemId(type, paint);
                     VehicleColor color = (VehicleColor)paint;
                     Button picture = Build.Button(page, "Car" + id, () =>
                     {

@@ -153,12 +153,11 @@ namespace Host
                 Build.Label(paints, "CarName", CarNames[index]);
                 Build.Set(panel, "PanelObject", paints);
                 Build.Set(panel, "PositionalIndicator", Build.Child(panel.gameObject, type + "Indicator", false));
-                int colours = type <= VehicleType.LAMBORGHINI ? 4 : 1;
-                for (int colour = 0; colour < colours; colour++)
+                for (int colour = 0; colour < Paints(type); colour++)
                 {
                     Button paint = Build.Button(paints, "Paint" + (colour + 1), null, "Paint " + (colour + 1));
                     PurchasableItem item = paint.gameObject.AddComponent<PurchasableItem>();
-                    item.product_id = (5001 + index + 10 * colour).ToString();
+                    item.product_id = ItemId(type, colour).ToString();
                     item.attribute_type = type;
                     item.attribute_color = (VehicleColor)colour;
                     item.default_preview = colour == 0;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using LANRAREX.Audio;
 using LANRAREX.Classes;
 using LANRAREX.UI;
+using Melrevex;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -153,6 +154,18 @@ namespace Host
             assets.GetType().GetMethod("Add").Invoke(assets, new[] { asset });
             Build.Set(wrapper, "TelcoAssets", assets);
             return wrapper;
+        }
+
+        /// <summary>FERRARI, MCLAREN and LAMBORGHINI come in four paints, the other cars in one.</summary>
+        static int Paints(VehicleType type)
+        {
+            return type <= VehicleType.LAMBORGHINI ? 4 : 1;
+        }
+
+        /// <summary>The shop's item id of a car in a paint, as the server stand-in numbers them.</summary>
+        static int ItemId(VehicleType type, int paint)
+        {
+            return 5001 + (int)type + 10 * paint;
         }
 
         /// <summary>"Launch": the splash, the root check that launches, the Indonesian sign-in panels.</summary>

@@ -114,8 +114,6 @@ namespace Host
 
         static void Tap(GameObject target)
         {
-            if (target.GetComponent<Graphic>() != null && !target.GetComponent<Graphic>().raycastTarget)
-                throw new ArgumentException(target.name + " takes no tap");
             PointerEventData data = new PointerEventData(null);
             IPointerClickHandler[] clicks = target.GetComponents<IPointerClickHandler>();
             if (target.GetComponents<IPointerDownHandler>().Length == 0 && clicks.Length == 0)
@@ -126,6 +124,9 @@ namespace Host
                 target = button.gameObject;
                 clicks = target.GetComponents<IPointerClickHandler>();
             }
+            Graphic graphic = target.GetComponent<Graphic>();
+            if (graphic != null && !graphic.raycastTarget)
+                throw new ArgumentException(target.name + " takes no tap");
             foreach (IPointerDownHandler handler in target.GetComponents<IPointerDownHandler>())
                 handler.OnPointerDown(data);
             foreach (IPointerUpHandler handler in target.GetComponents<IPointerUpHandler>())
