@@ -269,6 +269,8 @@ namespace Host
             for (int i = 0; i < Paints(type); i++)
                 paints.Add(new VehicleColorElement { SetColor = (VehicleColor)i, SetMaterial = Build.Blank<Material>(type + " " + (VehicleColor)i) });
             Build.Set(element, "VehicleColorList", paints);
+            if (type == VehicleType.LAMBORGHINI)
+                Build.Set(element, "nonTelderiaColor", new VehicleColorElement { SetColor = VehicleColor.CHOICE_ONE, SetMaterial = Build.Blank<Material>("LAMBORGHINIPaint1Plain") });
             return element;
         }
 
@@ -342,6 +344,7 @@ namespace Host
             refuel.AddComponent<Refuel>().Fuel = 30f;
             Trigger(refuel, "FuelCan", "Refuel");
             Trigger(piece, "Star", "Point");
+            Trigger(Build.Child(piece, "Repair"), "RepairKit", "RepairKit");
             Trigger(piece, "OutOfBounds", "OutOfBounds", false).transform.localPosition = Vector3.right * 15;
 
             GameObject cops = Trigger(piece, "CopSpawner", "Untagged");

@@ -80,7 +80,10 @@ namespace Host
 
             LANRAREX_AudioModule audio = Module<LANRAREX_AudioModule>(manager, "Audio", MODULE_TYPE.Audio);
             AudioSource bgm = Build.Add<AudioSource>(audio.gameObject, "BGMChannel");
-            Build.Set(audio, "Channels", bgm.transform.parent);
+            GameObject channels = Build.Child(audio.gameObject, "Channels");
+            for (int i = 1; i <= 3; i++)
+                Build.Add<AudioSource>(channels, "SFXChannel" + i);
+            Build.Set(audio, "Channels", channels.transform);
             Build.Set(audio, "BGMChannel", bgm);
             Build.Set(audio, "AttachedAudioListener", audio.gameObject.AddComponent<AudioListener>());
             List<LANRAREX_BGM> music = (List<LANRAREX_BGM>)Build.Get(audio, "BGM_List");
@@ -216,12 +219,19 @@ namespace Host
             Build.Label(check.caughtPanel, "RootedMessage", "This game does not run on a rooted phone.");
             check.cleanEvent.AddListener(launcher.Launch);
 
+            Deeplinks(root);
+            Build.Activate();
+        }
+
+        /// <summary>The deeplink receiver and its web browser, which the code finds by the name "UnityDeeplinks".</summary>
+        static UnityDeeplinks Deeplinks(GameObject root)
+        {
             UnityDeeplinks deeplinks = Build.Root("UnityDeeplinks").AddComponent<UnityDeeplinks>();
             GameObject browser = Build.Child(root, "WebBrowser", false);
             Build.Set(deeplinks, "WebBrowser", browser);
             Build.Set(deeplinks, "WebBrowserArea", Build.Add<RectTransform>(browser, "WebBrowserArea").gameObject);
             Build.Button(browser, "CloseBrowser", deeplinks.CloseBrowser, "Close");
-            Build.Activate();
+            return deeplinks;
         }
     }
 }

@@ -90,7 +90,9 @@ namespace Melrevex.Tests
                 Assert.Contains("MessageText: Not enough gems!", garage);
                 Assert.DoesNotContain("[Yes]", garage);
 
-                garage = play.Do("tap OK", "send VehicleSelection SwipeToVehicle 2", "tap Paint2", "hold ActionButton 1.2");
+                Assert.Contains("ProductName: Gem Pouch", play.Do("tap OK", "wait 1"));
+
+                garage = play.Do("tap CloseShop", "send VehicleSelection SwipeToVehicle 2", "tap Paint2", "hold ActionButton 1.2");
                 Assert.Contains("Paint Scheme 2 : <size=30><color=#FFFF00>30 Gem(s)", garage);
                 garage = play.Do("tap Yes", "wait 1");
                 Assert.Contains("MessageText: Purchase success!", garage);
@@ -114,6 +116,19 @@ namespace Melrevex.Tests
                 Assert.Equal("LAMBORGHINI", Play.Pref("VEHICLESELECTION"));
                 Assert.Equal("CHOICE_ONE", Play.Pref("COLORSELECTION"));
                 Assert.Equal("5003", Play.Pref("VEHICLESELECTIONID"));
+            }
+        }
+
+        [Fact]
+        public void OutsideMalaysiaTheLamborghiniShowsAndRacesInItsPlainPaint()
+        {
+            using (Play play = new Play())
+            {
+                play.Do("tap SriLanka", "wait 2", "tap No", "wait 2", "tap OK", "type NameInput Ravi", "tap UpdateName", "wait 1", "tap OK", "wait 1",
+                    "tap ClosePopup", "tap Splash", "send VehicleSelection SwipeToVehicle 2");
+                Assert.Equal("LAMBORGHINIPaint1Plain", Session.Find("LAMBORGHINI").GetComponent<UnityEngine.MeshRenderer>().sharedMaterial.name);
+                play.Do("hold ActionButton 1.2", "wait 1");
+                Assert.Equal("LAMBORGHINIPaint1Plain", UnityEngine.GameObject.Find("Car/LAMBORGHINI/Body/Paint").GetComponent<UnityEngine.MeshRenderer>().sharedMaterial.name);
             }
         }
     }

@@ -157,5 +157,24 @@ namespace Melrevex.Tests
                 Assert.Equal("N", play.Session.Server.ReadState().accounts.Single().telco_subscription);
             }
         }
+
+        [Fact]
+        public void InIndonesiaTheWarChestSignsASubscriberIn()
+        {
+            using (Play play = new Play())
+            {
+                play.Do("tap Indonesia", "tap English", "wait 2", "type MobileInput 0812345", "tap Next", "type PasswordInput secret", "tap Login", "wait 2",
+                    "tap OK", "type NameInput Budi", "tap UpdateName", "wait 1", "tap OK", "wait 1");
+                ServerState state = play.Session.Server.ReadState();
+                state.accounts.Add(new Account { id = 99, token = "subscriber", name = "Sub", name_updated = "Y", msisdn = "0819999", telco_subscription = "A" });
+                state.Save(play.Session.Server.StatePath);
+                play.Restart();
+                string screen = play.Do("wait 3", "tap ClosePopup", "tap Splash", "tap Warchest", "type MobileInput 0819999", "tap Next", "wait 1");
+                Assert.Contains("[Login]", screen);
+                screen = play.Do("type PasswordInput pw", "tap Login", "wait 2");
+                Assert.Contains("MessageText: Subscription successful.", screen);
+                Assert.Contains("PlayerName: Sub", screen);
+            }
+        }
     }
 }

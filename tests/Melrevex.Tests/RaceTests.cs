@@ -55,6 +55,7 @@ namespace Melrevex.Tests
             using (Play play = new Play())
             {
                 Assert.Contains("Time: 1:00", Race(play, "wait 1", "send StartCountdown PlayCountdownSFX 1", "wait 3", "send StartCountdown PlayCountdownSFX 4", "screen"));
+                Assert.Equal("GAME", GameObject.Find("BGMChannel").GetComponent<AudioSource>().clip.name);
                 string screen = play.Do(Go, "wait 2", "send StartCountdown RemoveUI");
                 Assert.Contains("Time: 0:58", screen);
                 Assert.DoesNotContain("Level 1", screen);
@@ -94,6 +95,7 @@ namespace Melrevex.Tests
                 Assert.Contains("Points: 1", screen);
                 Assert.Contains("Durability: 98", screen);
                 Assert.True(GameObject.Find("DurabilityGauge").GetComponent<UnityEngine.UI.Image>().color.b < 1f);
+                Assert.Contains("Durability: 100", play.Do("enter Car RepairKit", "enter Car Wall"));
                 Assert.Contains("OilSlickSeconds: 5", play.Do("enter Car Barrel(Clone)"));
 
                 play.Do("enter Car ReviveBox");
@@ -125,11 +127,15 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                string screen = Race(play, "wait 1", Go, "wait 1", "key Escape", "wait 3", "tap Music", "tap Sound", "screen");
+                string screen = Race(play, "wait 1", Go, "wait 1", "key Escape", "wait 3", "tap Sound");
+                AudioSource music = GameObject.Find("BGMChannel").GetComponent<AudioSource>();
+                Assert.False(music.mute);
+                Assert.True(GameObject.Find("SFXChannel1").GetComponent<AudioSource>().mute);
+                screen = play.Do("tap Music");
                 Assert.Contains("PausedTitle: Paused", screen);
                 Assert.Contains("Time: 0:59", screen);
                 Assert.Equal(0f, Time.timeScale);
-                Assert.True(GameObject.Find("BGMChannel").GetComponent<AudioSource>().mute);
+                Assert.True(music.mute);
                 Assert.False(ObscuredPrefs.GetBool("SFX", true));
                 Assert.Equal("MusicOff", GameObject.Find("Music").GetComponent<UnityEngine.UI.Image>().sprite.name);
 
