@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Host;
+using MelrevexServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using Xunit;
@@ -50,6 +51,24 @@ namespace Melrevex.Tests
                 Assert.Contains("Gems: 100 gems", menu);
                 Assert.Contains("[DailyGems] READY", menu);
                 Assert.Equal("Alice", play.Session.Server.ReadState().accounts[0].name);
+            }
+        }
+
+        [Fact]
+        public void AnEmptyOrTakenNameIsAskedAgainThenTheGarageIsSetUp()
+        {
+            using (Play play = new Play())
+            {
+                ServerState state = play.Session.Server.ReadState();
+                state.accounts.Add(new Account { id = 99, token = "other", name = "Speedy", name_updated = "Y" });
+                state.Save(play.Session.Server.StatePath);
+                play.Restart();
+                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2", "tap OK");
+                Assert.Contains("MessageText: Please insert your name.", play.Do("tap UpdateName", "wait 1"));
+                Assert.Contains("MessageText: Name already exists.", play.Do("tap OK", "type NameInput Speedy", "tap UpdateName", "wait 1"));
+                string garage = play.Do("tap OK", "type NameInput Ace", "tap UpdateName", "wait 1", "tap OK", "wait 1", "tap ClosePopup", "tap Splash", "send VehicleSelection SwipeToVehicle 2");
+                Assert.Contains("PlayerName: Ace", garage);
+                Assert.Contains("== Game ==", play.Do("hold ActionButton 1.2"));
             }
         }
 

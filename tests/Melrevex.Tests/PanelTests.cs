@@ -131,19 +131,6 @@ namespace Melrevex.Tests
         }
 
         [Fact]
-        public void NameIsAskedForSentAndShown()
-        {
-            using (Play play = new Play())
-            {
-                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2", "tap OK");
-                Assert.Contains("MessageText: Please insert your name.", play.Do("tap UpdateName", "wait 1"));
-                string screen = play.Do("tap OK", "type NameInput Speedy", "tap UpdateName", "wait 1", "tap OK", "wait 1", "tap Splash");
-                Assert.Contains("PlayerName: Speedy", screen);
-                Assert.Equal("Speedy", play.Session.Server.ReadState().accounts.Single().name);
-            }
-        }
-
-        [Fact]
         public void WarChestAsksANonSubscriberToSubscribeWhichEndsUnpaid()
         {
             using (Play play = new Play())

@@ -942,8 +942,8 @@ namespace LANRAREX.UI
                         Game.Manager.ToggleLoading(false);
                         switch (error.error_code)
                         {
-                            // Code 300 reopens the panel with the same callbacks after the player
-                            // dismisses the message.
+                            // Codes 300 and 310 reopen the panel with the same callbacks after the
+                            // player dismisses the message.
                             case "300":
                                 DisplayUpdateName(false);
                                 Game.Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("profile", "Profile"), LocalizationManager.GetLocalizedValue("insert_name", "Please insert your name."), () =>
@@ -954,13 +954,11 @@ namespace LANRAREX.UI
                                 });
 
                                 break;
-                            // Code 310 reopens the panel without success_action or cancel_action,
-                            // so those callbacks are not run after this path.
                             case "310":
                                 DisplayUpdateName(false);
                                 Game.Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("update_name_title", "Update Name"), LocalizationManager.GetLocalizedValue("update_name_exist", "Name already exists."), () =>
                                 {
-                                    DisplayUpdateName(true);
+                                    DisplayUpdateName(true, success_action, cancel_action);
                                 });
                                 break;
                             default:
