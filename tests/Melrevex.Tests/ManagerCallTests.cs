@@ -103,6 +103,11 @@ namespace Melrevex.Tests
                 play.Do("tap SettingsButton");
                 Assert.Contains("OpenURL: " + play.Session.ServerUrl + "tnc/MYS", Printed(play, "tap Terms"));
                 Assert.Contains("OpenURL: " + Play.Pref("UNSUBSCRIBEURL"), Printed(play, "tap Unsubscribe"));
+
+                play.Do("tap Country", "tap SetSriLanka", "tap Yes", "wait 3", "tap ClosePopup", "tap SettingsButton");
+                Assert.Contains("OpenURL: " + play.Session.ServerUrl + "tnc/LKA", Printed(play, "tap Terms"));
+                string screen = play.Do("tap RankingsButton", "wait 1", "tap LeaderboardSubscribe", "tap Subscribe");
+                Assert.Contains("to join Dialog Game Hero", screen);
             }
         }
     }

@@ -547,7 +547,7 @@ namespace LANRAREX.Classes
 
         public LANRAREX_DataWrapper GetData()
         {
-            if (mData != null) return mData;
+            if (mData != null && mData.country == LocalizationManager.instance.SelectedCountry) return mData;
 
             var result = DataList.Where(x => x.country == LocalizationManager.instance.SelectedCountry).FirstOrDefault();
             if (result != null)
