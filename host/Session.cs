@@ -62,7 +62,8 @@ namespace Host
                         Tap(Find(arg));
                         break;
                     case "hold":
-                        Hold(Find(arg), Number(rest));
+                        string[] amounts = (rest ?? string.Empty).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        Hold(Find(arg), Number(amounts.ElementAtOrDefault(0)), amounts.Length > 1 ? Number(amounts[1]) : 0f);
                         break;
                     case "type":
                         Type(Find(arg), rest ?? string.Empty);
@@ -74,10 +75,10 @@ namespace Host
                         Engine.Acceleration = new Vector3(Number(arg), 0, 0);
                         break;
                     case "send":
-                        Send(Find(arg), rest);
+                        Send(FindActive(arg), rest);
                         break;
                     case "enter":
-                        Enter(Find(arg), Find(rest));
+                        Enter(FindActive(arg), FindActive(rest));
                         break;
                     case "wait":
                         Engine.Run(Number(arg));
@@ -101,15 +102,38 @@ namespace Host
             return float.Parse(text, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The first active object of that name, a visible one before a hidden one.</summary>
+        /// <summary>
+        /// The first visible object of that name, or with NAME#N the N-th in screen's order: a player
+        /// reaches only what is on screen.
+        /// </summary>
         public static GameObject Find(string name)
         {
-            GameObject[] found = UnityEngine.Object.FindObjectsOfType<Transform>()
-                .Select(t => t.gameObject).Where(g => g.name == name).ToArray();
+            string plain = name;
+            int nth = 1;
+            int mark = name.LastIndexOf('#');
+            if (mark > 0 && int.TryParse(name.Substring(mark + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth))
+                plain = name.Substring(0, mark);
+            else
+                nth = 1;
+            GameObject result = Named(plain).Where(Visible).ElementAtOrDefault(nth - 1);
+            if (result == null)
+                throw new ArgumentException("no visible object named " + name);
+            return result;
+        }
+
+        /// <summary>For animation events and physics: the first active object of that name, a visible one before a hidden one.</summary>
+        static GameObject FindActive(string name)
+        {
+            GameObject[] found = Named(name).ToArray();
             GameObject result = found.FirstOrDefault(Visible) ?? found.FirstOrDefault();
             if (result == null)
                 throw new ArgumentException("no active object named " + name);
             return result;
+        }
+
+        static IEnumerable<GameObject> Named(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name);
         }
 
         static void Tap(GameObject target)
@@ -128,21 +152,23 @@ namespace Host
             if (graphic != null && !graphic.raycastTarget)
                 throw new ArgumentException(target.name + " takes no tap");
             foreach (IPointerDownHandler handler in target.GetComponents<IPointerDownHandler>())
-                handler.OnPointerDown(data);
+                Engine.Guard(() => handler.OnPointerDown(data));
             foreach (IPointerUpHandler handler in target.GetComponents<IPointerUpHandler>())
-                handler.OnPointerUp(data);
+                Engine.Guard(() => handler.OnPointerUp(data));
             foreach (IPointerClickHandler handler in clicks)
-                handler.OnPointerClick(data);
+                Engine.Guard(() => handler.OnPointerClick(data));
         }
 
-        static void Hold(GameObject target, float seconds)
+        /// <summary>Pointer down, the pointer moves rise pixels up, that many seconds run, pointer up.</summary>
+        static void Hold(GameObject target, float seconds, float rise)
         {
             PointerEventData data = new PointerEventData(null);
             foreach (IPointerDownHandler handler in target.GetComponents<IPointerDownHandler>())
-                handler.OnPointerDown(data);
+                Engine.Guard(() => handler.OnPointerDown(data));
+            Engine.Pointer += Vector3.up * rise;
             Engine.Run(seconds);
             foreach (IPointerUpHandler handler in target.GetComponents<IPointerUpHandler>())
-                handler.OnPointerUp(data);
+                Engine.Guard(() => handler.OnPointerUp(data));
         }
 
         static void Type(GameObject target, string text)
@@ -150,8 +176,11 @@ namespace Host
             TMP_InputField field = target.GetComponent<TMP_InputField>();
             if (field == null)
                 throw new ArgumentException(target.name + " is no input field");
-            field.text = text;
-            field.onEndEdit.Invoke(text);
+            Engine.Guard(() =>
+            {
+                field.text = text;
+                field.onEndEdit.Invoke(text);
+            });
         }
 
         static void Send(GameObject target, string methodAndArg)

@@ -27,6 +27,7 @@ namespace Melrevex
 
         private void Start()
         {
+            StartCoroutine(BoostChecking());
         }
 
         private IEnumerator BoostChecking()

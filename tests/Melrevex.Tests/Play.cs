@@ -25,7 +25,7 @@ namespace Melrevex.Tests
             foreach (string command in commands)
             {
                 string printed = Session.Do(command);
-                Assert.False(printed.StartsWith("no active object") || printed.StartsWith("unknown command"), command + ": " + printed);
+                Assert.False(printed.StartsWith("no visible object") || printed.StartsWith("no active object") || printed.StartsWith("unknown command"), command + ": " + printed);
             }
             return Session.Screen();
         }

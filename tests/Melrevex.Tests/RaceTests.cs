@@ -76,6 +76,10 @@ namespace Melrevex.Tests
                 Assert.Contains("Steer: 24", screen);
                 Assert.Equal(24f, GameObject.Find("Car/FERRARI/Body/FrontWheel").GetComponent<WheelCollider>().steerAngle);
 
+                // Dragging the throttle 50 pixels up (half its Sensitivity) boosts at half: the fuel falls half as fast as under BoostButton.
+                play.Do("hold ThrottleButton 1 50");
+                Assert.InRange(Fuel, 46f, 47f);
+
                 Host.Build.Set(Car, "BoostFuelGaugeRemainder", (ObscuredFloat)0f);
                 play.Do("hold BoostButton 1");
                 Assert.Equal(0f, Fuel);

@@ -22,6 +22,8 @@ namespace UnityEngine
 
         public static Vector3 Acceleration { get; set; }
 
+        public static Vector3 Pointer { get; set; }
+
         public static string ResourcesPath
         {
             get { return resourcesPath ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
@@ -44,6 +46,7 @@ namespace UnityEngine
             Random.InitState(0);
             QuitRequested = false;
             Acceleration = Vector3.zero;
+            Pointer = Vector3.zero;
             InEndOfFrame = false;
             Application.ResetAll(persistentDataPath);
             Directory.CreateDirectory(persistentDataPath);
@@ -127,7 +130,8 @@ namespace UnityEngine
             }
         }
 
-        private static void Guard(Action action)
+        // Runs a call as Unity runs a script's code: what it throws is logged and the program goes on.
+        public static void Guard(Action action)
         {
             try
             {

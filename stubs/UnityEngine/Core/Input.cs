@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): Input (keys pressed through Engine.PressKey, tilt from Engine.Acceleration) and KeyCode.
+// Stand-in for UnityEngine (Unity engine): Input (keys pressed through Engine.PressKey, tilt from Engine.Acceleration, the pointer at Engine.Pointer) and KeyCode.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,7 +26,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition
         {
-            get { return Vector3.zero; }
+            get { return Engine.Pointer; }
         }
 
         public static bool GetKey(KeyCode key)
