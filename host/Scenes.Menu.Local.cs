@@ -9,11 +9,11 @@ namespace Host
 {
     public static partial class Scenes
     {
-        /// <summary>Labels in the player's language with the country's carrier; art picked for the chosen country.</summary>
+        /// <summary>Labels in the player's language; art picked for the chosen country.</summary>
         static void MenuLocalized(GameObject root)
         {
-            Build.Set(Build.Label(root, "Welcome", "Celcom Game Hero subscribers race for free!").gameObject.AddComponent<LocalizationText>(), "key", "menu_welcome");
-            Build.Set(Build.Label(root, "Tagline", "Hold START to race").gameObject.AddComponent<LocalizationText>(), "key", "menu_hold_start");
+            Build.Set(Build.Label(root, "LoginRewardLabel", "Login Reward").gameObject.AddComponent<LocalizationText>(), "key", "login_reward");
+            Build.Set(Build.Label(root, "SubscribeLabel", "Subscribe").gameObject.AddComponent<LocalizationText>(), "key", "subscribe");
 
             Image logo = Build.Add<Image>(root, "CarrierLogo");
             DynamicSprite sprite = logo.gameObject.AddComponent<DynamicSprite>();

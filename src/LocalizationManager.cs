@@ -33,8 +33,7 @@ public class LocalizationManager : MonoBehaviour
 	{
 		MYS = 0,
 		IDN = 1,
-		LKA = 2,
-		PH = 3
+		LKA = 2
 	}
 
 	[HideInInspector]

@@ -6,8 +6,6 @@ using LANRAREX.Classes;
 using CodeStage.AntiCheat.ObscuredTypes;
 using LANRAREX.Audio;
 using static LANRAREX.Unity.Game;
-#if GAMEANALYTICS
-#endif
 
 namespace Melrevex
 {

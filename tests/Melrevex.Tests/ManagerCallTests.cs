@@ -52,7 +52,7 @@ namespace Melrevex.Tests
                 play.Do("wait 1");
                 GameObject.Find("GameCanvas").transform.Find("EndPanel").gameObject.SetActive(true); // the race's end (built with the race-end issue)
                 Assert.Contains("ConfirmationText: Share screenshot?", play.Do("tap Share"));
-                Assert.Contains("Share: screenshot of Game shared", Printed(play, "tap Yes"));
+                Assert.Contains("Screenshot of Game: screenshot.png", Printed(play, "tap Yes"));
                 Assert.DoesNotContain("Share screenshot?", play.Do());
             }
         }

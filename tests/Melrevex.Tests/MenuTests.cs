@@ -139,11 +139,12 @@ namespace Melrevex.Tests
         }
 
         [Fact]
-        public void OutsideMalaysiaTheLamborghiniShowsAndRacesInItsPlainPaint()
+        public void SriLankaAsksForDialogAndShowsAndRacesTheLamborghiniInItsPlainPaint()
         {
             using (Play play = new Play())
             {
-                play.Do("tap SriLanka", "wait 2", "tap No", "wait 2", "tap OK", "type NameInput Ravi", "tap UpdateName", "wait 1", "tap OK", "wait 1",
+                Assert.Contains("ConfirmationText: Are you a Dialog Game Hero subscriber?", play.Do("tap SriLanka", "wait 2"));
+                play.Do("tap No", "wait 2", "tap OK", "type NameInput Ravi", "tap UpdateName", "wait 1", "tap OK", "wait 1",
                     "tap ClosePopup", "tap Splash", "send VehicleSelection SwipeToVehicle 2");
                 Assert.Equal("LAMBORGHINIPaint1Plain", Session.Find("LAMBORGHINI").GetComponent<UnityEngine.MeshRenderer>().sharedMaterial.name);
                 play.Do("hold ActionButton 1.2", "wait 1");

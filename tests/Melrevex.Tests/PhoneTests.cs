@@ -79,15 +79,15 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Assert.Contains("Welcome: Celcom Game Hero subscribers race for free!", play.Do("tap Malaysia", "wait 2", "tap No", "wait 2"));
+                Assert.Contains("SubscribeLabel: Subscribe", play.Do("tap Malaysia", "wait 2", "tap No", "wait 2"));
                 Assert.Equal("LogoMYS", GameObject.Find("CarrierLogo").GetComponent<Image>().sprite.name);
-                Assert.Contains("Welcome: XL Game Hero subscribers race for free!", play.Do("tap SettingsButton", "tap Country", "tap SetIndonesia", "tap Yes", "wait 3"));
+                play.Do("tap SettingsButton", "tap Country", "tap SetIndonesia", "tap Yes", "wait 3");
                 Assert.Equal("LogoIDN", GameObject.Find("CarrierLogo").GetComponent<Image>().sprite.name);
                 Assert.Equal("BillboardIDN", GameObject.Find("Billboard").GetComponent<MeshRenderer>().material.mainTexture.name);
                 Assert.StartsWith("FlagIDN", GameObject.Find("Flag").GetComponent<MeshRenderer>().material.name);
-                TextMeshProUGUI welcome = GameObject.Find("Welcome").GetComponent<TextMeshProUGUI>();
+                TextMeshProUGUI subscribe = GameObject.Find("SubscribeLabel").GetComponent<TextMeshProUGUI>();
                 play.Do("tap SettingsButton", "tap Language", "tap SetBahasa", "tap Yes");
-                Assert.Equal("Pelanggan XL Game Hero balapan gratis!", welcome.text);
+                Assert.Equal("Berlangganan", subscribe.text);
             }
         }
         [Fact]

@@ -71,7 +71,7 @@ namespace LANRAREX.Classes
         public void Vibrate(long milliseconds)
         {
             if (ObscuredPrefs.GetBool("VIBRATION", true))
-                Debug.Log("Vibrate " + milliseconds + " ms");
+                Handheld.Vibrate();
         }
 
         public void DelayedExecution(float delay, Action after_delay_action)
@@ -86,12 +86,11 @@ namespace LANRAREX.Classes
         }
 
         /// <summary>
-        /// Sharing is the phone's service: the phone hands the screen's picture to its share sheet and
-        /// reports it shared (printed on the console, as the phone would show it).
+        /// Captures the screen for the phone's share sheet.
         /// </summary>
         public void ShareScreenshot(OS_TYPE os_type, Action successful_action, Action failed_action)
         {
-            Console.Out.WriteLine("Share: screenshot of " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " shared");
+            ScreenCapture.CaptureScreenshot("screenshot.png");
             successful_action();
         }
 
