@@ -55,6 +55,7 @@ namespace Melrevex.Tests
                 Assert.Contains("ReviveCost: 2", Race(play, 2, 1, "enter Car Wall", "wait 1"));
                 string screen = play.Do("tap ReviveButton", "wait 3");
                 Assert.Equal(98, Account(play).gem_balance);
+                Assert.DoesNotContain("AUTHORIZATION", string.Concat(System.IO.Directory.GetFiles(play.Data + "/error", "exception_*.text").Select(System.IO.File.ReadAllText)));
                 Assert.Contains("Durability: 100", screen);
                 Assert.DoesNotContain("Wrecked!", screen);
                 Assert.Equal(VehicleController.CARSTATE.CRUISING, Object.FindObjectOfType<VehicleController>().currentState);

@@ -94,15 +94,15 @@ namespace LANRAREX.Classes
                 if (request_info.get_encrypted)
                 {
                     UltimateGameManager.instance.Log("Sending encrypted request : " + request_info.get_server_link + request_info.get_method_name + "?" + Encoding.UTF8.GetString(request_info.get_form.data));
-                    // The "encrypted" flag only adds an AUTHORIZATION header to the form's own
-                    // header dictionary; the body is posted as given.
+                    // The "encrypted" flag only adds an AUTHORIZATION header to a copy of the
+                    // form's headers; the body is posted as given.
                     ObservableWWW.Post(request_info.get_server_link + request_info.get_method_name, request_info.get_form, AuthorizeHeader(request_info.get_form.headers)).Subscribe(
                     result => 
                     {
                         try
                         {
-                            // AuthorizeHeader runs again here after the post already added the
-                            // key, so this call returns null and the stored header is null.
+                            // AuthorizeHeader runs again here on a fresh copy of the form's headers,
+                            // so the stored header carries the key too.
                             LANRAREX_APIData api_result = new LANRAREX_APIData(request_info.get_server_link + request_info.get_method_name + "?" + Encoding.UTF8.GetString(request_info.get_form.data), result, AuthorizeHeader(request_info.get_form.headers));
                             SuccessAPIRequest(request_info, api_result);
                         }
@@ -286,9 +286,9 @@ namespace LANRAREX.Classes
         {
             try
             {
-                // This is the form's own dictionary, not a copy, so the header is added to the
-                // form itself; a second call on the same form throws on the duplicate key and
-                // returns null.
+                // WWWForm.headers hands out a new dictionary on each read, so the header is added
+                // to that copy and the form itself keeps none; each call on the same form adds it
+                // afresh.
                 Dictionary<string, string> merge_headers = unauthorized_header;
                 merge_headers.Add("AUTHORIZATION", System.Convert.ToBase64String(Encoding.UTF8.GetBytes("YOUR_API_USER:YOUR_API_KEY")));
                 return merge_headers;

@@ -9,8 +9,11 @@ namespace UnityEngine
     {
         private readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
-        // The form's own dictionary: callers that add to it change the form's headers.
-        public Dictionary<string, string> headers { get; } = new Dictionary<string, string>();
+        // Read only, as in Unity: each read is a new dictionary, so callers that add to it leave the form as it was.
+        public Dictionary<string, string> headers
+        {
+            get { return new Dictionary<string, string>(); }
+        }
 
         // Body as application/x-www-form-urlencoded: name=value pairs joined by '&'.
         public byte[] data
