@@ -26,6 +26,11 @@ namespace Melrevex.Tests
 
         static VehicleController Car { get { return Object.FindObjectOfType<VehicleController>(); } }
 
+        static float Speed(string screen)
+        {
+            return float.Parse(System.Text.RegularExpressions.Regex.Match(screen, "Speed: ([0-9.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         static float Fuel { get { return (ObscuredFloat)Host.Build.Get(Car, "BoostFuelGaugeRemainder"); } }
 
         [Fact]
@@ -59,20 +64,23 @@ namespace Melrevex.Tests
                 Assert.Contains("Time: 0:58", screen);
                 Assert.DoesNotContain("Level 1", screen);
                 Assert.DoesNotContain("Launching", screen);
-                Assert.All(Object.FindObjectsOfType<GhostCar>(), ai => Assert.True(ai.DriveWheels[0].motorTorque > 0));
+                Assert.All(Object.FindObjectsOfType<GhostCar>(), ai => Assert.True(ai.DriveWheels[0].motorTorque > 0 && ai.transform.position.z > 15f, ai.transform.position.ToString()));
                 Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "Target(Clone)"));
             }
         }
 
         [Fact]
-        public void BoostBurnsFuelAndTiltSteers()
+        public void ThrottleMovesBoostSpeedsUpAndBurnsFuelTiltSteers()
         {
             using (Play play = new Play())
             {
-                string screen = Race(play, "wait 1", Go, "hold BoostButton 1", "tilt 0.4", "screen");
-                Assert.InRange(Fuel, 47f, 48f);
-                Assert.InRange(GameObject.Find("FuelGauge").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.47f, 0.48f);
-                Assert.Contains("Speed: 0.0", screen);
+                float throttled = Speed(Race(play, "wait 1", Go, "hold ThrottleButton 1"));
+                string screen = play.Do("hold BoostButton 3", "tilt 0.4", "screen");
+                Assert.InRange(Fuel, 42f, 43f);
+                Assert.InRange(GameObject.Find("FuelGauge").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.42f, 0.43f);
+                // Four seconds of driving with no stuck crash; boost gains more a second than the throttle's first second.
+                Assert.NotEqual(VehicleController.CARSTATE.DEAD, Car.currentState);
+                Assert.True(Speed(screen) - throttled > 3 * throttled, screen);
                 Assert.Contains("Steer: 24", screen);
                 Assert.Equal(24f, GameObject.Find("Car/FERRARI/Body/FrontWheel").GetComponent<WheelCollider>().steerAngle);
 

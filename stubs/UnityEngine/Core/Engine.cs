@@ -91,6 +91,7 @@ namespace UnityEngine
             {
                 Time.inFixedUpdate = true;
                 Lifecycle.Broadcast("FixedUpdate");
+                Rigidbody.Simulate(Time.deltaTime);
                 Coroutines.Resume(Coroutine.Phase.Fixed);
                 Time.inFixedUpdate = false;
             }
