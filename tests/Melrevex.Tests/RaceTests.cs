@@ -86,8 +86,9 @@ namespace Melrevex.Tests
                 Assert.Equal(24f, GameObject.Find("Car/FERRARI/Body/FrontWheel").GetComponent<WheelCollider>().steerAngle);
 
                 // Dragging the throttle 50 pixels up (half its Sensitivity) boosts at half: the fuel falls half as fast as under BoostButton.
+                float fuel = Fuel;
                 play.Do("hold ThrottleButton 1 50");
-                Assert.InRange(Fuel, 46f, 47f);
+                Assert.InRange(fuel - Fuel, 1f, 1.5f);
 
                 Host.Build.Set(Car, "BoostFuelGaugeRemainder", (ObscuredFloat)0f);
                 play.Do("hold BoostButton 1");
