@@ -14,7 +14,7 @@ namespace MelrevexServer
     /// The game POSTs url-encoded forms to Url + request name and reads a JSON body whose "status"
     /// string carries the result; the HTTP status is 200 for every known request. Store data,
     /// the private key and the blank image sit beside this assembly; the records live in
-    /// server_state.json in the data folder.
+    /// server_state.json in the data folder, and a store.json there replaces the one beside.
     /// </summary>
     public sealed partial class GameServer : IDisposable
     {
@@ -33,7 +33,8 @@ namespace MelrevexServer
             Directory.CreateDirectory(dataFolder);
             StatePath = Path.Combine(dataFolder, "server_state.json");
             filesFolder = Path.GetDirectoryName(typeof(GameServer).Assembly.Location);
-            store = StoreData.Load(Path.Combine(filesFolder, "store.json"));
+            string storePath = Path.Combine(dataFolder, "store.json");
+            store = StoreData.Load(File.Exists(storePath) ? storePath : Path.Combine(filesFolder, "store.json"));
             cipher = new ScoreCipher(File.ReadAllText(Path.Combine(filesFolder, "server_key.pem")));
             state = ServerState.Load(StatePath);
         }
@@ -44,14 +45,6 @@ namespace MelrevexServer
         public string Url
         {
             get { return "http://127.0.0.1:" + port + "/"; }
-        }
-
-        /// <summary>
-        /// The carrier's phone-number lookup (GET), for the manager's lookup address settings.
-        /// </summary>
-        public string MsisdnLookupUrl
-        {
-            get { return Url + "msisdn"; }
         }
 
         public string StatePath { get; }

@@ -24,18 +24,10 @@ namespace MelrevexServer
                     return Login(form, "username", "310");
                 case "login_telco":
                     return Login(form, "msisdn", "320");
-                case "google_register":
-                    return SocialRegister(form, "google", "code");
-                case "google_login":
-                    return SocialLogin(form, "google", "code");
-                case "facebook_register":
-                    return SocialRegister(form, "facebook", "access_token");
-                case "facebook_login":
-                    return SocialLogin(form, "facebook", "access_token");
                 case "request_tac":
-                    return Generic("200", "A code was sent to " + Field(form, "username") + ".");
+                    return RequestCode(form);
                 case "reset_password":
-                    return Generic("200", "Password reset.");
+                    return ResetPassword(form);
                 case "subscription_status":
                     return SubscriptionStatus(form);
                 case "game_info":
@@ -70,14 +62,7 @@ namespace MelrevexServer
                     return WithAccount(form, Retry);
                 case "upload_score":
                     return WithAccount(form, UploadScore);
-                case "use_item":
-                    return WithAccount(form, UseItem);
-                case "firebase_campaign":
-                    return WithAccount(form, FirebaseCampaign);
-                case "link_firebase":
-                    return WithAccount(form, LinkFirebase);
                 case "telco_register":
-                case "telco_subscribe":
                     return WithAccount(form, (account, fields) => new TelcoRegisterJSON { status = "331", description = "Insufficient credit." });
                 case "purchase_gem_external":
                     return WithAccount(form, (account, fields) => new TransactionJSON { status = "320", description = "Charge failed: insufficient credit." });
@@ -143,8 +128,9 @@ namespace MelrevexServer
         }
 
         /// <summary>
-        /// login (username) and login_telco (msisdn): the number's account, made on first sign-in.
-        /// The stand-in accepts any password.
+        /// login (username and password) and login_telco (msisdn): the number's account, made on
+        /// first sign-in. login's first sign-in sets the number's password; a wrong one is refused
+        /// with "310", the status the game reads as a failed login.
         /// </summary>
         private object Login(Dictionary<string, string> form, string key, string missing_status)
         {
@@ -161,36 +147,68 @@ namespace MelrevexServer
                 account.msisdn = msisdn;
             }
 
+            if (key == "username")
+            {
+                string password = Field(form, "password");
+                if (account.password == null)
+                {
+                    account.password = password;
+                }
+                else if (account.password != password)
+                {
+                    return Generic("310", "Wrong password.");
+                }
+            }
+
             return SignedIn(account);
         }
 
-        private object SocialRegister(Dictionary<string, string> form, string type, string key)
+        private void SendTextMessage(string msisdn, string text)
         {
-            string ticket = Field(form, key);
-            if (ticket.Length == 0)
-            {
-                return Generic("330", "No " + type + " sign-in given.");
-            }
-
-            if (state.accounts.Exists(x => LinkOf(x, type) == ticket))
-            {
-                return Generic("320", "Account already exists.");
-            }
-
-            SetLink(NewAccount(form), type, ticket);
-            return Generic("200", "Registered.");
+            state.messages.Add(new TextMessage { time = Now(), msisdn = msisdn, text = text });
         }
 
-        private object SocialLogin(Dictionary<string, string> form, string type, string key)
+        private static string NewCode()
         {
-            string ticket = Field(form, key);
-            Account account = state.accounts.Find(x => ticket.Length > 0 && LinkOf(x, type) == ticket);
+            return Random.Shared.Next(100000, 1000000).ToString();
+        }
+
+        /// <summary>
+        /// request_tac: sends a reset code by SMS to a number that has an account; "311" (account
+        /// not found) for any other.
+        /// </summary>
+        private object RequestCode(Dictionary<string, string> form)
+        {
+            string msisdn = Field(form, "username");
+            Account account = state.accounts.Find(x => msisdn.Length > 0 && x.msisdn == msisdn);
             if (account == null)
             {
-                return Generic("320", "Authentication failure.");
+                return Generic("311", "Account not found.");
             }
 
-            return SignedIn(account);
+            account.reset_code = NewCode();
+            SendTextMessage(msisdn, "Your reset code is " + account.reset_code + ".");
+            return Generic("200", "A code was sent to " + msisdn + ".");
+        }
+
+        /// <summary>
+        /// reset_password: the code request_tac sent (field "tac") sets a new password, sent by SMS;
+        /// "401" (invalid code) otherwise.
+        /// </summary>
+        private object ResetPassword(Dictionary<string, string> form)
+        {
+            string msisdn = Field(form, "username");
+            string code = Field(form, "tac");
+            Account account = state.accounts.Find(x => msisdn.Length > 0 && x.msisdn == msisdn);
+            if (account == null || account.reset_code != code)
+            {
+                return Generic("401", "Invalid code.");
+            }
+
+            account.reset_code = null;
+            account.password = NewCode();
+            SendTextMessage(msisdn, "Your new password is " + account.password + ".");
+            return Generic("200", "Password reset.");
         }
 
         private object SubscriptionStatus(Dictionary<string, string> form)
@@ -214,8 +232,8 @@ namespace MelrevexServer
         {
             GameInfoData data = new GameInfoData();
             data.title = store.title;
-            data.android_version = UnityEngine.Application.version;
-            data.ios_version = UnityEngine.Application.version;
+            data.android_version = store.android_version;
+            data.ios_version = store.ios_version;
             data.appstore_android = Url + "appstore_android";
             data.appstore_ios = Url + "appstore_ios";
             data.url_web = Url + "web";
@@ -240,10 +258,10 @@ namespace MelrevexServer
             data.name = account.name;
             data.name_updated = account.name_updated;
             data.gem_balance = account.gem_balance;
-            data.link_facebook = YesNo(account.facebook_token);
+            // No request of the game links a facebook account.
+            data.link_facebook = "N";
             data.link_google = YesNo(account.google_code);
             data.link_telco = YesNo(account.msisdn);
-            data.link_firebase = YesNo(account.firebase_id);
             data.country = account.country;
             data.language = account.language;
             data.login_gem_timer = GemTimer(account);
@@ -263,7 +281,7 @@ namespace MelrevexServer
         private AccountItem ItemOf(OwnedItem owned)
         {
             StoreItem item = store.FindItem(owned.id);
-            return new AccountItem { id = owned.id, type = item.category, category = item.category, cooldown = "0", cooldown_cost = "0", quantity_in_account = "1", name = item.name, description = string.Empty, last_used = (int)owned.last_used };
+            return new AccountItem { id = owned.id, type = item.category, category = item.category, cooldown = "0", cooldown_cost = "0", quantity_in_account = "1", name = item.name, description = string.Empty };
         }
 
         private object UpdateProfile(Account account, Dictionary<string, string> form)
@@ -323,29 +341,6 @@ namespace MelrevexServer
             return Generic("200", "Traced.");
         }
 
-        private object LinkFirebase(Account account, Dictionary<string, string> form)
-        {
-            account.firebase_id = Field(form, "firebase_id");
-            return Generic("200", "Linked.");
-        }
-
-        private object FirebaseCampaign(Account account, Dictionary<string, string> form)
-        {
-            string campaign = Field(form, "campaign_id");
-            if (campaign.Length == 0)
-            {
-                return Generic("320", "No campaign given.");
-            }
-
-            if (account.campaigns.Contains(campaign))
-            {
-                return Generic("330", "Campaign already recorded.");
-            }
-
-            account.campaigns.Add(campaign);
-            return Generic("200", "Campaign recorded.");
-        }
-
         #endregion
 
         #region Store and gems
@@ -394,19 +389,6 @@ namespace MelrevexServer
             return new StorePurchaseJSON { status = "200", description = "Purchased.", data = ItemOf(owned) };
         }
 
-        private object UseItem(Account account, Dictionary<string, string> form)
-        {
-            int id;
-            OwnedItem owned = int.TryParse(Field(form, "item_id"), out id) ? account.FindItem(id) : null;
-            if (owned == null)
-            {
-                return new StoreItemJSON { status = "310", description = "Item not owned." };
-            }
-
-            owned.last_used = Now();
-            return new StoreItemJSON { status = "200", description = "Used." };
-        }
-
         /// <summary>
         /// Seconds until the daily gems can be claimed again; 0 when they can be now.
         /// </summary>
@@ -451,44 +433,43 @@ namespace MelrevexServer
 
         private static string LinkOf(Account account, string type)
         {
-            switch (type)
-            {
-                case "facebook":
-                    return account.facebook_token;
-                case "google":
-                    return account.google_code;
-                default:
-                    return account.msisdn;
-            }
+            return type == "google" ? account.google_code : account.msisdn;
         }
 
         private static void SetLink(Account account, string type, string ticket)
         {
-            switch (type)
+            if (type == "google")
             {
-                case "facebook":
-                    account.facebook_token = ticket;
-                    break;
-                case "google":
-                    account.google_code = ticket;
-                    break;
-                default:
-                    account.msisdn = ticket;
-                    break;
+                account.google_code = ticket;
+            }
+            else
+            {
+                account.msisdn = ticket;
             }
         }
 
-        private static readonly Dictionary<string, string> TicketFields = new Dictionary<string, string>
+        /// <summary>
+        /// A google link carries the sign-in's code. A telco link takes the number the carrier's
+        /// lookup gives: the carrier, not the phone, tells the server the number, and the phone's
+        /// msisdn field is a placeholder.
+        /// </summary>
+        private string TicketOf(Dictionary<string, string> form, string type)
         {
-            { "facebook", "access_token" },
-            { "google", "code" },
-            { "telco", "msisdn" }
-        };
+            switch (type)
+            {
+                case "google":
+                    return Field(form, "code");
+                case "telco":
+                    return store.phone_msisdn;
+                default:
+                    return string.Empty;
+            }
+        }
 
         private object LinkAccountRequest(Account account, Dictionary<string, string> form)
         {
             string type = Field(form, "type");
-            string ticket = TicketFields.ContainsKey(type) ? Field(form, TicketFields[type]) : string.Empty;
+            string ticket = TicketOf(form, type);
             if (ticket.Length == 0)
             {
                 return Generic("310", "Invalid link request.");

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: its records (accounts, scores, link requests, reports), kept in a JSON file.
+// Stand-in for the game's server: its records (accounts, scores, link requests, reports, text messages), kept in a JSON file.
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -13,6 +13,10 @@ namespace MelrevexServer
         public List<ScoreRecord> scores { get; set; } = new List<ScoreRecord>();
         public List<LinkRequest> link_requests { get; set; } = new List<LinkRequest>();
         public List<Report> reports { get; set; } = new List<Report>();
+        /// <summary>
+        /// The SMS the carrier would deliver to a number: reset codes and new passwords.
+        /// </summary>
+        public List<TextMessage> messages { get; set; } = new List<TextMessage>();
 
         public static ServerState Load(string path)
         {
@@ -48,10 +52,15 @@ namespace MelrevexServer
         /// </summary>
         public long daily_gem_time { get; set; }
         public string msisdn { get; set; }
+        /// <summary>
+        /// The number's password for the Indonesian sign-in; set by its first sign-in.
+        /// </summary>
+        public string password { get; set; }
+        /// <summary>
+        /// The last code request_tac sent to the number; null once used.
+        /// </summary>
+        public string reset_code { get; set; }
         public string google_code { get; set; }
-        public string facebook_token { get; set; }
-        public string firebase_id { get; set; }
-        public List<string> campaigns { get; set; } = new List<string>();
         public List<string> traces { get; set; } = new List<string>();
 
         public OwnedItem FindItem(int item_id)
@@ -63,10 +72,6 @@ namespace MelrevexServer
     public class OwnedItem
     {
         public int id { get; set; }
-        /// <summary>
-        /// Unix seconds of the last use_item; 0 when never used.
-        /// </summary>
-        public long last_used { get; set; }
     }
 
     public class ScoreRecord
@@ -90,5 +95,12 @@ namespace MelrevexServer
     {
         public long time { get; set; }
         public string json { get; set; }
+    }
+
+    public class TextMessage
+    {
+        public long time { get; set; }
+        public string msisdn { get; set; }
+        public string text { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the store data it reads from store.json beside it.
+// Stand-in for the game's server: the store data it reads from store.json (the data folder's, else the one beside it).
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -8,6 +8,11 @@ namespace MelrevexServer
     public class StoreData
     {
         public string title { get; set; }
+        /// <summary>
+        /// The latest versions in the stores; an older game asks for an update.
+        /// </summary>
+        public string android_version { get; set; }
+        public string ios_version { get; set; }
         public int start_balance { get; set; }
         public int daily_gem_amount { get; set; }
         public int daily_gem_cooldown_seconds { get; set; }

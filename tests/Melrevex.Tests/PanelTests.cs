@@ -122,7 +122,7 @@ namespace Melrevex.Tests
                 screen = play.Do("tap OK", "tap LinkTelco", "wait 1");
                 Assert.Contains("MessageText: Account linking successful.", screen);
                 Assert.DoesNotContain("LoadingMessage", screen);
-                Assert.Equal("123", play.Session.Server.ReadState().accounts.Single().msisdn);
+                Assert.Equal("60120000001", play.Session.Server.ReadState().accounts.Single().msisdn);
 
                 // Google sign-in is not here: the code waits for it with its loading text up.
                 Assert.Contains("LoadingMessage: Processing Link Request...", play.Do("tap OK", "tap LinkGoogle", "wait 1"));

@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using MelrevexServer;
 using Xunit;
 
 namespace Melrevex.Tests
@@ -66,15 +69,49 @@ namespace Melrevex.Tests
         }
 
         [Fact]
-        public void ResetCodeAndNewPassword()
+        public void ResetCodeFromTheSmsSetsANewPasswordAndTheOldOneIsRefused()
         {
             using (Play play = new Play())
             {
-                play.Do("tap Indonesia", "tap Bahasa", "wait 2", "type MobileInput 0812345", "tap Next", "tap ForgotPassword");
-                string screen = play.Do("type ResetMobileInput 0812345", "tap SendReset", "wait 1");
+                string[] signIn = { "tap Indonesia", "tap Bahasa", "wait 2", "type MobileInput 0812345", "tap Next" };
+                play.Do(signIn);
+                play.Do("type PasswordInput secret", "tap Login", "wait 2");
+                string token = Play.Pref("TOKEN");
+                Func<string> sms = () => Regex.Match(play.Session.Server.ReadState().messages.Last().text, "[0-9]+").Value;
+                Action newPhone = () =>
+                {
+                    File.Delete(Path.Combine(play.Data, "playerprefs.json"));
+                    play.Restart();
+                };
+
+                newPhone();
+                play.Do(signIn);
+                string screen = play.Do("tap ForgotPassword", "type ResetMobileInput 0812345", "tap SendReset", "wait 1");
                 Assert.Contains("[SendCode]", screen);
-                screen = play.Do("type ResetCodeInput 1234", "tap SendCode", "wait 1");
+                screen = play.Do("type ResetCodeInput " + sms(), "tap SendCode", "wait 1");
                 Assert.Contains("Kata sandi diatur ulang. Silakan masuk dengan kata sandi baru.", screen);
+                string password = sms();
+
+                // The launcher falls back to a guest account when the sign-in is refused.
+                play.Do("tap OK", "type MobileInput 0812345", "tap Next", "type PasswordInput secret", "tap Login", "wait 2");
+                Assert.NotEqual(token, Play.Pref("TOKEN"));
+
+                newPhone();
+                play.Do(signIn);
+                Assert.StartsWith("== Menu ==", play.Do("type PasswordInput " + password, "tap Login", "wait 2"));
+                Assert.Equal(token, Play.Pref("TOKEN"));
+            }
+        }
+
+        [Fact]
+        public void ANewerVersionInTheStoreDataAsksForAnUpdate()
+        {
+            using (Play play = new Play())
+            {
+                string store = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(GameServer).Assembly.Location), "store.json"));
+                File.WriteAllText(Path.Combine(play.Data, "store.json"), store.Replace("\"android_version\": \"1.0\"", "\"android_version\": \"1.1\""));
+                play.Restart();
+                Assert.Contains("MessageTitle: New Update Available", play.Do("tap Malaysia", "wait 2"));
             }
         }
 
