@@ -1,5 +1,6 @@
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
+using GooglePlayGames;
 using Host;
 using MelrevexServer;
 using UnityEngine;
@@ -108,7 +109,7 @@ namespace Melrevex.Tests
         }
 
         [Fact]
-        public void LinkingThePhoneNumberLinksIt()
+        public void LinkingThePhoneNumberAndGoogleLinksThem()
         {
             using (Play play = new Play())
             {
@@ -124,9 +125,10 @@ namespace Melrevex.Tests
                 Assert.DoesNotContain("LoadingMessage", screen);
                 Assert.Equal("60120000001", play.Session.Server.ReadState().accounts.Single().msisdn);
 
-                // Google sign-in is not here: the code waits for it with its loading text up.
-                Assert.Contains("LoadingMessage: Processing Link Request...", play.Do("tap OK", "tap LinkGoogle", "wait 1"));
-                Assert.Null(play.Session.Server.ReadState().accounts.Single().google_code);
+                screen = play.Do("tap OK", "tap LinkGoogle", "wait 1");
+                Assert.Contains("MessageText: Account linking successful.", screen);
+                Assert.Contains("GoogleStatus: <color=#00FF00>Connected</color>", screen);
+                Assert.Equal(PlayGamesPlatform.Instance.GetServerAuthCode(), play.Session.Server.ReadState().accounts.Single().google_code);
             }
         }
 

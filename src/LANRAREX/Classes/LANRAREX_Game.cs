@@ -12,7 +12,8 @@ using System.Collections.Generic;
 using LANRAREX.Unity;
 using LANRAREX.Purchasing;
 
-
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
 
 using Firebase.Analytics;
 
@@ -335,6 +336,10 @@ namespace LANRAREX.Classes
 		/// <param name="failed_callback">Failed callback.</param>
 		void ConnectToGoogle(UnityAction<string> successful_callback, UnityAction<Unity.Error> failed_callback)
 		{
+			PlayGamesClientConfiguration config = new PlayGamesClientConfiguration.Builder().RequestServerAuthCode(false).Build();
+			PlayGamesPlatform.InitializeInstance(config);
+			PlayGamesPlatform.Activate();
+			PlayGamesPlatform.Instance.Authenticate((bool result) => OnAuthenticated(result, successful_callback, failed_callback));
 		}
 
 		/// <summary>
@@ -345,6 +350,10 @@ namespace LANRAREX.Classes
 		/// <param name="failed_callback">Failed callback.</param>
 		void OnAuthenticated(bool result, UnityAction<string> successful_callback, UnityAction<Unity.Error> failed_callback)
 		{
+			if (result)
+				successful_callback.Invoke(PlayGamesPlatform.Instance.GetServerAuthCode());
+			else
+				failed_callback.Invoke(new Unity.Error("000", "Google sign-in failed."));
 		}
 
 		/// <summary>
