@@ -563,21 +563,11 @@ namespace Host
                 scenes.DoPause(false);
                 levels.ToggleInGameMenu();
             }, "Resume");
-            Switch(menu, "Music", SettingsType.BGM, levels.ToggleBGM);
-            Switch(menu, "Sound", SettingsType.SFX, levels.ToggleSFX);
-            Switch(menu, "Vibration", SettingsType.VIBRATION, levels.ToggleVibration);
+            Build.Switch(menu, "Music", SettingsType.BGM, levels.ToggleBGM, "Music");
+            Build.Switch(menu, "Sound", SettingsType.SFX, levels.ToggleSFX, "Sound");
+            Build.Switch(menu, "Vibration", SettingsType.VIBRATION, levels.ToggleVibration, "Vibration");
             Build.Button(menu, "Quit", scenes.Quit, "Quit game");
             return menu;
-        }
-
-        static void Switch(GameObject menu, string name, SettingsType type, UnityEngine.Events.UnityAction click)
-        {
-            Button button = Build.Button(menu, name, click, name);
-            button.gameObject.AddComponent<Image>().sprite = Build.Blank<Sprite>(name + "On");
-            LANRAREX_UIToggle toggle = button.gameObject.AddComponent<LANRAREX_UIToggle>();
-            Build.Set(toggle, "SettingsType", type);
-            Build.Set(toggle, "OnSprite", button.GetComponent<Image>().sprite);
-            Build.Set(toggle, "OffSprite", Build.Blank<Sprite>(name + "Off"));
         }
     }
 }

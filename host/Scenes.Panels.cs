@@ -70,10 +70,10 @@ namespace Host
             Animator settings = Build.Panel(canvas, "SettingsPanel");
             Build.Set(ui, "SettingsPanelAnimator", settings);
             Close(settings, "CloseSettings", ui.DisplaySettingsPanel);
-            SettingsSwitch(settings.gameObject, "BGMSwitch", SettingsType.BGM, () => Lanrarex.Manager.ToggleBGM());
-            SettingsSwitch(settings.gameObject, "SFXSwitch", SettingsType.SFX, () => Lanrarex.Manager.ToggleSFX());
-            SettingsSwitch(settings.gameObject, "VibrationSwitch", SettingsType.VIBRATION, () => Lanrarex.Manager.ToggleVibration());
-            SettingsSwitch(settings.gameObject, "VFXSwitch", SettingsType.VFX, () => Lanrarex.Manager.ToggleVFX());
+            Build.Switch(settings.gameObject, "BGMSwitch", SettingsType.BGM, () => Lanrarex.Manager.ToggleBGM(), "BGM");
+            Build.Switch(settings.gameObject, "SFXSwitch", SettingsType.SFX, () => Lanrarex.Manager.ToggleSFX(), "SFX");
+            Build.Switch(settings.gameObject, "VibrationSwitch", SettingsType.VIBRATION, () => Lanrarex.Manager.ToggleVibration(), "Vibration");
+            Build.Switch(settings.gameObject, "VFXSwitch", SettingsType.VFX, () => Lanrarex.Manager.ToggleVFX(), "VFX");
             GameObject countrySettings = Build.Child(settings.gameObject, "CountrySettings");
             Build.Set(ui, "CountrySettingsSelection", countrySettings);
             Build.Button(countrySettings, "Country", () => ui.DisplayCountryPanel(true), "Country");
@@ -185,17 +185,6 @@ namespace Host
                 display(false);
                 Lanrarex.Manager.ClosePanelsEvent();
             }, "Close");
-        }
-
-        /// <summary>A settings switch: its image shows the state, a tap flips the setting.</summary>
-        static void SettingsSwitch(GameObject parent, string name, SettingsType type, UnityAction flip)
-        {
-            Button button = Build.Button(parent, name, flip, name.Replace("Switch", string.Empty));
-            button.gameObject.AddComponent<Image>();
-            LANRAREX_UIToggle toggle = button.gameObject.AddComponent<LANRAREX_UIToggle>();
-            Build.Set(toggle, "SettingsType", type);
-            Build.Set(toggle, "OnSprite", Build.Blank<Sprite>("On"));
-            Build.Set(toggle, "OffSprite", Build.Blank<Sprite>("Off"));
         }
 
         /// <summary>A country or language button with the border image that marks the current one.</summary>

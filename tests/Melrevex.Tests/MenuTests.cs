@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Host;
 using MelrevexServer;
-using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using Xunit;
 
@@ -12,18 +10,11 @@ namespace Melrevex.Tests
     /// <summary>The Menu: entry, daily gems, the garage (buying, equipping) and starting a race.</summary>
     public class MenuTests
     {
-        /// <summary>A new guest names himself "Alice" when asked and waits for the menu's setup.</summary>
-        static string Enter(Play play)
-        {
-            Assert.Contains("MessageText: Please insert your name.", play.Do("tap Malaysia", "wait 2", "tap No", "wait 2"));
-            return play.Do("tap OK", "type NameInput Alice", "tap UpdateName", "wait 1", "tap OK", "wait 1");
-        }
-
-        /// <summary>Into the garage with the car the viewer's animation swipes to (2: LAMBORGHINI).</summary>
+        /// <summary>A new guest named Alice in the garage, then the commands.</summary>
         static string Garage(Play play, params string[] commands)
         {
-            Enter(play);
-            play.Do("tap ClosePopup", "tap Splash", "send VehicleSelection SwipeToVehicle 2");
+            play.Menu("Alice");
+            play.Garage();
             return play.Do(commands);
         }
 
@@ -32,21 +23,11 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                string menu = Enter(play);
+                string menu = play.Menu("Alice");
                 Assert.Contains("[Banner(Clone)]", menu);
                 Assert.Contains("[Popup(Clone)]", menu);
-                TextWriter console = Console.Out;
-                StringWriter printed = new StringWriter();
-                Console.SetOut(printed);
-                try
-                {
-                    menu = play.Do("tap Popup(Clone)");
-                }
-                finally
-                {
-                    Console.SetOut(console);
-                }
-                Assert.Contains("OpenURL: " + play.Session.ServerUrl + "web", printed.ToString());
+                Assert.Contains("OpenURL: " + play.Session.ServerUrl + "web", play.Printed("tap Popup(Clone)"));
+                menu = play.Do();
                 Assert.Contains("PlayerName: Alice", menu);
                 Assert.Contains("Gems: 100 gems", menu);
                 Assert.Contains("[DailyGems] READY", menu);
@@ -59,15 +40,13 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                ServerState state = play.Session.Server.ReadState();
-                state.accounts.Add(new Account { id = 99, token = "other", name = "Speedy", name_updated = "Y" });
-                state.Save(play.Session.Server.StatePath);
-                play.Restart();
-                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2", "tap OK");
+                play.Restart(state => state.accounts.Add(new Account { id = 99, token = "other", name = "Speedy", name_updated = "Y" }));
+                play.Guest();
+                play.Do("tap OK");
                 Assert.Contains("MessageText: Please insert your name.", play.Do("tap UpdateName", "wait 1"));
                 Assert.Contains("MessageText: Name already exists.", play.Do("tap OK", "type NameInput Speedy", "tap UpdateName", "wait 1"));
-                string garage = play.Do("tap OK", "type NameInput Ace", "tap UpdateName", "wait 1", "tap OK", "wait 1", "tap ClosePopup", "tap Splash", "send VehicleSelection SwipeToVehicle 2");
-                Assert.Contains("PlayerName: Ace", garage);
+                play.Named("Ace");
+                Assert.Contains("PlayerName: Ace", play.Garage());
                 Assert.Contains("== Game ==", play.Do("hold ActionButton 1.2"));
             }
         }
@@ -82,12 +61,10 @@ namespace Melrevex.Tests
                 Assert.Contains("[DailyGems] 23:59:5", menu);
 
                 // Back with 30 s of the server's real-time cooldown left: the menu counts them down in play time.
-                string state = Path.Combine(play.Data, "server_state.json");
-                JObject records = JObject.Parse(File.ReadAllText(state));
-                records["accounts"][0]["daily_gem_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86400 + 30;
-                File.WriteAllText(state, records.ToString());
-                play.Restart();
-                Assert.Contains("[DailyGems] READY", play.Do("wait 2", "tap ClosePopup", "tap Splash", "wait 31"));
+                play.Restart(state => state.accounts[0].daily_gem_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86400 + 30);
+                play.Do("wait 2");
+                play.Garage();
+                Assert.Contains("[DailyGems] READY", play.Do("wait 31"));
                 menu = play.Do("tap DailyGems", "wait 1");
                 Assert.Contains("MessageTitle: Already Claimed", menu);
                 Assert.Contains("Gems: 110 gems", menu);
@@ -144,8 +121,9 @@ namespace Melrevex.Tests
             using (Play play = new Play())
             {
                 Assert.Contains("ConfirmationText: Are you a Dialog Game Hero subscriber?", play.Do("tap SriLanka", "wait 2"));
-                play.Do("tap No", "wait 2", "tap OK", "type NameInput Ravi", "tap UpdateName", "wait 1", "tap OK", "wait 1",
-                    "tap ClosePopup", "tap Splash", "send VehicleSelection SwipeToVehicle 2");
+                play.Do("tap No", "wait 2");
+                play.Named("Ravi");
+                play.Garage();
                 Assert.Equal("LAMBORGHINIPaint1Plain", Session.Find("LAMBORGHINI").GetComponent<UnityEngine.MeshRenderer>().sharedMaterial.name);
                 play.Do("hold ActionButton 1.2", "wait 1");
                 Assert.Equal("LAMBORGHINIPaint1Plain", UnityEngine.GameObject.Find("Car/LAMBORGHINI/Body/Paint").GetComponent<UnityEngine.MeshRenderer>().sharedMaterial.name);

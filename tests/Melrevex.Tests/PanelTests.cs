@@ -13,8 +13,6 @@ namespace Melrevex.Tests
     /// <summary>The manager's menu panels: shop, settings, rankings, help, link account, name, war chest.</summary>
     public class PanelTests
     {
-        static readonly string[] ToMenu = { "tap Malaysia", "wait 2", "tap No", "wait 2", "tap OK", "type NameInput Speedy", "tap UpdateName", "wait 1", "tap OK", "wait 1" };
-
         static string Sprite(string name)
         {
             return GameObject.Find(name).GetComponent<Image>().sprite.name;
@@ -31,7 +29,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do(ToMenu);
+                play.Menu("Speedy");
                 string screen = play.Do("tap ShopButton", "wait 1");
                 Assert.Contains("ProductName: Gem Pouch <size=20>X</size><size=25>50</size>", screen);
                 Assert.Contains("ProductName: Gem Chest <size=20>X</size><size=25>300</size>", screen);
@@ -48,13 +46,13 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do(ToMenu);
+                play.Menu("Speedy");
                 play.Do("tap SettingsButton");
-                Assert.Equal("On", Sprite("BGMSwitch"));
-                Assert.Equal("Off", Sprite("VFXSwitch"));
+                Assert.Equal("BGMSwitchOn", Sprite("BGMSwitch"));
+                Assert.Equal("VFXSwitchOff", Sprite("VFXSwitch"));
                 play.Do("tap BGMSwitch", "tap VFXSwitch");
-                Assert.Equal("Off", Sprite("BGMSwitch"));
-                Assert.Equal("On", Sprite("VFXSwitch"));
+                Assert.Equal("BGMSwitchOff", Sprite("BGMSwitch"));
+                Assert.Equal("VFXSwitchOn", Sprite("VFXSwitch"));
                 Assert.False(ObscuredPrefs.GetBool("BGM", true));
                 Assert.True(GameObject.Find("BGMChannel").GetComponent<AudioSource>().mute);
 
@@ -70,13 +68,13 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do(ToMenu);
-                ServerState state = play.Session.Server.ReadState();
-                state.accounts.Add(new Account { id = 99, token = "other", name = "Ace" });
-                state.scores.Add(new ScoreRecord { account_id = 99, total = 5200, time = 1 });
-                state.scores.Add(new ScoreRecord { account_id = state.accounts[0].id, total = 3100, time = 2 });
-                state.Save(play.Session.Server.StatePath);
-                play.Restart();
+                play.Menu("Speedy");
+                play.Restart(state =>
+                {
+                    state.accounts.Add(new Account { id = 99, token = "other", name = "Ace" });
+                    state.scores.Add(new ScoreRecord { account_id = 99, total = 5200, time = 1 });
+                    state.scores.Add(new ScoreRecord { account_id = state.accounts[0].id, total = 3100, time = 2 });
+                });
                 string screen = play.Do("wait 3", "tap RankingsButton", "wait 1");
                 Assert.Contains("Rank: 1\nName: Ace\nScore: 5200\nRank: 2\nName: Speedy\nScore: 3100", screen);
                 Assert.Contains("[LeaderboardSubscribe]", screen);
@@ -95,7 +93,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do(ToMenu);
+                play.Menu("Speedy");
                 string screen = play.Do("tap Splash", "tap HelpButton");
                 Assert.Contains("[HelpRight]", screen);
                 Assert.DoesNotContain("[HelpLeft]", screen);
@@ -113,7 +111,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do(ToMenu);
+                play.Menu("Speedy");
                 string screen = play.Do("tap LinkButton", "wait 1");
                 Assert.Contains("GoogleStatus: <color=#969696>Logged Out</color>", screen);
                 Assert.Contains("TelcoStatus: <color=#969696>Not Subscribed</color>", screen);
@@ -137,7 +135,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do(ToMenu);
+                play.Menu("Speedy");
                 OnMobileData();
                 string screen = play.Do("tap Splash", "tap Warchest");
                 Assert.Contains("[Subscribe] Subscribe", screen);
@@ -152,13 +150,12 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do("tap Indonesia", "tap English", "wait 2", "type MobileInput 0812345", "tap Next", "type PasswordInput secret", "tap Login", "wait 2",
-                    "tap OK", "type NameInput Budi", "tap UpdateName", "wait 1", "tap OK", "wait 1");
-                ServerState state = play.Session.Server.ReadState();
-                state.accounts.Add(new Account { id = 99, token = "subscriber", name = "Sub", name_updated = "Y", msisdn = "0819999", telco_subscription = "A" });
-                state.Save(play.Session.Server.StatePath);
-                play.Restart();
-                string screen = play.Do("wait 3", "tap ClosePopup", "tap Splash", "tap Warchest", "type MobileInput 0819999", "tap Next", "wait 1");
+                play.Do("tap Indonesia", "tap English", "wait 2", "type MobileInput 0812345", "tap Next", "type PasswordInput secret", "tap Login", "wait 2");
+                play.Named("Budi");
+                play.Restart(state => state.accounts.Add(new Account { id = 99, token = "subscriber", name = "Sub", name_updated = "Y", msisdn = "0819999", telco_subscription = "A" }));
+                play.Do("wait 3");
+                play.Garage();
+                string screen = play.Do("tap Warchest", "type MobileInput 0819999", "tap Next", "wait 1");
                 Assert.Contains("[Login]", screen);
                 screen = play.Do("type PasswordInput pw", "tap Login", "wait 2");
                 Assert.Contains("MessageText: Subscription successful.", screen);

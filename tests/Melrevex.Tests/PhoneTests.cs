@@ -25,7 +25,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                play.Guest();
                 string log = File.ReadAllText(Directory.GetFiles(play.Data + "/error", "log_*.text").Single());
                 string errors = File.ReadAllText(Directory.GetFiles(play.Data + "/error", "exception_*.text").Single());
                 Assert.Equal("1", Count(log, "[Condition]=here!|"));
@@ -64,7 +64,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                play.Guest();
                 List<string> loaded = new List<string>();
                 SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
                 Assert.DoesNotContain("IDLE", play.Do("send LANRAREX OnApplicationPause true", "wait 100", "send LANRAREX OnApplicationPause false"));
@@ -79,7 +79,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Assert.Contains("SubscribeLabel: Subscribe", play.Do("tap Malaysia", "wait 2", "tap No", "wait 2"));
+                Assert.Contains("SubscribeLabel: Subscribe", play.Guest());
                 Assert.Equal("LogoMYS", GameObject.Find("CarrierLogo").GetComponent<Image>().sprite.name);
                 play.Do("tap SettingsButton", "tap Country", "tap SetIndonesia", "tap Yes", "wait 3");
                 Assert.Equal("LogoIDN", GameObject.Find("CarrierLogo").GetComponent<Image>().sprite.name);
@@ -95,7 +95,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                string screen = play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                string screen = play.Guest();
                 Assert.Contains("Version: v" + Application.version + "\n", screen);
                 Assert.Contains("FPS: 50 fps (20.0 ms)\n", screen);
                 bool music = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("BGM", true);

@@ -1,29 +1,29 @@
 using System.Linq;
-using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using LANRAREX.Purchasing;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
-using static LANRAREX.Unity.Game;
 
 namespace Melrevex.Tests
 {
     /// <summary>The race's end: finish and score, paid revive, game over panel, last stage, quitting early.</summary>
     public class RaceEndTests
     {
-        /// <summary>A guest at the Menu starts the given level in a FERRARI of the second paint.</summary>
-        static string Race(Play play, int level, int durability, params string[] commands)
+        /// <summary>A named guest's race at the given level, driven off, then the commands.</summary>
+        static string Race(Play play, int level, params string[] commands)
         {
-            play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
-            ObscuredPrefs.SetString("VEHICLESELECTION", "FERRARI");
-            ObscuredPrefs.SetString("COLORSELECTION", "CHOICE_TWO");
-            ObscuredPrefs.SetString("VEHICLESELECTIONID", "5011");
-            ObscuredPrefs.SetInt("CURRENTLEVEL", level);
-            ObscuredPrefs.SetInt("VEHICLEDURABILITY", durability);
-            ObscuredPrefs.Save();
-            SceneManager.LoadScene("Game");
-            return play.Do(new[] { "wait 1", "send StartCountdown StartGame" }.Concat(commands).ToArray());
+            play.Race(level);
+            return play.Do(new[] { Play.Go }.Concat(commands).ToArray());
+        }
+
+        /// <summary>A hundred hits with the wall: the car is wrecked.</summary>
+        static readonly string[] Wreck = Enumerable.Repeat("enter Car Wall", 100).ToArray();
+
+        /// <summary>A named guest whose server record changes before the game starts again, back in the Menu.</summary>
+        static void Returning(Play play, System.Action<MelrevexServer.Account> change)
+        {
+            play.Menu();
+            play.Restart(state => change(state.accounts.Single()));
+            play.Do("wait 3");
         }
 
         static MelrevexServer.Account Account(Play play)
@@ -36,7 +36,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                string screen = Race(play, 1, 100, "wait 10", "enter Car Star", "enter Car Wall", "enter Car WinBox", "wait 1", "screen");
+                string screen = Race(play, 1, "wait 10", "enter Car Star", "enter Car Wall", "enter Car WinBox", "wait 1", "screen");
                 Assert.Contains("TimeScore: 1200", screen);
                 Assert.Contains("PointsScore: 0020", screen);
                 Assert.Contains("CollisionScore: -0020", screen);
@@ -52,7 +52,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Assert.Contains("ReviveCost: 2", Race(play, 2, 1, "enter Car Wall", "wait 1"));
+                Assert.Contains("ReviveCost: 2", Race(play, 2, Wreck.Append("wait 1").ToArray()));
                 string screen = play.Do("tap ReviveButton", "wait 3");
                 Assert.Equal(98, Account(play).gem_balance);
                 Assert.DoesNotContain("AUTHORIZATION", string.Concat(System.IO.Directory.GetFiles(play.Data + "/error", "exception_*.text").Select(System.IO.File.ReadAllText)));
@@ -61,10 +61,10 @@ namespace Melrevex.Tests
                 Assert.Equal(VehicleController.CARSTATE.CRUISING, Object.FindObjectOfType<VehicleController>().currentState);
 
                 // The reselection opens on the saved car; a car not owned takes no tap; Select saves the pick for the next level.
-                Assert.Contains("[Select] Select\nReselectStats: FERRARI", screen);
-                Assert.Contains("takes no tap", play.Session.Do("tap Car5012"));
-                Assert.DoesNotContain("[Car5002]", play.Do("tap ReselectNext", "tap Car5002", "tap Select"));
-                Assert.Equal("MCLAREN", Play.Pref("VEHICLESELECTION"));
+                Assert.Contains("[Select] Select\nReselectStats: LAMBORGHINI", screen);
+                Assert.Contains("takes no tap", play.Session.Do("tap Car5013"));
+                Assert.DoesNotContain("[Car5001]", play.Do("tap ReselectNext", "tap Car5001", "tap Select"));
+                Assert.Equal("FERRARI", Play.Pref("VEHICLESELECTION"));
                 Assert.Equal("CHOICE_ONE", Play.Pref("COLORSELECTION"));
             }
         }
@@ -74,11 +74,12 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Race(play, 2, 1, "enter Car Wall", "wait 1");
-                Manager.UpdateItemCount(new Dictionary<ProductIdentifier, ObscuredInt> { { ProductIdentifier.Credit, 1 } });
+                Returning(play, account => account.gem_balance = 1);
+                play.Drive(2);
+                play.Do(new[] { Play.Go }.Concat(Wreck).Append("wait 1").ToArray());
                 Assert.Contains("MessageText: You need more gems to request repairs.", play.Do("tap ReviveButton", "wait 1"));
                 Assert.Contains("ProductName: Gem Pouch", play.Do("tap OK", "wait 1"));
-                Assert.Equal(100, Account(play).gem_balance);
+                Assert.Equal(1, Account(play).gem_balance);
                 Assert.Contains("ResultTitle: Race ended", play.Do("tap ReviveCancel", "wait 2"));
             }
         }
@@ -88,7 +89,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Race(play, 1, 100, "enter Car WinBox", "wait 1", "tap Next", "wait 3");
+                Race(play, 1, "enter Car WinBox", "wait 1", "tap Next", "wait 3");
                 Assert.Equal(2, (int)ObscuredPrefs.GetInt("CURRENTLEVEL"));
                 Assert.Contains("LevelText: Level 2", play.Do());
                 play.Do("send StartCountdown StartGame", "enter Car WinBox", "wait 1");
@@ -106,7 +107,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                string screen = Race(play, 1, 100, "wait 1", "key Escape", "wait 1", "tap EndRace", "wait 2");
+                string screen = Race(play, 1, "wait 1", "key Escape", "wait 1", "tap EndRace", "wait 2");
                 Assert.Contains("ResultTitle: Race ended", screen);
                 Assert.Contains("FinalScore: 0000", screen);
                 Assert.Single(play.Session.Server.ReadState().scores);
@@ -118,8 +119,9 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Race(play, 4, 100);
-                ObscuredPrefs.SetString("SUBSCRIPTIONSTATUS", "A");
+                Returning(play, account => account.telco_subscription = "A");
+                play.Drive(4);
+                play.Do(Play.Go);
                 play.Session.Server.Stop();
                 Assert.Contains("Request failed. Please check your connection. Retry?", play.Do("enter Car WinBox", "wait 2"));
                 play.Session.Server.Start();
@@ -135,7 +137,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                string screen = Race(play, 4, 100, "enter Car WinBox", "wait 2");
+                string screen = Race(play, 4, "enter Car WinBox", "wait 2");
                 Assert.Contains("Max level reached.", screen);
                 Assert.Contains("[Rankings] Rankings", screen);
                 Assert.DoesNotContain("[Next]", screen);

@@ -1,7 +1,6 @@
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Melrevex.Tests
@@ -9,20 +8,7 @@ namespace Melrevex.Tests
     /// <summary>The race: level start, countdown, driving, pickups and hazards, timer, in-game menu.</summary>
     public class RaceTests
     {
-        /// <summary>A guest at the Menu starts level 1 in a FERRARI of the second paint, as the garage saves it.</summary>
-        static string Race(Play play, params string[] commands)
-        {
-            play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
-            ObscuredPrefs.SetString("VEHICLESELECTION", "FERRARI");
-            ObscuredPrefs.SetString("COLORSELECTION", "CHOICE_TWO");
-            ObscuredPrefs.SetString("VEHICLESELECTIONID", "5011");
-            ObscuredPrefs.SetInt("CURRENTLEVEL", 1);
-            ObscuredPrefs.Save();
-            SceneManager.LoadScene("Game");
-            return play.Do(new[] { "wait 0.06" }.Concat(commands).ToArray());
-        }
-
-        const string Go = "send StartCountdown StartGame";
+        const string Go = Play.Go;
 
         static VehicleController Car { get { return Object.FindObjectOfType<VehicleController>(); } }
 
@@ -31,15 +17,15 @@ namespace Melrevex.Tests
             return float.Parse(System.Text.RegularExpressions.Regex.Match(screen, "Speed: ([0-9.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        static float Fuel { get { return (ObscuredFloat)Host.Build.Get(Car, "BoostFuelGaugeRemainder"); } }
+        /// <summary>The boost fuel gauge: 0.02 empty, 0.98 full.</summary>
+        static float Fuel { get { return GameObject.Find("FuelGauge").GetComponent<UnityEngine.UI.Image>().fillAmount; } }
 
         [Fact]
         public void LevelStartBuildsTrackGridAndCar()
         {
             using (Play play = new Play())
             {
-                Assert.Contains("LoadingMessage: Launching...", Race(play, "screen"));
-                Assert.Contains("LevelText: Level 1", play.Do("wait 1"));
+                Assert.Contains("LevelText: Level 1", play.Race());
                 Transform[] track = Object.FindObjectOfType<TrackManager>().transform.Cast<Transform>().ToArray();
                 Assert.Equal("StartTunnel(Clone)", track.First().name);
                 Assert.Equal("EndTunnel(Clone)", track.Last().name);
@@ -47,8 +33,8 @@ namespace Melrevex.Tests
                 string[] paints = Object.FindObjectsOfType<GhostCar>()
                     .Select(ai => ai.VehicleElementList.Single(v => v.GetObject.activeSelf).GetObject.transform.Find("Paint").GetComponent<MeshRenderer>().sharedMaterial.name).ToArray();
                 Assert.Equal(2, paints.Distinct().Count());
-                Assert.DoesNotContain("FERRARI CHOICE_TWO", paints);
-                Assert.Equal("FERRARI CHOICE_TWO", GameObject.Find("Car/FERRARI/Body/Paint").GetComponent<MeshRenderer>().sharedMaterial.name);
+                Assert.DoesNotContain("LAMBORGHINI CHOICE_ONE", paints);
+                Assert.Equal("LAMBORGHINI CHOICE_ONE", GameObject.Find("Car/LAMBORGHINI/Body/Paint").GetComponent<MeshRenderer>().sharedMaterial.name);
                 AudioSource music = GameObject.Find("BGMChannel").GetComponent<AudioSource>();
                 Assert.True(!music.mute && music.clip.name == "GAME");
             }
@@ -59,7 +45,8 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Assert.Contains("Time: 1:00", Race(play, "wait 1", "send StartCountdown PlayCountdownSFX 1", "wait 3", "send StartCountdown PlayCountdownSFX 4", "screen"));
+                play.Race();
+                Assert.Contains("Time: 1:00", play.Do("send StartCountdown PlayCountdownSFX 1", "wait 3", "send StartCountdown PlayCountdownSFX 4"));
                 Assert.Equal("GAME", GameObject.Find("BGMChannel").GetComponent<AudioSource>().clip.name);
                 string screen = play.Do(Go, "wait 2", "send StartCountdown RemoveUI");
                 Assert.Contains("Time: 0:58", screen);
@@ -75,24 +62,23 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                float throttled = Speed(Race(play, "wait 1", Go, "hold ThrottleButton 1"));
+                play.Race();
+                float throttled = Speed(play.Do(Go, "hold ThrottleButton 1"));
                 string screen = play.Do("hold BoostButton 3", "tilt 0.4", "screen");
-                Assert.InRange(Fuel, 42f, 43f);
-                Assert.InRange(GameObject.Find("FuelGauge").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.42f, 0.43f);
+                Assert.InRange(Fuel, 0.42f, 0.43f);
                 // Four seconds of driving with no stuck crash; boost gains more a second than the throttle's first second.
                 Assert.NotEqual(VehicleController.CARSTATE.DEAD, Car.currentState);
                 Assert.True(Speed(screen) - throttled > 3 * throttled, screen);
                 Assert.Contains("Steer: 24", screen);
-                Assert.Equal(24f, GameObject.Find("Car/FERRARI/Body/FrontWheel").GetComponent<WheelCollider>().steerAngle);
+                Assert.Equal(24f, GameObject.Find("Car/LAMBORGHINI/Body/FrontWheel").GetComponent<WheelCollider>().steerAngle);
 
                 // Dragging the throttle 50 pixels up (half its Sensitivity) boosts at half: the fuel falls half as fast as under BoostButton.
                 float fuel = Fuel;
                 play.Do("hold ThrottleButton 1 50");
-                Assert.InRange(fuel - Fuel, 1f, 1.5f);
+                Assert.InRange(fuel - Fuel, 0.01f, 0.015f);
 
-                Host.Build.Set(Car, "BoostFuelGaugeRemainder", (ObscuredFloat)0f);
-                play.Do("hold BoostButton 1");
-                Assert.Equal(0f, Fuel);
+                play.Do("hold BoostButton 20");
+                Assert.Equal(0.02f, Fuel);
                 Assert.Equal(1f, (float)(ObscuredFloat)Host.Build.Get(Car, "BoostMultiplier"));
             }
         }
@@ -102,8 +88,9 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Race(play, "wait 1", Go, "enter Car FuelCan", "enter Car FuelCan");
-                Assert.Equal(100f, Fuel);
+                play.Race();
+                play.Do(Go, "enter Car FuelCan", "enter Car FuelCan");
+                Assert.Equal(0.98f, Fuel);
                 string screen = play.Do("enter Car Star", "enter Car Wall", "enter Car AICar(Clone)");
                 Assert.Contains("Points: 1", screen);
                 Assert.Contains("Durability: 98", screen);
@@ -127,7 +114,8 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Assert.Matches("FinalSecondsText: [1-9]", Race(play, "wait 1", Go, "wait 52", "screen"));
+                play.Race();
+                Assert.Matches("FinalSecondsText: [1-9]", play.Do(Go, "wait 52"));
                 string screen = play.Do("wait 10");
                 Assert.Contains("Time: 0\n", screen + "\n");
                 Assert.Contains("ReviveTitle: Out of time!", screen);
@@ -140,7 +128,8 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                string screen = Race(play, "wait 1", Go, "wait 1", "key Escape", "wait 3", "tap Sound");
+                play.Race();
+                string screen = play.Do(Go, "wait 1", "key Escape", "wait 3", "tap Sound");
                 AudioSource music = GameObject.Find("BGMChannel").GetComponent<AudioSource>();
                 Assert.False(music.mute);
                 Assert.True(GameObject.Find("SFXChannel1").GetComponent<AudioSource>().mute);

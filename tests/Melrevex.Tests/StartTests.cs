@@ -34,7 +34,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                string screen = play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                string screen = play.Guest();
                 Assert.StartsWith("== Menu ==", screen);
                 string token = Play.Pref("TOKEN");
                 Assert.NotEmpty(token);
@@ -120,7 +120,7 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
+                play.Guest();
                 play.Restart();
                 Assert.StartsWith("== Menu ==", play.Do("wait 3"));
             }
@@ -131,10 +131,8 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                play.Do("tap Malaysia", "wait 2", "tap No", "wait 2");
-                play.Session.Dispose();
-                File.Delete(Path.Combine(play.Data, "server_state.json"));
-                play.Restart();
+                play.Guest();
+                play.Restart(state => state.accounts.Clear());
                 string screen = play.Do("wait 3");
                 Assert.Contains("Session Not Found", screen);
                 Assert.Equal(string.Empty, Play.Pref("TOKEN"));
@@ -147,14 +145,8 @@ namespace Melrevex.Tests
         [Fact]
         public void ServerNotAnsweringOffersARetry()
         {
-            string data = Path.Combine(Path.GetTempPath(), "melrevex-test-" + System.Guid.NewGuid().ToString("N"));
-            using (Host.Session session = new Host.Session(data, Host.Session.DefaultCarrier, "http://127.0.0.1:9/"))
-            {
-                session.Do("tap Malaysia");
-                session.Do("wait 2");
-                Assert.Contains("Request failed. Please check your connection. Retry?", session.Screen());
-            }
-            Directory.Delete(data, true);
+            using (Play play = new Play(server: "http://127.0.0.1:9/"))
+                Assert.Contains("Request failed. Please check your connection. Retry?", play.Do("tap Malaysia", "wait 2"));
         }
     }
 }
