@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): Animator and RuntimeAnimatorController; parameters are kept, nothing is animated.
+// Stand-in for UnityEngine (Unity engine): Animator and RuntimeAnimatorController; bool parameters and triggers are kept, nothing is animated.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         // Triggers are bools, as in Unity: GetBool on a trigger tells whether it is set.
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 
         [field: SerializeField] public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -35,14 +33,13 @@ namespace UnityEngine
             return bools.TryGetValue(name, out value) && value;
         }
 
+        // Nothing reads float or integer parameters back, so they are not kept.
         public void SetFloat(string name, float value)
         {
-            floats[name] = value;
         }
 
         public void SetInteger(string name, int value)
         {
-            ints[name] = value;
         }
 
         // There are no states to move between; the host sends animation events itself.

@@ -1,17 +1,15 @@
 // Stand-in for UnityEngine (Unity engine): AudioSource, AudioClip, AudioListener, AudioLowPassFilter; nothing is heard.
 namespace UnityEngine
 {
-    // Blank placeholder clip; length (seconds) is what the host gives it, 0 by default.
+    // Blank placeholder clip of length 0: a Play ends at once unless looping.
     public class AudioClip : Object
     {
-        public float length { get; set; }
+        public float length { get; }
     }
 
     public class AudioSource : Behaviour
     {
         private bool playing;
-        private float playEnd;
-        private float oneShotEnd;
 
         [field: SerializeField] public AudioClip clip { get; set; }
 
@@ -23,34 +21,25 @@ namespace UnityEngine
 
         [field: SerializeField] public bool loop { get; set; }
 
-        // A clip counts as playing until its length has passed (on the unscaled clock) or, looping, until Stop.
+        // Clips have no length: only a looping clip counts as playing, until Stop.
         public bool isPlaying
         {
-            get
-            {
-                float now = Time.unscaledTime;
-                return (playing && (loop || now < playEnd)) || now < oneShotEnd;
-            }
+            get { return playing && loop; }
         }
 
         public void Play()
         {
             playing = clip != null;
-            playEnd = Time.unscaledTime + (clip != null ? clip.length : 0f);
         }
 
         public void Stop()
         {
             playing = false;
-            oneShotEnd = 0f;
         }
 
+        // Clips have no length: a one-shot ends as it starts.
         public void PlayOneShot(AudioClip clip)
         {
-            if (clip != null)
-            {
-                oneShotEnd = Mathf.Max(oneShotEnd, Time.unscaledTime + clip.length);
-            }
         }
     }
 

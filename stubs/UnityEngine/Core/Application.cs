@@ -10,8 +10,6 @@ namespace UnityEngine
 
         private static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".melrevex");
 
-        public static event LogCallback logMessageReceived;
-
         public static event LogCallback logMessageReceivedThreaded;
 
         public static string version
@@ -47,7 +45,6 @@ namespace UnityEngine
         internal static void ResetAll(string path)
         {
             dataPath = path;
-            logMessageReceived = null;
             logMessageReceivedThreaded = null;
         }
 
@@ -57,11 +54,6 @@ namespace UnityEngine
             if (threaded != null)
             {
                 threaded(condition, stackTrace, type);
-            }
-            LogCallback main = logMessageReceived;
-            if (main != null)
-            {
-                main(condition, stackTrace, type);
             }
         }
     }

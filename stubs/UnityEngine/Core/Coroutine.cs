@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine (Unity engine): Coroutine and the yield instructions.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -157,36 +156,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         private bool done;
@@ -194,11 +163,6 @@ namespace UnityEngine
         public bool isDone
         {
             get { return done; }
-        }
-
-        public float progress
-        {
-            get { return done ? 1f : 0f; }
         }
 
         // Stand-in: whoever runs the operation marks it done (scene loads).

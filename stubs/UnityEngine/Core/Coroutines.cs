@@ -147,11 +147,6 @@ namespace UnityEngine
             entries.RemoveAll(e => e.Owner == owner && (method == null || e.Method == method));
         }
 
-        public static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return entries.Exists(e => e.Owner == owner && (method == null || e.Method == method));
-        }
-
         public static void Clear()
         {
             entries.Clear();

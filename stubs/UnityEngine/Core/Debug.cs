@@ -46,10 +46,6 @@ namespace UnityEngine
             Application.RaiseLog(text, exception.StackTrace ?? "", LogType.Exception);
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
         {
         }

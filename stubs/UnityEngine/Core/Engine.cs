@@ -14,7 +14,6 @@ namespace UnityEngine
 
         private static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
         private static readonly List<Task> tracked = new List<Task>();
-        private static string resourcesPath;
 
         internal static bool InEndOfFrame;
 
@@ -26,8 +25,7 @@ namespace UnityEngine
 
         public static string ResourcesPath
         {
-            get { return resourcesPath ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
-            set { resourcesPath = value; }
+            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
         }
 
         public static void Reset(string persistentDataPath)

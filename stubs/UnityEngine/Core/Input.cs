@@ -17,7 +17,6 @@ namespace UnityEngine
         private static readonly object gate = new object();
         private static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         private static HashSet<KeyCode> down = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> up = new HashSet<KeyCode>();
 
         public static Vector3 acceleration
         {
@@ -29,19 +28,9 @@ namespace UnityEngine
             get { return Engine.Pointer; }
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return down.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return down.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return up.Contains(key);
         }
 
         internal static void Press(KeyCode key)
@@ -52,12 +41,11 @@ namespace UnityEngine
             }
         }
 
-        // Start of a frame: last frame's keys come up, the newly pressed ones go down.
+        // Start of a frame: the keys pressed since the last frame go down for this one.
         internal static void BeginFrame()
         {
             lock (gate)
             {
-                up = down;
                 down = pressed;
                 pressed = new HashSet<KeyCode>();
             }
@@ -69,7 +57,6 @@ namespace UnityEngine
             {
                 pressed = new HashSet<KeyCode>();
                 down = new HashSet<KeyCode>();
-                up = new HashSet<KeyCode>();
             }
         }
     }

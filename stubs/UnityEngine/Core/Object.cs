@@ -71,22 +71,12 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return IsAlive(o);
-        }
-
         internal Object ShallowCopy()
         {
             Object copy = (Object)MemberwiseClone();
             copy.instanceId = nextInstanceId++;
             copy.destroyed = false;
             return copy;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, null, false, null, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -111,15 +101,6 @@ namespace UnityEngine
                 return;
             }
             World.ScheduleDestroy(obj);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsAlive(obj))
-            {
-                return;
-            }
-            World.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

@@ -78,11 +78,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
         public static int GetInt(string key, int defaultValue)
         {
             lock (gate)
@@ -90,11 +85,6 @@ namespace UnityEngine
                 int value;
                 return Data.ints.TryGetValue(key, out value) ? value : defaultValue;
             }
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
         }
 
         public static string GetString(string key, string defaultValue)

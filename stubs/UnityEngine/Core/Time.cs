@@ -13,11 +13,6 @@ namespace UnityEngine
             get { return (float)timeValue; }
         }
 
-        public static float unscaledTime
-        {
-            get { return (float)unscaledTimeValue; }
-        }
-
         public static float realtimeSinceStartup
         {
             get { return (float)unscaledTimeValue; }

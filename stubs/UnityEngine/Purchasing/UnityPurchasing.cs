@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.Purchasing (Unity IAP): the store initializes; every purchase fails unpaid unless a test says otherwise.
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine.Purchasing (Unity IAP): the store initializes; every purchase fails unpaid.
 namespace UnityEngine.Purchasing
 {
     public enum ProductType
@@ -42,32 +40,19 @@ namespace UnityEngine.Purchasing
     {
     }
 
+    // Only a failed purchase hands one on here, so it carries no receipt.
     public class Product
     {
-        internal Product(string receipt)
-        {
-            this.receipt = receipt;
-        }
-
         public string receipt { get; }
     }
 
     public class PurchaseEventArgs
     {
-        internal PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
-
         public Product purchasedProduct { get; }
     }
 
     public class StandardPurchasingModule
     {
-        // For tests only: while true, purchases succeed (ProcessPurchase with a fake receipt) instead of
-        // failing unpaid. Nothing in the game or the host sets it.
-        public static bool TestPaid;
-
         private static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
 
         public static StandardPurchasingModule Instance()
@@ -78,8 +63,6 @@ namespace UnityEngine.Purchasing
 
     public class ConfigurationBuilder
     {
-        internal readonly List<string> products = new List<string>();
-
         public static ConfigurationBuilder Instance(StandardPurchasingModule module)
         {
             return new ConfigurationBuilder();
@@ -87,7 +70,6 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(id);
             return this;
         }
     }
@@ -97,35 +79,24 @@ namespace UnityEngine.Purchasing
         // As the real store, the answer comes later: OnInitialized runs at the start of the next frame.
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            StoreController controller = new StoreController(listener, builder.products);
+            StoreController controller = new StoreController(listener);
             Engine.Post(() => listener.OnInitialized(controller, controller));
         }
     }
 
     internal sealed class StoreController : IStoreController, IExtensionProvider
     {
-        private static int transactions;
         private readonly IStoreListener listener;
-        private readonly List<string> products;
 
-        public StoreController(IStoreListener listener, List<string> products)
+        public StoreController(IStoreListener listener)
         {
             this.listener = listener;
-            this.products = new List<string>(products);
         }
 
         // The player pays nothing here, so the purchase fails as unpaid in the next frame.
         public void InitiatePurchase(string productId, string payload)
         {
-            if (StandardPurchasingModule.TestPaid && products.Contains(productId))
-            {
-                transactions++;
-                string receipt = "{\"Store\":\"fake\",\"TransactionID\":\"test-" + transactions + "\",\"Payload\":\"" + productId + "\"}";
-                Product paid = new Product(receipt);
-                Engine.Post(() => listener.ProcessPurchase(new PurchaseEventArgs(paid)));
-                return;
-            }
-            Product unpaid = new Product(null);
+            Product unpaid = new Product();
             Engine.Post(() => listener.OnPurchaseFailed(unpaid, PurchaseFailureReason.PaymentDeclined));
         }
     }
