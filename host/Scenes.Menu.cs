@@ -182,19 +182,10 @@ namespace Host
         static void SubscriberSignIn(UnityDeeplinks deeplinks, GameObject root)
         {
             Build.Set(deeplinks, "XLLoginCamera", Build.Add<Camera>(root, "XLLoginCamera", false).gameObject);
-            GameObject mobile = Build.Child(root, "InputMobilePanel", false);
-            Build.Label(mobile, "MobileTitle", "Mobile number");
-            Build.Set(deeplinks, "MobileInputField", Build.Input(mobile, "MobileInput"));
-            Build.Button(mobile, "Next", deeplinks.StoreMobileNumber, "Next");
+            GameObject mobile = SignInPanel(deeplinks, root, "InputMobilePanel", "Mobile number", "MobileInput", "Next", deeplinks.StoreMobileNumber, "Next");
             Build.Button(mobile, "CloseMobile", () => deeplinks.ToggleLoginPanel(false), "Close");
-            Build.Set(deeplinks, "InputMobilePanel", mobile);
-
-            GameObject password = Build.Child(root, "InputPasswordPanel", false);
-            Build.Label(password, "PasswordTitle", "Password");
-            Build.Set(deeplinks, "PasswordInputField", Build.Input(password, "PasswordInput"));
-            Build.Button(password, "Login", deeplinks.LoginXL, "Login");
+            GameObject password = SignInPanel(deeplinks, root, "InputPasswordPanel", "Password", "PasswordInput", "Login", deeplinks.LoginXL, "Login");
             Build.Button(password, "ClosePassword", () => deeplinks.TogglePasswordPanel(false), "Close");
-            Build.Set(deeplinks, "InputPasswordPanel", password);
         }
 
         static void MenuButton(List<MenuButtons> list, GameObject parent, MenuState state, string name, UnityEngine.Events.UnityAction click)

@@ -184,34 +184,15 @@ namespace Host
             Build.Set(launcher, "XLAnimationController", Build.Blank<RuntimeAnimatorController>("XLSplash"));
             Build.Set(launcher, "DialogAnimationController", Build.Blank<RuntimeAnimatorController>("DialogSplash"));
 
-            GameObject mobile = Build.Child(root, "InputMobilePanel", false);
-            Build.Label(mobile, "MobileTitle", "Mobile number");
-            Build.Set(launcher, "MobileInputField", Build.Input(mobile, "MobileInput"));
-            Build.Button(mobile, "Next", launcher.StoreMobileNumber, "Next");
-            Build.Set(launcher, "InputMobilePanel", mobile);
-
-            GameObject password = Build.Child(root, "InputPasswordPanel", false);
-            Build.Label(password, "PasswordTitle", "Password");
-            Build.Set(launcher, "PasswordInputField", Build.Input(password, "PasswordInput"));
-            Build.Button(password, "Login", launcher.LoginXL, "Login");
-            Build.Set(launcher, "InputPasswordPanel", password);
-
-            GameObject resetMobile = Build.Child(root, "ResetMobilePanel", false);
-            Build.Label(resetMobile, "ResetTitle", "Reset password: mobile number");
-            Build.Set(launcher, "ResetMobileInputField", Build.Input(resetMobile, "ResetMobileInput"));
-            Build.Button(resetMobile, "SendReset", launcher.ResetPassword, "Send code");
-            Build.Set(launcher, "ResetMobilePanel", resetMobile);
+            SignInPanel(launcher, root, "InputMobilePanel", "Mobile number", "MobileInput", "Next", launcher.StoreMobileNumber, "Next");
+            GameObject password = SignInPanel(launcher, root, "InputPasswordPanel", "Password", "PasswordInput", "Login", launcher.LoginXL, "Login");
+            GameObject resetMobile = SignInPanel(launcher, root, "ResetMobilePanel", "Reset password: mobile number", "ResetMobileInput", "SendReset", launcher.ResetPassword, "Send code");
             Build.Button(password, "ForgotPassword", () =>
             {
                 password.SetActive(false);
                 resetMobile.SetActive(true);
             }, "Forgot password?");
-
-            GameObject resetCode = Build.Child(root, "ResetCodePanel", false);
-            Build.Label(resetCode, "CodeTitle", "Code from SMS");
-            Build.Set(launcher, "ResetCodeInputField", Build.Input(resetCode, "ResetCodeInput"));
-            Build.Button(resetCode, "SendCode", launcher.sendCode, "Reset");
-            Build.Set(launcher, "ResetCodePanel", resetCode);
+            SignInPanel(launcher, root, "ResetCodePanel", "Code from SMS", "ResetCodeInput", "SendCode", launcher.sendCode, "Reset");
 
             GameObject detector = Build.Root("RootDeviceDetector");
             RootDeviceDetector check = detector.AddComponent<RootDeviceDetector>();
@@ -221,6 +202,20 @@ namespace Host
 
             Deeplinks(root);
             Build.Activate();
+        }
+
+        /// <summary>
+        /// A hidden sign-in panel with its title, its input field and the button that sends it; the
+        /// panel and the field are the owner's inspector values of the same names.
+        /// </summary>
+        static GameObject SignInPanel(MonoBehaviour owner, GameObject root, string name, string title, string input, string button, UnityEngine.Events.UnityAction send, string text)
+        {
+            GameObject panel = Build.Child(root, name, false);
+            Build.Label(panel, input + "Title", title);
+            Build.Set(owner, input + "Field", Build.Input(panel, input));
+            Build.Button(panel, button, send, text);
+            Build.Set(owner, name, panel);
+            return panel;
         }
 
         /// <summary>The deeplink receiver and its web browser, which the code finds by the name "UnityDeeplinks".</summary>
