@@ -111,10 +111,11 @@ namespace Host
             string plain = name;
             int nth = 1;
             int mark = name.LastIndexOf('#');
-            if (mark > 0 && int.TryParse(name.Substring(mark + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth))
+            if (mark > 0 && int.TryParse(name.Substring(mark + 1), NumberStyles.None, CultureInfo.InvariantCulture, out int given))
+            {
                 plain = name.Substring(0, mark);
-            else
-                nth = 1;
+                nth = given;
+            }
             GameObject result = Named(plain).Where(Visible).ElementAtOrDefault(nth - 1);
             if (result == null)
                 throw new ArgumentException("no visible object named " + name);

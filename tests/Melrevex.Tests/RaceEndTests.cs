@@ -11,7 +11,14 @@ namespace Melrevex.Tests
         /// <summary>A named guest's race at the given level, driven off, then the commands.</summary>
         static string Race(Play play, int level, params string[] commands)
         {
-            play.Race(level);
+            play.Menu();
+            return Drive(play, level, commands);
+        }
+
+        /// <summary>From the Menu, the given level's race driven off, then the commands.</summary>
+        static string Drive(Play play, int level, params string[] commands)
+        {
+            play.Drive(level);
             return play.Do(new[] { Play.Go }.Concat(commands).ToArray());
         }
 
@@ -75,8 +82,7 @@ namespace Melrevex.Tests
             using (Play play = new Play())
             {
                 Returning(play, account => account.gem_balance = 1);
-                play.Drive(2);
-                play.Do(new[] { Play.Go }.Concat(Wreck).Append("wait 1").ToArray());
+                Drive(play, 2, Wreck.Append("wait 1").ToArray());
                 Assert.Contains("MessageText: You need more gems to request repairs.", play.Do("tap ReviveButton", "wait 1"));
                 Assert.Contains("ProductName: Gem Pouch", play.Do("tap OK", "wait 1"));
                 Assert.Equal(1, Account(play).gem_balance);
@@ -120,8 +126,7 @@ namespace Melrevex.Tests
             using (Play play = new Play())
             {
                 Returning(play, account => account.telco_subscription = "A");
-                play.Drive(4);
-                play.Do(Play.Go);
+                Drive(play, 4);
                 play.Session.Server.Stop();
                 Assert.Contains("Request failed. Please check your connection. Retry?", play.Do("enter Car WinBox", "wait 2"));
                 play.Session.Server.Start();

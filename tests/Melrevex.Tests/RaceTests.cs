@@ -8,8 +8,6 @@ namespace Melrevex.Tests
     /// <summary>The race: level start, countdown, driving, pickups and hazards, timer, in-game menu.</summary>
     public class RaceTests
     {
-        const string Go = Play.Go;
-
         static VehicleController Car { get { return Object.FindObjectOfType<VehicleController>(); } }
 
         static float Speed(string screen)
@@ -48,7 +46,7 @@ namespace Melrevex.Tests
                 play.Race();
                 Assert.Contains("Time: 1:00", play.Do("send StartCountdown PlayCountdownSFX 1", "wait 3", "send StartCountdown PlayCountdownSFX 4"));
                 Assert.Equal("GAME", GameObject.Find("BGMChannel").GetComponent<AudioSource>().clip.name);
-                string screen = play.Do(Go, "wait 2", "send StartCountdown RemoveUI");
+                string screen = play.Do(Play.Go, "wait 2", "send StartCountdown RemoveUI");
                 Assert.Contains("Time: 0:58", screen);
                 Assert.DoesNotContain("Level 1", screen);
                 Assert.DoesNotContain("Launching", screen);
@@ -63,7 +61,7 @@ namespace Melrevex.Tests
             using (Play play = new Play())
             {
                 play.Race();
-                float throttled = Speed(play.Do(Go, "hold ThrottleButton 1"));
+                float throttled = Speed(play.Do(Play.Go, "hold ThrottleButton 1"));
                 string screen = play.Do("hold BoostButton 3", "tilt 0.4", "screen");
                 Assert.InRange(Fuel, 0.42f, 0.43f);
                 // Four seconds of driving with no stuck crash; boost gains more a second than the throttle's first second.
@@ -89,7 +87,7 @@ namespace Melrevex.Tests
             using (Play play = new Play())
             {
                 play.Race();
-                play.Do(Go, "enter Car FuelCan", "enter Car FuelCan");
+                play.Do(Play.Go, "enter Car FuelCan", "enter Car FuelCan");
                 Assert.Equal(0.98f, Fuel);
                 string screen = play.Do("enter Car Star", "enter Car Wall", "enter Car AICar(Clone)");
                 Assert.Contains("Points: 1", screen);
@@ -115,7 +113,7 @@ namespace Melrevex.Tests
             using (Play play = new Play())
             {
                 play.Race();
-                Assert.Matches("FinalSecondsText: [1-9]", play.Do(Go, "wait 52"));
+                Assert.Matches("FinalSecondsText: [1-9]", play.Do(Play.Go, "wait 52"));
                 string screen = play.Do("wait 10");
                 Assert.Contains("Time: 0\n", screen + "\n");
                 Assert.Contains("ReviveTitle: Out of time!", screen);
@@ -129,7 +127,7 @@ namespace Melrevex.Tests
             using (Play play = new Play())
             {
                 play.Race();
-                string screen = play.Do(Go, "wait 1", "key Escape", "wait 3", "tap Sound");
+                string screen = play.Do(Play.Go, "wait 1", "key Escape", "wait 3", "tap Sound");
                 AudioSource music = GameObject.Find("BGMChannel").GetComponent<AudioSource>();
                 Assert.False(music.mute);
                 Assert.True(GameObject.Find("SFXChannel1").GetComponent<AudioSource>().mute);
