@@ -99,7 +99,9 @@ namespace Host
 
         static float Number(string text)
         {
-            return float.Parse(text, CultureInfo.InvariantCulture);
+            if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float number))
+                throw new ArgumentException("not a number: " + text);
+            return number;
         }
 
         /// <summary>
