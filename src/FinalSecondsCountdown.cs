@@ -5,13 +5,14 @@ using TMPro;
 public class FinalSecondsCountdown : MonoBehaviour {
 	[SerializeField]	private TextMeshProUGUI CountdownText;
 	private float lerp = 1f;
+	private Coroutine routine;
 	/// <summary>
 	/// A timeleft of 0 hides the counter instead of animating it.
 	/// </summary>
 	public void Trigger(bool critical, int timeleft)
 	{
 		this.transform.localScale = Vector3.one * 2f;
-		if (timeleft.Equals(0)) { this.gameObject.SetActive(false);} else {StartCoroutine(TriggerRoutine(critical, timeleft));}
+		if (timeleft.Equals(0)) { this.gameObject.SetActive(false);} else {if (routine != null) StopCoroutine(routine); routine = StartCoroutine(TriggerRoutine(critical, timeleft));}
 	}
 
 	private IEnumerator TriggerRoutine(bool critical, int timeleft)

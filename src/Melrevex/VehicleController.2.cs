@@ -848,9 +848,9 @@ public class VehicleController : MonoBehaviour {
       }
       case "RepairKit":
       {
-        // The cap is the maximum plus 1, so a repair can go one point past full. The UI is not
-        // redrawn until the next hit or revive.
+        // The cap is the maximum plus 1, so a repair can go one point past full.
         VehicleDurability =  Mathf.Clamp(VehicleDurability+20,0,MaxVehicleDurability+1);
+        UpdateDurabilityUI();
         collider.transform.parent.gameObject.SetActive(false);
         Manager.PlaySFX(SFX.HEALTHCOLLECT);
         break; 

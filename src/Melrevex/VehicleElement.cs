@@ -173,14 +173,13 @@ namespace Melrevex
             {
                 if (vehicle_color.SetColor.Equals(preference_color))
                 {
-                    // Only the displayed paint is replaced here. The brake sets below still use
-                    // the matched colour, so braking switches back to that material.
                     if ((CarType == VehicleType.LAMBORGHINI && (int)preference_color == 0) && (int)LocalizationManager.instance.SelectedCountry != 0 && nonTelderiaColor != null)
                     {
                         foreach (MeshRenderer render in currentRenderer)
                         {
                             render.material = nonTelderiaColor.SetMaterial;
                         }
+                        SetupVehicleMaterials(nonTelderiaColor.SetMaterial);
                     }
                     else
                     {
@@ -188,9 +187,8 @@ namespace Melrevex
                         {
                             render.material = vehicle_color.SetMaterial;
                         }
+                        SetupVehicleMaterials(vehicle_color.SetMaterial);
                     }
-
-                    SetupVehicleMaterials(vehicle_color.SetMaterial);
 
                     break;
                 }

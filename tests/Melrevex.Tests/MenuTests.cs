@@ -125,7 +125,8 @@ namespace Melrevex.Tests
                 play.Named("Ravi");
                 play.Garage();
                 Assert.Equal("LAMBORGHINIPaint1Plain", Session.Find("LAMBORGHINI").GetComponent<UnityEngine.MeshRenderer>().sharedMaterial.name);
-                play.Do("hold ActionButton 1.2", "wait 1");
+                // It keeps that paint once it brakes.
+                play.Do("hold ActionButton 1.2", "wait 1", Play.Go, "hold BrakeButton 0.5");
                 Assert.Equal("LAMBORGHINIPaint1Plain", UnityEngine.GameObject.Find("Car/LAMBORGHINI/Body/Paint").GetComponent<UnityEngine.MeshRenderer>().sharedMaterial.name);
             }
         }

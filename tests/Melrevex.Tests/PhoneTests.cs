@@ -56,6 +56,7 @@ namespace Melrevex.Tests
                 Assert.Equal(100, Manager.GetItemCount(ProductIdentifier.Credit));
                 Assert.Contains("MessageText: Purchase success!", play.Do("send UnityDeeplinks onDeeplink sevengearxl://method=IOD&status=successful"));
                 Assert.DoesNotContain("Session Not Found", play.Do("tap OK", "wait 2"));
+                Assert.Contains("MessageText: Subscription activated.", play.Do("send UnityDeeplinks onDeeplink sevengearxl://method=Subscribe&status=registered"));
             }
         }
 

@@ -93,7 +93,7 @@ namespace Melrevex.Tests
                 Assert.Contains("Points: 1", screen);
                 Assert.Contains("Durability: 98", screen);
                 Assert.True(GameObject.Find("DurabilityGauge").GetComponent<UnityEngine.UI.Image>().color.b < 1f);
-                Assert.Contains("Durability: 100", play.Do("enter Car RepairKit", "enter Car Wall"));
+                Assert.Contains("Durability: 100", play.Do("enter Car RepairKit"));
                 Assert.Contains("OilSlickSeconds: 5", play.Do("enter Car Barrel(Clone)"));
 
                 play.Do("enter Car ReviveBox");
@@ -113,7 +113,13 @@ namespace Melrevex.Tests
             using (Play play = new Play())
             {
                 play.Race();
-                Assert.Matches("FinalSecondsText: [1-9]", play.Do(Play.Go, "wait 52"));
+                // From 10 the final seconds show the clock's second, with no earlier number coming back over it.
+                play.Do(Play.Go, "wait 50");
+                for (int sample = 0; sample < 12; sample++)
+                {
+                    string shown = play.Do("wait 0.1");
+                    Assert.Contains("FinalSecondsText: " + System.Text.RegularExpressions.Regex.Match(shown, "Time: 0:0?([0-9]+)").Groups[1].Value + "\n", shown);
+                }
                 string screen = play.Do("wait 10");
                 Assert.Contains("Time: 0\n", screen + "\n");
                 Assert.Contains("ReviveTitle: Out of time!", screen);

@@ -86,9 +86,14 @@ namespace Melrevex.Tests
 
                 newPhone();
                 play.Do(signIn);
-                string screen = play.Do("tap ForgotPassword", "type ResetMobileInput 0812345", "tap SendReset", "wait 1");
+                // An unknown number: the message, then the number's panel again and no reset panel left open.
+                string screen = play.Do("tap ForgotPassword", "type ResetMobileInput 0899999", "tap SendReset", "wait 1", "tap OK");
+                Assert.Contains("[Next]", screen);
+                Assert.DoesNotContain("Reset", screen);
+                screen = play.Do("tap Next", "tap ForgotPassword", "type ResetMobileInput 0812345", "tap SendReset", "wait 1");
                 Assert.Contains("[SendCode]", screen);
-                screen = play.Do("type ResetCodeInput " + sms(), "tap SendCode", "wait 1");
+                Assert.Contains("MessageText: Invalid code, Please try again", play.Do("type ResetCodeInput 1" + sms(), "tap SendCode", "wait 1"));
+                screen = play.Do("tap OK", "type ResetCodeInput " + sms(), "tap SendCode", "wait 1");
                 Assert.Contains("Kata sandi diatur ulang. Silakan masuk dengan kata sandi baru.", screen);
                 string password = sms();
 

@@ -2446,7 +2446,9 @@ namespace LANRAREX.Classes
 		{
 			SendAPIRequest(API.Requests.XLVerifyCode(mobileNumber, code, delegate(LANRAREX_APIData result)
 			{
-				successful_callback.Invoke();
+				var class_json = Deserialize<GenericJSON>(result);
+				if (class_json.status.Equals("200")) successful_callback.Invoke();
+				else failed_callback.Invoke(new Unity.Error(class_json.status, class_json.description));
 			}), failed_callback);
 		}
 

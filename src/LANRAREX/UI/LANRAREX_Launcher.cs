@@ -413,14 +413,14 @@ namespace LANRAREX.UI
                             Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("reset", "Reset"), LocalizationManager.GetLocalizedValue("reset_account_notfound", "Account not found, please try again."), () =>
                             {
                                 InputMobilePanel.SetActive(true);
-                                ResetCodePanel.SetActive(false);
+                                ResetMobilePanel.SetActive(false);
                             });
                             break;
                         default:
                             Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("reset", "Reset"), LocalizationManager.GetLocalizedValue("failed_retry", "Connection failed, please retry."), () =>
                             {
                                 InputMobilePanel.SetActive(true);
-                                ResetCodePanel.SetActive(false);
+                                ResetMobilePanel.SetActive(false);
                             });
                             break;
                     }
