@@ -87,17 +87,6 @@ namespace MelrevexServer
             cipher.Dispose();
         }
 
-        /// <summary>
-        /// A copy of the records as they are now.
-        /// </summary>
-        public ServerState ReadState()
-        {
-            lock (gate)
-            {
-                return JsonConvert.DeserializeObject<ServerState>(JsonConvert.SerializeObject(state));
-            }
-        }
-
         private async Task Listen()
         {
             while (true)

@@ -47,7 +47,7 @@ namespace Melrevex.Tests
         [Fact]
         public void SubscribingOnAnotherCarrierPointsToTheContestCarrier()
         {
-            using (Play play = new Play("Digi", connection: "mobile"))
+            using (Play play = new Play("OtherTel", connection: "mobile"))
             {
                 play.Guest();
                 string screen = play.Do("tap RankingsButton", "wait 1", "tap LeaderboardSubscribe", "tap Subscribe");

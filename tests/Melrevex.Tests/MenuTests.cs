@@ -31,7 +31,7 @@ namespace Melrevex.Tests
                 Assert.Contains("PlayerName: Alice", menu);
                 Assert.Contains("Gems: 100 gems", menu);
                 Assert.Contains("[DailyGems] READY", menu);
-                Assert.Equal("Alice", play.Session.Server.ReadState().accounts[0].name);
+                Assert.Equal("Alice", play.Records.accounts[0].name);
             }
         }
 
@@ -95,7 +95,7 @@ namespace Melrevex.Tests
                 Assert.Contains("Gems: 70 gems", garage);
                 Assert.Contains("[ActionButton] APPLY", garage);
                 Assert.Contains("[ActionButton] START", play.Do("tap OK", "hold ActionButton 1.2"));
-                Assert.Contains(play.Session.Server.ReadState().accounts[0].items, x => x.id == 5013);
+                Assert.Contains(play.Records.accounts[0].items, x => x.id == 5013);
             }
         }
 

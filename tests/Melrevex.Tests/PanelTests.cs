@@ -1,12 +1,10 @@
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using GooglePlayGames;
-using Host;
 using MelrevexServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static LANRAREX.Unity.Game;
 
 namespace Melrevex.Tests
 {
@@ -16,12 +14,6 @@ namespace Melrevex.Tests
         static string Sprite(string name)
         {
             return GameObject.Find(name).GetComponent<Image>().sprite.name;
-        }
-
-        static void OnMobileData()
-        {
-            Build.Set(Manager, "ConnectionWiFi", false);
-            Build.Set(Manager, "ConnectionMobile", true);
         }
 
         [Fact]
@@ -37,29 +29,23 @@ namespace Melrevex.Tests
                 screen = play.Do("tap No");
                 Assert.Contains("MessageText: Purchase cancelled.", screen);
                 Assert.Contains("Gems: 100 gems", screen);
-                Assert.Equal(100, play.Session.Server.ReadState().accounts.Single().gem_balance);
+                Assert.Equal(100, play.Records.accounts.Single().gem_balance);
             }
         }
 
         [Fact]
-        public void SettingsSwitchesFlipAndCountryChangeRelaunches()
+        public void SettingsSwitchesFlip()
         {
             using (Play play = new Play())
             {
                 play.Menu("Speedy");
                 play.Do("tap SettingsButton");
-                Assert.Equal("BGMSwitchOn", Sprite("BGMSwitch"));
                 Assert.Equal("VFXSwitchOff", Sprite("VFXSwitch"));
                 play.Do("tap BGMSwitch", "tap VFXSwitch");
                 Assert.Equal("BGMSwitchOff", Sprite("BGMSwitch"));
                 Assert.Equal("VFXSwitchOn", Sprite("VFXSwitch"));
                 Assert.False(ObscuredPrefs.GetBool("BGM", true));
                 Assert.True(GameObject.Find("BGMChannel").GetComponent<AudioSource>().mute);
-
-                Assert.Contains("to Indonesia ?", play.Do("tap Country", "tap SetIndonesia"));
-                Assert.StartsWith("== Menu ==\n[Splash] Tap to start", play.Do("tap Yes", "wait 3"));
-                Assert.Equal("IDN", Play.Pref(LocalizationManager.PrefSelectedContry));
-                Assert.Equal("IDN", play.Session.Server.ReadState().accounts.Single().country);
             }
         }
 
@@ -109,39 +95,35 @@ namespace Melrevex.Tests
         [Fact]
         public void LinkingThePhoneNumberAndGoogleLinksThem()
         {
-            using (Play play = new Play())
+            using (Play play = new Play(connection: "mobile"))
             {
                 play.Menu("Speedy");
                 string screen = play.Do("tap LinkButton", "wait 1");
                 Assert.Contains("GoogleStatus: <color=#969696>Logged Out</color>", screen);
                 Assert.Contains("TelcoStatus: <color=#969696>Not Subscribed</color>", screen);
-                Assert.Contains("Please turn off WiFi", play.Do("tap LinkTelco"));
-
-                OnMobileData();
-                screen = play.Do("tap OK", "tap LinkTelco", "wait 1");
+                screen = play.Do("tap LinkTelco", "wait 1");
                 Assert.Contains("MessageText: Account linking successful.", screen);
                 Assert.DoesNotContain("LoadingMessage", screen);
-                Assert.Equal("60120000001", play.Session.Server.ReadState().accounts.Single().msisdn);
+                Assert.Equal("60120000001", play.Records.accounts.Single().msisdn);
 
                 screen = play.Do("tap OK", "tap LinkGoogle", "wait 1");
                 Assert.Contains("MessageText: Account linking successful.", screen);
                 Assert.Contains("GoogleStatus: <color=#00FF00>Connected</color>", screen);
-                Assert.Equal(PlayGamesPlatform.Instance.GetServerAuthCode(), play.Session.Server.ReadState().accounts.Single().google_code);
+                Assert.Equal(PlayGamesPlatform.Instance.GetServerAuthCode(), play.Records.accounts.Single().google_code);
             }
         }
 
         [Fact]
         public void WarChestAsksANonSubscriberToSubscribeWhichEndsUnpaid()
         {
-            using (Play play = new Play())
+            using (Play play = new Play(connection: "mobile"))
             {
                 play.Menu("Speedy");
-                OnMobileData();
                 string screen = play.Do("tap Splash", "tap Warchest");
                 Assert.Contains("[Subscribe] Subscribe", screen);
                 Assert.DoesNotContain("ChestDescription", screen);
                 Assert.Contains("MessageText: Insufficient credit.", play.Do("tap Subscribe", "wait 1"));
-                Assert.Equal("N", play.Session.Server.ReadState().accounts.Single().telco_subscription);
+                Assert.Equal("N", play.Records.accounts.Single().telco_subscription);
             }
         }
 

@@ -76,13 +76,16 @@ namespace Melrevex.Tests
             }
         }
         [Fact]
-        public void LabelsAndArtFollowTheCountryAndLanguage()
+        public void CountryChangeRelaunchesAndLabelsAndArtFollowTheCountryAndLanguage()
         {
             using (Play play = new Play())
             {
                 Assert.Contains("SubscribeLabel: Subscribe", play.Guest());
                 Assert.Equal("LogoMYS", GameObject.Find("CarrierLogo").GetComponent<Image>().sprite.name);
-                play.Do("tap SettingsButton", "tap Country", "tap SetIndonesia", "tap Yes", "wait 3");
+                Assert.Contains("to Indonesia ?", play.Do("tap SettingsButton", "tap Country", "tap SetIndonesia"));
+                Assert.StartsWith("== Menu ==", play.Do("tap Yes", "wait 3"));
+                Assert.Equal("IDN", Play.Pref(LocalizationManager.PrefSelectedContry));
+                Assert.Equal("IDN", play.Records.accounts.Single().country);
                 Assert.Equal("LogoIDN", GameObject.Find("CarrierLogo").GetComponent<Image>().sprite.name);
                 Assert.Equal("BillboardIDN", GameObject.Find("Billboard").GetComponent<MeshRenderer>().material.mainTexture.name);
                 Assert.StartsWith("FlagIDN", GameObject.Find("Flag").GetComponent<MeshRenderer>().material.name);

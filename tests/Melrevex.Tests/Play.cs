@@ -35,7 +35,7 @@ namespace Melrevex.Tests
             foreach (string command in commands)
             {
                 string printed = Session.Do(command);
-                Assert.False(printed.StartsWith("no visible object") || printed.StartsWith("no active object") || printed.StartsWith("unknown command"), command + ": " + printed);
+                Assert.False(printed.StartsWith("no visible object") || printed.StartsWith("no active object") || printed.StartsWith("unknown command") || printed.StartsWith("not a number"), command + ": " + printed);
             }
             return Session.Screen();
         }
@@ -112,11 +112,14 @@ namespace Melrevex.Tests
         /// <summary>Changes the server's records, then quits and starts the game again.</summary>
         public void Restart(Action<ServerState> change)
         {
-            ServerState state = Session.Server.ReadState();
+            ServerState state = Records;
             change(state);
             state.Save(Session.Server.StatePath);
             Restart();
         }
+
+        /// <summary>The server's records file as it is now.</summary>
+        public ServerState Records { get { return ServerState.Load(Session.Server.StatePath); } }
 
         public static string Pref(string key)
         {

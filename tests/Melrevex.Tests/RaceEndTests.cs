@@ -35,7 +35,7 @@ namespace Melrevex.Tests
 
         static MelrevexServer.Account Account(Play play)
         {
-            return play.Session.Server.ReadState().accounts.Last();
+            return play.Records.accounts.Last();
         }
 
         [Fact]
@@ -116,7 +116,7 @@ namespace Melrevex.Tests
                 string screen = Race(play, 1, "wait 1", "key Escape", "wait 1", "tap EndRace", "wait 2");
                 Assert.Contains("ResultTitle: Race ended", screen);
                 Assert.Contains("FinalScore: 0000", screen);
-                Assert.Single(play.Session.Server.ReadState().scores);
+                Assert.Single(play.Records.scores);
             }
         }
 
@@ -131,9 +131,9 @@ namespace Melrevex.Tests
                 Assert.Contains("Request failed. Please check your connection. Retry?", play.Do("enter Car WinBox", "wait 2"));
                 play.Session.Server.Start();
                 string screen = play.Do("tap Yes", "wait 2");
-                Assert.Single(play.Session.Server.ReadState().scores);
+                Assert.Single(play.Records.scores);
                 Assert.Contains("ChallengeText: Score uploaded.", screen);
-                Assert.Contains("\nScore: " + play.Session.Server.ReadState().scores[0].total, play.Do("tap Rankings", "wait 2"));
+                Assert.Contains("\nScore: " + play.Records.scores[0].total, play.Do("tap Rankings", "wait 2"));
             }
         }
 
@@ -146,7 +146,7 @@ namespace Melrevex.Tests
                 Assert.Contains("Max level reached.", screen);
                 Assert.Contains("[Rankings] Rankings", screen);
                 Assert.DoesNotContain("[Next]", screen);
-                Assert.Single(play.Session.Server.ReadState().scores);
+                Assert.Single(play.Records.scores);
                 Assert.Contains("[Subscribe] Subscribe", play.Do("tap Rankings", "wait 2"));
             }
         }

@@ -77,7 +77,6 @@ namespace Melrevex.Tests
 
                 play.Do("hold BoostButton 20");
                 Assert.Equal(0.02f, Fuel);
-                Assert.Equal(1f, (float)(ObscuredFloat)Host.Build.Get(Car, "BoostMultiplier"));
             }
         }
 

@@ -38,7 +38,7 @@ namespace Melrevex.Tests
                 Assert.StartsWith("== Menu ==", screen);
                 string token = Play.Pref("TOKEN");
                 Assert.NotEmpty(token);
-                Assert.Contains(play.Session.Server.ReadState().accounts, account => account.token == token);
+                Assert.Contains(play.Records.accounts, account => account.token == token);
             }
         }
 
@@ -48,7 +48,7 @@ namespace Melrevex.Tests
             using (Play play = new Play())
             {
                 Assert.StartsWith("== Menu ==", play.Do("tap Malaysia", "wait 2", "tap Yes", "wait 2"));
-                Assert.Equal("60120000001", play.Session.Server.ReadState().accounts.Single().msisdn);
+                Assert.Equal("60120000001", play.Records.accounts.Single().msisdn);
             }
         }
 
@@ -64,7 +64,7 @@ namespace Melrevex.Tests
                 Assert.Contains("Kata sandi tidak boleh kosong.", screen);
                 screen = play.Do("tap OK", "type PasswordInput secret", "tap Login", "wait 2");
                 Assert.StartsWith("== Menu ==", screen);
-                Assert.Equal("0812345", play.Session.Server.ReadState().accounts.Single().msisdn);
+                Assert.Equal("0812345", play.Records.accounts.Single().msisdn);
             }
         }
 
@@ -77,7 +77,7 @@ namespace Melrevex.Tests
                 play.Do(signIn);
                 play.Do("type PasswordInput secret", "tap Login", "wait 2");
                 string token = Play.Pref("TOKEN");
-                Func<string> sms = () => Regex.Match(play.Session.Server.ReadState().messages.Last().text, "[0-9]+").Value;
+                Func<string> sms = () => Regex.Match(play.Records.messages.Last().text, "[0-9]+").Value;
                 Action newPhone = () =>
                 {
                     File.Delete(Path.Combine(play.Data, "playerprefs.json"));
@@ -98,7 +98,8 @@ namespace Melrevex.Tests
                 string password = sms();
 
                 // The launcher falls back to a guest account when the sign-in is refused.
-                play.Do("tap OK", "type MobileInput 0812345", "tap Next", "type PasswordInput secret", "tap Login", "wait 2");
+                Assert.StartsWith("== Menu ==", play.Do("tap OK", "type MobileInput 0812345", "tap Next", "type PasswordInput secret", "tap Login", "wait 2"));
+                Assert.NotEqual(string.Empty, Play.Pref("TOKEN"));
                 Assert.NotEqual(token, Play.Pref("TOKEN"));
 
                 newPhone();
