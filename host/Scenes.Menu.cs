@@ -186,6 +186,7 @@ namespace Host
             Build.Button(mobile, "CloseMobile", () => deeplinks.ToggleLoginPanel(false), "Close");
             GameObject password = SignInPanel(deeplinks, root, "InputPasswordPanel", "Password", "PasswordInput", "Login", deeplinks.LoginXL, "Login");
             Build.Button(password, "ClosePassword", () => deeplinks.TogglePasswordPanel(false), "Close");
+            ResetPanels(deeplinks, root, password, deeplinks.ResetPassword, deeplinks.sendCode);
         }
 
         static void MenuButton(List<MenuButtons> list, GameObject parent, MenuState state, string name, UnityEngine.Events.UnityAction click)

@@ -28,6 +28,21 @@ namespace Host
             }
         }
 
+        /// <summary>The chests' opening clip: when the selector animator's "Open" turns on, it shows the prize panel.</summary>
+        public class ChestOpeningClip : MonoBehaviour
+        {
+            public GameObject PrizePanel;
+            bool open;
+
+            void Update()
+            {
+                bool opening = GetComponent<Animator>().GetBool("Open");
+                if (opening && !open)
+                    PrizePanel.SetActive(true);
+                open = opening;
+            }
+        }
+
         static void Panels(LANRAREX_UI ui, GameObject canvas)
         {
             // Templates the code Instantiates: active roots under an inactive holder.
@@ -152,7 +167,8 @@ namespace Host
             Animator chest = Build.Panel(canvas, "LuckyChestPanel");
             Build.Set(ui, "LuckyChestAnimator", chest);
             Build.Button(chest.gameObject, "CloseChest", () => Lanrarex.Manager.ToggleLuckyChest(false), "Close");
-            Build.Set(ui, "LuckyChestSelectorAnimator", Build.Add<Animator>(chest.gameObject, "Chests"));
+            Animator chests = Build.Add<Animator>(chest.gameObject, "Chests");
+            Build.Set(ui, "LuckyChestSelectorAnimator", chests);
             Build.Set(ui, "LuckyChestDescriptionText", Build.Label(chest.gameObject, "ChestDescription"));
             List<Button> selectors = (List<Button>)Build.Get(ui, "LuckyChestSelectors");
             float[] choices = { 0f, 0.5f, 1f };
@@ -162,10 +178,23 @@ namespace Host
                 selectors.Add(Build.Button(chest.gameObject, "Chest" + (i + 1), () => Lanrarex.Manager.SelectLuckyChest(choice), "Chest " + (i + 1)));
             }
             GameObject prize = Build.Child(chest.gameObject, "PrizePanel", false);
+            chests.gameObject.AddComponent<ChestOpeningClip>().PrizePanel = prize;
             Build.Set(ui, "PrizePanel", prize);
+            Build.Set(ui, "prizePanelBorder", Build.Add<Image>(prize, "PrizeBorder").gameObject);
             Build.Set(ui, "PrizeImage", Build.Add<Image>(prize, "PrizeImage"));
             ((List<TextMeshProUGUI>)Build.Get(ui, "LuckyChestPrizeText")).Add(Build.Label(prize, "PrizeName"));
-            Build.Set(ui, "eventPrizePanel", Build.Child(chest.gameObject, "EventPrizePanel", false));
+            // A prize with two options: a button for each, that exchanges the prize for it.
+            GameObject options = Build.Child(prize, "EventPrizePanel", false);
+            Build.Set(ui, "eventPrizePanel", options);
+            string[] sides = { "Left", "Right" };
+            for (int i = 0; i < sides.Length; i++)
+            {
+                int option = i;
+                Button button = Build.Button(options, "Prize" + sides[i], () => ui.ExchangePrize(option));
+                button.gameObject.AddComponent<Image>();
+                Build.Set(ui, "eventPrize" + sides[i], button);
+                Build.Set(ui, "prize" + sides[i] + "Name", Build.Label(button.gameObject, "Prize" + sides[i] + "Name"));
+            }
 
             Animator subscribe = Build.Panel(canvas, "SubscribePanel");
             Build.Set(ui, "SubscribePanelAnimator", subscribe);

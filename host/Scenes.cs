@@ -186,13 +186,7 @@ namespace Host
 
             SignInPanel(launcher, root, "InputMobilePanel", "Mobile number", "MobileInput", "Next", launcher.StoreMobileNumber, "Next");
             GameObject password = SignInPanel(launcher, root, "InputPasswordPanel", "Password", "PasswordInput", "Login", launcher.LoginXL, "Login");
-            GameObject resetMobile = SignInPanel(launcher, root, "ResetMobilePanel", "Reset password: mobile number", "ResetMobileInput", "SendReset", launcher.ResetPassword, "Send code");
-            Build.Button(password, "ForgotPassword", () =>
-            {
-                password.SetActive(false);
-                resetMobile.SetActive(true);
-            }, "Forgot password?");
-            SignInPanel(launcher, root, "ResetCodePanel", "Code from SMS", "ResetCodeInput", "SendCode", launcher.sendCode, "Reset");
+            ResetPanels(launcher, root, password, launcher.ResetPassword, launcher.sendCode);
 
             GameObject detector = Build.Root("RootDeviceDetector");
             RootDeviceDetector check = detector.AddComponent<RootDeviceDetector>();
@@ -216,6 +210,18 @@ namespace Host
             Build.Button(panel, button, send, text);
             Build.Set(owner, name, panel);
             return panel;
+        }
+
+        /// <summary>The password panel's "Forgot password?", the reset number's panel and the SMS code's panel.</summary>
+        static void ResetPanels(MonoBehaviour owner, GameObject root, GameObject password, UnityEngine.Events.UnityAction reset, UnityEngine.Events.UnityAction sendCode)
+        {
+            GameObject resetMobile = SignInPanel(owner, root, "ResetMobilePanel", "Reset password: mobile number", "ResetMobileInput", "SendReset", reset, "Send code");
+            Build.Button(password, "ForgotPassword", () =>
+            {
+                password.SetActive(false);
+                resetMobile.SetActive(true);
+            }, "Forgot password?");
+            SignInPanel(owner, root, "ResetCodePanel", "Code from SMS", "ResetCodeInput", "SendCode", sendCode, "Reset");
         }
 
         /// <summary>The deeplink receiver and its web browser, which the code finds by the name "UnityDeeplinks".</summary>

@@ -177,7 +177,7 @@ namespace MelrevexServer
         {
             List<AdEntry> ads = new List<AdEntry>(store.banners);
             ads.AddRange(store.popups);
-            return ads.Exists(x => x.image == name);
+            return ads.Exists(x => x.image == name) || store.prizes.Exists(x => x.image == name || (x.options != null && x.options.Exists(o => o.image == name)));
         }
 
         private static void Write(HttpListenerResponse response, int code, string type, byte[] body)

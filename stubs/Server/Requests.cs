@@ -55,7 +55,7 @@ namespace MelrevexServer
                 case "lucky_draw":
                     return WithAccount(form, (account, fields) => LuckyDraw(account));
                 case "lucky_draw_exchange":
-                    return WithAccount(form, (account, fields) => Generic("320", "Prize not found."));
+                    return WithAccount(form, ExchangePrize);
                 case "trace_action":
                     return WithAccount(form, TraceAction);
                 case "retry":
@@ -415,7 +415,8 @@ namespace MelrevexServer
         }
 
         /// <summary>
-        /// The lucky draw is for subscribers; with billing unpaid no account becomes one.
+        /// The lucky draw is for subscribers; with billing unpaid no account becomes one. A draw
+        /// costs lucky_draw_gems and gives a prize from the store data at random.
         /// </summary>
         private object LuckyDraw(Account account)
         {
@@ -424,7 +425,44 @@ namespace MelrevexServer
                 return Generic("320", "The lucky draw is for subscribers only.");
             }
 
-            return Generic("310", "No prizes to draw.");
+            if (account.gem_balance < store.lucky_draw_gems)
+            {
+                return Generic("310", "Not enough gems.");
+            }
+
+            account.gem_balance -= store.lucky_draw_gems;
+            Prize prize = store.prizes[Random.Shared.Next(store.prizes.Count)];
+            DrawnPrize drawn = new DrawnPrize { fulfillment_id = state.next_prize_fulfillment_id++, prize_id = prize.id, time = Now() };
+            account.prizes.Add(drawn);
+            LuckyDrawData data = new LuckyDrawData { prize = prize.id, name = prize.name, prizeName = prize.name, image = Url + prize.image, gem_balance = account.gem_balance, credit_lucky_draw_balance = account.gem_balance / store.lucky_draw_gems, prize_fulfillment_id = drawn.fulfillment_id, has_option = prize.options == null ? "N" : "Y" };
+            if (prize.options != null)
+            {
+                data.option = prize.options.Select(x => new LuckyDrawPrizeClass { prize_id = x.id, prizeName = x.name, image = Url + x.image }).ToList();
+            }
+
+            return new LuckyDrawJSON { status = "200", description = "OK", data = data };
+        }
+
+        /// <summary>
+        /// Exchanges a drawn prize that has options for one of them, once.
+        /// </summary>
+        private object ExchangePrize(Account account, Dictionary<string, string> form)
+        {
+            DrawnPrize drawn = account.prizes.Find(x => x.fulfillment_id.ToString() == Field(form, "prize_fulfillment_id"));
+            Prize prize = drawn == null ? null : store.prizes.Find(x => x.id == drawn.prize_id);
+            Prize option = prize == null || prize.options == null ? null : prize.options.Find(x => x.id.ToString() == Field(form, "exchange_id"));
+            if (option == null)
+            {
+                return Generic("320", "Prize not found.");
+            }
+
+            if (drawn.exchanged_option != 0)
+            {
+                return Generic("321", "Prize already exchanged.");
+            }
+
+            drawn.exchanged_option = option.id;
+            return Generic("200", "Your " + prize.name + ": " + option.name + ". We will contact you to deliver it.");
         }
 
         #endregion

@@ -9,6 +9,7 @@ namespace MelrevexServer
     {
         public int next_account_id { get; set; } = 1;
         public int next_link_request_id { get; set; } = 1;
+        public int next_prize_fulfillment_id { get; set; } = 1;
         public List<Account> accounts { get; set; } = new List<Account>();
         public List<ScoreRecord> scores { get; set; } = new List<ScoreRecord>();
         public List<LinkRequest> link_requests { get; set; } = new List<LinkRequest>();
@@ -62,6 +63,7 @@ namespace MelrevexServer
         public string reset_code { get; set; }
         public string google_code { get; set; }
         public List<string> traces { get; set; } = new List<string>();
+        public List<DrawnPrize> prizes { get; set; } = new List<DrawnPrize>();
 
         public OwnedItem FindItem(int item_id)
         {
@@ -72,6 +74,17 @@ namespace MelrevexServer
     public class OwnedItem
     {
         public int id { get; set; }
+    }
+
+    public class DrawnPrize
+    {
+        public int fulfillment_id { get; set; }
+        public int prize_id { get; set; }
+        /// <summary>
+        /// The option the prize was exchanged for; 0 until then.
+        /// </summary>
+        public int exchanged_option { get; set; }
+        public long time { get; set; }
     }
 
     public class ScoreRecord

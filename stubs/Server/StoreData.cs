@@ -17,6 +17,8 @@ namespace MelrevexServer
         public int daily_gem_amount { get; set; }
         public int daily_gem_cooldown_seconds { get; set; }
         public int revive_gems_per_level { get; set; }
+        public int lucky_draw_gems { get; set; }
+        public List<Prize> prizes { get; set; }
         public string phone_msisdn { get; set; }
         public List<int> default_items { get; set; }
         public List<StoreItem> items { get; set; }
@@ -42,6 +44,17 @@ namespace MelrevexServer
         public string category { get; set; }
         public string name { get; set; }
         public int gem_cost { get; set; }
+    }
+
+    /// <summary>
+    /// A lucky draw prize; a prize with options is exchanged for one of them.
+    /// </summary>
+    public class Prize
+    {
+        public int id { get; set; }
+        public string name { get; set; }
+        public string image { get; set; }
+        public List<Prize> options { get; set; }
     }
 
     public class GemPackage

@@ -1,7 +1,9 @@
+using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using GooglePlayGames;
 using MelrevexServer;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -14,6 +16,14 @@ namespace Melrevex.Tests
         static string Sprite(string name)
         {
             return GameObject.Find(name).GetComponent<Image>().sprite.name;
+        }
+
+        /// <summary>The server's store data with only the given lucky draw prize, read at its next start.</summary>
+        static void OnlyPrize(Play play, int id)
+        {
+            JObject store = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(GameServer).Assembly.Location), "store.json")));
+            store["prizes"] = new JArray(store["prizes"].Where(prize => (int)prize["id"] == id));
+            File.WriteAllText(Path.Combine(play.Data, "store.json"), store.ToString());
         }
 
         [Fact]
@@ -128,18 +138,56 @@ namespace Melrevex.Tests
         }
 
         [Fact]
-        public void InIndonesiaTheWarChestSignsASubscriberIn()
+        public void ASubscribersChestGivesAPrizeForAGemAndATwoOptionPrizeIsExchanged()
+        {
+            using (Play play = new Play())
+            {
+                play.Menu("Speedy");
+                OnlyPrize(play, 1);
+                play.Restart(state => state.accounts[0].telco_subscription = "A");
+                play.Do("wait 3");
+                play.Garage();
+                string screen = play.Do("tap Warchest", "wait 1", "tap Chest2", "wait 1");
+                Assert.Contains("ChestDescription: Check out your prize!", screen);
+                Assert.Contains("PrizeName: Melrevex Cap", screen);
+                Assert.Contains("Gems: 99 gems", screen);
+                Account account = play.Records.accounts.Single();
+                Assert.Equal(99, account.gem_balance);
+                Assert.Equal(1, account.prizes.Single().prize_id);
+
+                OnlyPrize(play, 3);
+                play.Restart();
+                play.Do("wait 3");
+                play.Garage();
+                screen = play.Do("tap Warchest", "wait 1", "tap Chest1", "wait 3");
+                Assert.Contains("[PrizeLeft] Grandstand Seat", screen);
+                Assert.Contains("[PrizeRight] Pit Lane Walk", screen);
+                Assert.Contains("MessageText: Your Race Day Ticket: Pit Lane Walk.", play.Do("tap PrizeRight", "wait 1"));
+                Assert.Equal(32, play.Records.accounts.Single().prizes.Last().exchanged_option);
+
+                play.Restart(state => state.accounts[0].gem_balance = 0);
+                play.Do("wait 3");
+                play.Garage();
+                Assert.Contains("MessageText: Not enough gems.", play.Do("tap Warchest", "wait 1", "tap Chest3", "wait 1"));
+            }
+        }
+
+        [Fact]
+        public void InIndonesiaTheWarChestSignsASubscriberInAfterAPasswordReset()
         {
             using (Play play = new Play())
             {
                 play.Do("tap Indonesia", "tap English", "wait 2", "type MobileInput 0812345", "tap Next", "type PasswordInput secret", "tap Login", "wait 2");
                 play.Named("Budi");
-                play.Restart(state => state.accounts.Add(new Account { id = 99, token = "subscriber", name = "Sub", name_updated = "Y", msisdn = "0819999", telco_subscription = "A" }));
+                play.Restart(state => state.accounts.Add(new Account { id = 99, token = "subscriber", name = "Sub", name_updated = "Y", msisdn = "0819999", telco_subscription = "A", password = "forgotten" }));
                 play.Do("wait 3");
                 play.Garage();
                 string screen = play.Do("tap Warchest", "type MobileInput 0819999", "tap Next", "wait 1");
                 Assert.Contains("[Login]", screen);
-                screen = play.Do("type PasswordInput pw", "tap Login", "wait 2");
+                play.Do("tap ForgotPassword", "type ResetMobileInput 0819999", "tap SendReset", "wait 1");
+                screen = play.Do("type ResetCodeInput " + play.Sms(), "tap SendCode", "wait 1");
+                Assert.Contains("MessageText: Password reset. Please log in with your new password.", screen);
+                screen = play.Do("tap OK", "type MobileInput 0819999", "tap Next", "wait 1", "type PasswordInput " + play.Sms(), "tap Login", "wait 2");
                 Assert.Contains("MessageText: Subscription successful.", screen);
                 Assert.Contains("PlayerName: Sub", screen);
             }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Host;
 using MelrevexServer;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -120,6 +122,12 @@ namespace Melrevex.Tests
 
         /// <summary>The server's records file as it is now.</summary>
         public ServerState Records { get { return ServerState.Load(Session.Server.StatePath); } }
+
+        /// <summary>The number in the last SMS the carrier sent: a reset code or a new password.</summary>
+        public string Sms()
+        {
+            return Regex.Match(Records.messages.Last().text, "[0-9]+").Value;
+        }
 
         public static string Pref(string key)
         {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using MelrevexServer;
 using Xunit;
 
@@ -77,7 +76,6 @@ namespace Melrevex.Tests
                 play.Do(signIn);
                 play.Do("type PasswordInput secret", "tap Login", "wait 2");
                 string token = Play.Pref("TOKEN");
-                Func<string> sms = () => Regex.Match(play.Records.messages.Last().text, "[0-9]+").Value;
                 Action newPhone = () =>
                 {
                     File.Delete(Path.Combine(play.Data, "playerprefs.json"));
@@ -92,10 +90,10 @@ namespace Melrevex.Tests
                 Assert.DoesNotContain("Reset", screen);
                 screen = play.Do("tap Next", "tap ForgotPassword", "type ResetMobileInput 0812345", "tap SendReset", "wait 1");
                 Assert.Contains("[SendCode]", screen);
-                Assert.Contains("MessageText: Invalid code, Please try again", play.Do("type ResetCodeInput 1" + sms(), "tap SendCode", "wait 1"));
-                screen = play.Do("tap OK", "type ResetCodeInput " + sms(), "tap SendCode", "wait 1");
+                Assert.Contains("MessageText: Invalid code, Please try again", play.Do("type ResetCodeInput 1" + play.Sms(), "tap SendCode", "wait 1"));
+                screen = play.Do("tap OK", "type ResetCodeInput " + play.Sms(), "tap SendCode", "wait 1");
                 Assert.Contains("Kata sandi diatur ulang. Silakan masuk dengan kata sandi baru.", screen);
-                string password = sms();
+                string password = play.Sms();
 
                 // The launcher falls back to a guest account when the sign-in is refused.
                 Assert.StartsWith("== Menu ==", play.Do("tap OK", "type MobileInput 0812345", "tap Next", "type PasswordInput secret", "tap Login", "wait 2"));
