@@ -184,8 +184,12 @@ namespace Melrevex
                 }
             }
 
-            // If no item matched the saved vehicle and colour, tempFavorites is still null and
-            // this throws.
+            // If no item matched the saved vehicle and colour, the LAMBORGHINI's default preview
+            // is shown.
+            if (tempFavorites == null)
+            {
+                tempFavorites = EquippedItemMatrix[VehicleType.LAMBORGHINI];
+            }
             tempFavorites.PreviewProduct();
             EquippedItemMatrix[tempFavorites.attribute_type] = tempFavorites;
 
