@@ -102,7 +102,7 @@ namespace Melrevex
                         {
                             Manager.ToggleRetryAPI(true, false, delegate ()
                             {
-                                Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("scores", "Score"), LocalizationManager.GetLocalizedValue("uploaded_scores", "Score uploaded."), null);
+                                UploadRankingsAction();
                             }, delegate ()
                             {
                                 Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("scores", "Score"), LocalizationManager.GetLocalizedValue("uploaded_scores_canceled", "Score upload canceled."), null);
