@@ -379,10 +379,15 @@ namespace Melrevex {
 				DailyFreeCreditsTimeLeftUIText.text = LocalizationManager.GetLocalizedValue("checking", "<size=20>...checking...</size>");
 				DailyFreeCreditsButton.interactable = false;
 
-				// On failure this calls itself again with no delay or limit until the server
-				// answers, keeping the button disabled meanwhile.
-				RefreshDailyCredits(false);
+				// On failure this asks again every five seconds until the server answers, keeping
+				// the button disabled meanwhile.
+				StartCoroutine(RefreshDailyCreditsLater());
 			});
+		}
+
+		private IEnumerator RefreshDailyCreditsLater() {
+			yield return new WaitForSeconds(5f);
+			RefreshDailyCredits(false);
 		}
 
 		public void ToggleWarchest() {
