@@ -185,6 +185,7 @@ namespace Melrevex{
 
 			AvailableButtons.Clear();
             AvailableStatHolders.Clear();
+			AvailableVehicleTypes.Clear();
 			
 			// Every entry is first reset to the not-owned state, then owned ids are switched back
 			// on.
@@ -199,13 +200,14 @@ namespace Melrevex{
 				ReselectVehicleEntriesLookupTable[id][0].SetActive(true);		//Owned Text
 				ReselectVehicleEntriesLookupTable[id][2].GetComponent<Image>().raycastTarget = true;		//Image
 				ReselectVehicleEntriesLookupTable[id][4].SetActive(false);		//Empty Text
-            	AvailableButtons.Add(ReselectVehicleEntriesLookupTable[id][1]);
-                AvailableStatHolders.Add(ReselectVehicleEntriesLookupTable[id][3]);
 
-				// AvailableVehicleTypes is never cleared, so types from earlier calls stay in it.
+				// Only a type's first owned id adds its button and stat holder, so a repeated id
+				// or a second colour keeps the three lists in step.
 				foreach(VehicleType Type in System.Enum.GetValues(typeof(VehicleType))){
 					if(VehicleIDLookupList[Type].ContainsValue(id) && !AvailableVehicleTypes.Contains(Type)){
 						AvailableVehicleTypes.Add(Type);
+						AvailableButtons.Add(ReselectVehicleEntriesLookupTable[id][1]);
+						AvailableStatHolders.Add(ReselectVehicleEntriesLookupTable[id][3]);
 					}
 				}
 			}
