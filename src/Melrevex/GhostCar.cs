@@ -184,6 +184,9 @@ public class GhostCar : MonoBehaviour
         // Needs at least one travel point; the single target object is moved from waypoint to
         // waypoint rather than recreated.
         TargetObject = Instantiate(TargetObjectPrefab, TravelPoints[0].transform.position,  Quaternion.identity);
+        // Until the first waypoint is reached the car respawns at its place on the grid.
+        revivePosition = transform.position;
+        reviveRotation = transform.rotation;
         SteerAngle = 0;
         StartCoroutine(Steer());
         DoBoost(true);
@@ -347,7 +350,7 @@ public class GhostCar : MonoBehaviour
             // Higher ratings shorten the delay by a quarter each; negative ratings cancel out up
             // to -2. With ReactionTime 0.8: rating 1 gives 0.6, rating -1 gives 0.8, rating -3
             // gives 1.
-            return ReactionTime - RubberbandRating*(ReactionTime/4) - Mathf.Clamp(RubberbandRating, -2, 0)*(ReactionTime/4);
+            return ReactionTime - RubberbandRating*(ReactionTime/4) + Mathf.Clamp(RubberbandRating, -2, 0)*(ReactionTime/4);
         }
     }
 
@@ -361,7 +364,7 @@ public class GhostCar : MonoBehaviour
     IEnumerator CrashRoutine()
     {
         // Kinematic while teleporting so physics does not act on the move; the car is dropped 3
-        // units above the last waypoint.
+        // units above the last waypoint, or above its grid place before the first.
         AttachedRigidbody.isKinematic = true;
         transform.rotation = reviveRotation;
         transform.position = revivePosition + Vector3.up*3;
