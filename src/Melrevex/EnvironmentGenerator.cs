@@ -98,7 +98,7 @@ namespace Melrevex
                         GeneratorRay.origin = Generator + (Vector3.up * 20.0f) + (Vector3.forward * Random.Range(-Variance.y / 2, Variance.y / 2)) + (Vector3.right * Random.Range(-Variance.x / 2, Variance.x / 2));
                         Physics.Raycast(GeneratorRay, out GeneratorRayHit, 1000.0f);
 
-                        if (GeneratorRayHit.collider.tag == "OutOfBounds")
+                        if (GeneratorRayHit.collider != null && GeneratorRayHit.collider.tag == "OutOfBounds")
                         {
                             // Indices are [z, x] on the 1024 grid. For example, x = 0 gives 1024 *
                             // 2500 / 5000 = 512, and z = 0 gives 1024 * 100 / 5000, which is 20.
@@ -143,7 +143,7 @@ namespace Melrevex
                         GeneratorRay.origin = Generator + (Vector3.up * 20.0f) + (Vector3.forward * Random.Range(-Variance.y / 2, Variance.y / 2)) + (Vector3.right * Random.Range(-Variance.x / 2, Variance.x / 2));
                         Physics.Raycast(GeneratorRay, out GeneratorRayHit, 1000.0f);
 
-                        if (GeneratorRayHit.collider.tag == "OutOfBounds")
+                        if (GeneratorRayHit.collider != null && GeneratorRayHit.collider.tag == "OutOfBounds")
                         {
                             // Each placed object's scale is multiplied by a factor between
                             // MinScale and MaxScale, and it gets a random rotation about the
