@@ -63,7 +63,7 @@ namespace Melrevex
             // runs with timeScale below 1.
             RefreshEngineSFXSettings(ObscuredPrefs.GetBool(SettingsType.SFX.ToString(), true).Equals(false) || Time.timeScale < 1.0f ? true : false);
 		} 
-		private void Destroy()
+		private void OnDestroy()
 		{
 			LANRAREX.Unity.Game.Manager.DeregisterEvent(SettingsType.SFX, RefreshEngineSFXSettingsAction);
 		}
@@ -76,9 +76,9 @@ namespace Melrevex
 			// so speed 0.6 gives gear 2.
 			CurrentTransmission = Mathf.FloorToInt(speed_variable / (1.0f / TransmissionCount));
 
-			// The lerp target runs from 0.75 at rest to 1.0 at full speed. The volume moves 10% of
-			// the way toward it on each call.
-			EngineDriveSFX.volume = (Mathf.Lerp(EngineDriveSFX.volume, .75f + speed_variable * .25f, .1f)) * VolumeMultiplier;
+			// The lerp target runs from 0.75 at rest to 1.0 at full speed, times VolumeMultiplier.
+			// The volume moves 10% of the way toward it on each call.
+			EngineDriveSFX.volume = Mathf.Lerp(EngineDriveSFX.volume, (.75f + speed_variable * .25f) * VolumeMultiplier, .1f);
 			// Pitch climbs with speed and drops 0.35 per gear, so it rises and falls back within
 			// each gear. For example, speed 0.6 in gear 2 targets 0.25 + 1.2 - 0.7 = 0.75.
 			EngineDriveSFX.pitch = Mathf.Lerp(EngineDriveSFX.pitch, .25f + (speed_variable * 2.0f - (int)CurrentTransmission * .35f), .1f);
