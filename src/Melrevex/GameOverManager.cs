@@ -128,7 +128,7 @@ namespace Melrevex
             {
                 ReformButton();
 
-                // With the API disabled no upload happens and the animator flag is never set here.
+                // With the API disabled no upload happens and the panel animates in at once.
                 if (Game.Manager.DisabledAPI == false)
                 {
                     Game.Manager.UploadScore(((ObscuredInt)ObscuredPrefs.GetInt("CURRENTSCORE")).ToString(), ((ObscuredInt)ObscuredPrefs.GetInt("CURRENTLEVEL")).ToString(), ((ObscuredString)ObscuredPrefs.GetString("VEHICLESELECTIONID", "5003")), 
@@ -148,6 +148,10 @@ namespace Melrevex
                             });
                         });
                 }
+                else
+                {
+                    GameOverPanelAnimator.SetBool("play", trigger);
+                }
             }
         }
 
@@ -165,14 +169,16 @@ namespace Melrevex
                         },
                         delegate (LANRAREX.Unity.Error error) {
                             Game.Manager.ToggleRetryAPI(true, false, delegate {
-                                // Retry goes through TriggerGameOver, which sets "play" rather
-                                // than "premature" once it succeeds.
-                                this.TriggerGameOver(trigger);
+                                this.TriggerPrematureGameOver(trigger);
                             }, delegate {
                                 Game.Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("notice", "Notice"), LocalizationManager.GetLocalizedValue("scores_not_uploaded", "Your score was not uploaded."));
                                 GameOverPanelAnimator.SetBool("premature", trigger);
                             });
                         });
+                }
+                else
+                {
+                    GameOverPanelAnimator.SetBool("premature", trigger);
                 }
             }
         }
