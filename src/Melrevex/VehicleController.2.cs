@@ -151,7 +151,8 @@ public class VehicleController : MonoBehaviour {
   /// <summary>
   /// This routine drives the car by itself. While AutoRacer is on, each pass waits 3 seconds, moves
   /// the marker to the current waypoint and throttles, and it boosts at waypoints whose direction
-  /// is CENTER. Steering runs on every pass, whether AutoRacer is on or off.
+  /// is CENTER. Steering runs on every pass, whether AutoRacer is on or off. Past the last waypoint
+  /// it brakes, swerves and ends.
   /// </summary>
   IEnumerator AutoRacerRoutine(){
     while (true) {
@@ -181,6 +182,7 @@ public class VehicleController : MonoBehaviour {
             wheel.steerAngle = __ref;
           }
           Destroy(AutoRacerWaypoint);
+          yield break;
         }
         // StuckIndicator rises by one on each pass in which the car is below 5 and still driving.
         // A revive happens after it passes 700, and the count resets whenever the car moves
@@ -190,6 +192,7 @@ public class VehicleController : MonoBehaviour {
             StuckIndicator++;
           }else{
             StuckIndicator = 0;
+            currentState = CARSTATE.DEAD;
             DoRevive();
           }
         }else if (StuckIndicator != 0) {
@@ -276,7 +279,7 @@ public class VehicleController : MonoBehaviour {
 
   /// <summary>
   /// The slick lasts OilSlickDuration seconds and counts down once per second. It ends early if the
-  /// car dies, and the multiplier is reset to 0 when it is over.
+  /// car dies, and the multiplier and the remainder are reset to 0 when it is over.
   /// </summary>
   private IEnumerator Oilslicked(){
     OilSlickMultiplier = OilSlickMultiplierValue;
@@ -290,6 +293,7 @@ public class VehicleController : MonoBehaviour {
     }
     OilSlickEffect.SetActive(false);
     OilSlickMultiplier = 0f;
+    OilSlickDurationRemainder = 0;
   }
 
   /// <summary>
@@ -848,8 +852,8 @@ public class VehicleController : MonoBehaviour {
       }
       case "RepairKit":
       {
-        // The cap is the maximum plus 1, so a repair can go one point past full.
-        VehicleDurability =  Mathf.Clamp(VehicleDurability+20,0,MaxVehicleDurability+1);
+        // The cap is the maximum, so a repair never goes past full.
+        VehicleDurability =  Mathf.Clamp(VehicleDurability+20,0,MaxVehicleDurability);
         UpdateDurabilityUI();
         collider.transform.parent.gameObject.SetActive(false);
         Manager.PlaySFX(SFX.HEALTHCOLLECT);
@@ -886,6 +890,9 @@ public class VehicleController : MonoBehaviour {
 
   void Steer(){
 
+    // The AutoRacer routine sets the angle itself; only tilt steering computes it here.
+    if (!AutoRacer) {
+
     // Tilt is clamped to ±0.5 and doubled, so a tilt of 0.5 already gives full lock. An oil slick
     // multiplies steering by 1 to 1.5; with no slick the multiplier is 0, which is clamped up to
     // 1.
@@ -898,6 +905,8 @@ public class VehicleController : MonoBehaviour {
         TargetSteerAngle = TargetSteerAngle*item.Multiplier;
         break;
       }
+    }
+
     }
 
     DebugText.text = TargetSteerAngle.ToString();
