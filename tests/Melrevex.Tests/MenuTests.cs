@@ -65,9 +65,15 @@ namespace Melrevex.Tests
                 play.Do("wait 2");
                 play.Garage();
                 Assert.Contains("[DailyGems] READY", play.Do("wait 31"));
+                // The server goes down as the cooldown is asked after the claim: it is asked again every five seconds.
+                int asked = 0;
+                LANRAREX.Unity.Game.Manager.PrintLog = true;
+                UnityEngine.Application.logMessageReceivedThreaded += (text, trace, type) => { if (text.Contains("account_detail?")) { asked++; play.Session.Server.Stop(); } };
                 menu = play.Do("tap DailyGems", "wait 1");
                 Assert.Contains("MessageTitle: Already Claimed", menu);
                 Assert.Contains("Gems: 110 gems", menu);
+                play.Do("wait 7");
+                Assert.Equal(2, asked);
             }
         }
 
@@ -112,6 +118,14 @@ namespace Melrevex.Tests
                 Assert.Equal("LAMBORGHINI", Play.Pref("VEHICLESELECTION"));
                 Assert.Equal("CHOICE_ONE", Play.Pref("COLORSELECTION"));
                 Assert.Equal("5003", Play.Pref("VEHICLESELECTIONID"));
+
+                // A saved paint that its car no longer has: the garage opens on the LAMBORGHINI.
+                ObscuredPrefs.SetString("VEHICLESELECTION", "DODGE");
+                ObscuredPrefs.SetString("COLORSELECTION", "CHOICE_TWO");
+                ObscuredPrefs.Save();
+                play.Restart();
+                play.Do("wait 3");
+                Assert.Contains("[ActionButton] START", play.Garage());
             }
         }
 

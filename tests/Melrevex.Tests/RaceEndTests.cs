@@ -59,7 +59,8 @@ namespace Melrevex.Tests
         {
             using (Play play = new Play())
             {
-                Assert.Contains("ReviveCost: 2", Race(play, 2, Wreck.Append("wait 1").ToArray()));
+                Returning(play, account => account.items.Add(new MelrevexServer.OwnedItem { id = 5004 }));
+                Assert.Contains("ReviveCost: 2", Drive(play, 2, Wreck.Append("wait 1").ToArray()));
                 string screen = play.Do("tap ReviveButton", "wait 3");
                 Assert.Equal(98, Account(play).gem_balance);
                 Assert.DoesNotContain("AUTHORIZATION", string.Concat(System.IO.Directory.GetFiles(play.Data + "/error", "exception_*.text").Select(System.IO.File.ReadAllText)));
@@ -67,10 +68,11 @@ namespace Melrevex.Tests
                 Assert.DoesNotContain("Wrecked!", screen);
                 Assert.Equal(VehicleController.CARSTATE.CRUISING, Object.FindObjectOfType<VehicleController>().currentState);
 
-                // The reselection opens on the saved car; a car not owned takes no tap; Select saves the pick for the next level.
+                // The reselection opens on the saved car and steps to the next owned one; a car not owned takes no tap; Select saves the pick for the next level.
                 Assert.Contains("[Select] Select\nReselectStats: LAMBORGHINI", screen);
+                Assert.Contains("[Select] Select\nReselectStats: DODGE", play.Do("tap ReselectNext"));
                 Assert.Contains("takes no tap", play.Session.Do("tap Car5013"));
-                Assert.DoesNotContain("[Car5001]", play.Do("tap ReselectNext", "tap Car5001", "tap Select"));
+                Assert.DoesNotContain("[Car5001]", play.Do("tap Car5001", "tap Select"));
                 Assert.Equal("FERRARI", Play.Pref("VEHICLESELECTION"));
                 Assert.Equal("CHOICE_ONE", Play.Pref("COLORSELECTION"));
             }
@@ -102,9 +104,13 @@ namespace Melrevex.Tests
                 int best = ObscuredPrefs.GetInt("HiScore");
                 Assert.Contains("LevelText: Level 1", play.Do("tap Restart", "wait 3"));
                 Assert.Equal(0, (int)ObscuredPrefs.GetInt("CURRENTSCORE"));
+                AudioSource engine = GameObject.Find("Car/EngineSFX/EngineDriveSFX").GetComponent<AudioSource>();
                 Assert.Contains("== Menu ==", play.Do("send StartCountdown StartGame", "enter Car WinBox", "wait 1", "tap MainMenu", "wait 3"));
                 Assert.Equal(best, (int)ObscuredPrefs.GetInt("HiScore"));
                 Assert.Equal("MENU", GameObject.Find("BGMChannel").GetComponent<AudioSource>().clip.name);
+                // The race's engine sounds are gone with it: the Menu's Sound switch no longer reaches them.
+                play.Do("tap SFX");
+                Assert.False(engine.mute);
             }
         }
     

@@ -77,6 +77,8 @@ namespace Melrevex.Tests
 
                 play.Do("hold BoostButton 20");
                 Assert.Equal(0.02f, Fuel);
+                // The engine's volume settles near half of its speed's level (VolumeMultiplier 0.5).
+                Assert.True(GameObject.Find("Car/EngineSFX/EngineDriveSFX").GetComponent<AudioSource>().volume > 0.35f);
             }
         }
 
@@ -100,6 +102,8 @@ namespace Melrevex.Tests
                 play.Do("key X", "wait 2");
                 Assert.Equal(box, Car.transform.position);
                 Assert.Equal(VehicleController.CARSTATE.CRUISING, Car.currentState);
+                // The revive cut the slick short; the next slick starts its own.
+                Assert.Contains("OilSlickSeconds: 5", play.Do("enter Car Barrel(Clone)"));
 
                 play.Do("enter CopSpawner MainCamera");
                 Assert.Equal(2000f, Object.FindObjectOfType<Cops>().GetComponentInChildren<WheelCollider>().motorTorque);
