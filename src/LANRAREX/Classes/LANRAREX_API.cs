@@ -254,7 +254,8 @@ namespace LANRAREX.Classes
         }
 
         /// <summary>
-        /// Returns new T() when parsing fails and reports the unreadable body to the server.
+        /// Returns new T() when parsing fails and reports the unreadable body to the server, unless
+        /// it is the reply to such a report.
         /// </summary>
         public T Deserialize<T>(LANRAREX_APIData result) where T : new()
         {
@@ -268,15 +269,20 @@ namespace LANRAREX.Classes
             catch
             {
                 DispatchJSON dispatch_json_object = new DispatchJSON(result.request, result.response, result.header);
+                LANRAREX_APIRequestInfo dispatch = Requests.Dispatch((object)null);
 
                 // The empty failure callback keeps a failed report of a parse error from being
-                // shown to the player.
-                SendAPIRequest(Requests.Dispatch(dispatch_json_object, (LANRAREX_APIData dispatch_result) =>
+                // shown to the player. An unreadable reply to a dispatch is not dispatched again,
+                // so a report does not report itself in an endless loop.
+                if (!result.request.StartsWith(dispatch.get_server_link + dispatch.get_method_name + "?"))
                 {
-                    UltimateGameManager.instance.Log("dispatched : " + JsonWriter.Serialize(dispatch_json_object));
-                }), (LANRAREX.Unity.Error error) =>
-                {
-                });
+                    SendAPIRequest(Requests.Dispatch(dispatch_json_object, (LANRAREX_APIData dispatch_result) =>
+                    {
+                        UltimateGameManager.instance.Log("dispatched : " + JsonWriter.Serialize(dispatch_json_object));
+                    }), (LANRAREX.Unity.Error error) =>
+                    {
+                    });
+                }
             }
 
             return Object;

@@ -165,6 +165,7 @@ namespace LANRAREX.Classes
 					catch (Exception ex)
 					{
 						MelrevexException.ExceptionUtils.Instance.LogPrintErrorMessage(ex, string.Empty, null, string.Empty, string.Empty, 0, true);
+						carrier_name_acquired = true;
 					}
 					#endif
 					break;
