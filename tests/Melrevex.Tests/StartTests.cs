@@ -127,6 +127,10 @@ namespace Melrevex.Tests
                 play.Guest();
                 play.Restart();
                 Assert.StartsWith("== Menu ==", play.Do("wait 3"));
+
+                // The server fails the account's details (it owns an item the store no longer has): a retry is offered.
+                play.Restart(state => state.accounts[0].items.Add(new OwnedItem()));
+                Assert.Contains("Request failed. Please check your connection. Retry?", play.Do("wait 3"));
             }
         }
 

@@ -108,8 +108,8 @@ namespace LANRAREX.UI
             Manager.SetProceedAction = () =>
             {
                 Manager.ToggleLoading(true, LocalizationManager.GetLocalizedValue("initializing", "Initializing..."));
-                // A saved token skips every login prompt. If the account lookup fails, the empty
-                // error handler leaves the loading overlay up and nothing else happens.
+                // A saved token skips every login prompt. If the account lookup fails, a retry
+                // runs this proceed action again.
                 if (ObscuredPrefs.HasKey("TOKEN"))
                 {
                     Manager.AccountDetails(result =>
@@ -118,6 +118,7 @@ namespace LANRAREX.UI
                         GetStoreItem(result.account_item);
                     }, failed_callback: error =>
                     {
+                        Manager.ToggleRetryAPI(true, true, () => Manager.OnStartCompleted());
                     });
                 }
                 else
