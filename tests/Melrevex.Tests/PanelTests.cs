@@ -18,11 +18,11 @@ namespace Melrevex.Tests
             return GameObject.Find(name).GetComponent<Image>().sprite.name;
         }
 
-        /// <summary>The server's store data with only the given lucky draw prize, read at its next start.</summary>
-        static void OnlyPrize(Play play, int id)
+        /// <summary>The server's store data with only the given lucky draw prize, read at its next start; its images may name a missing file.</summary>
+        static void OnlyPrize(Play play, int id, string image = "blank.png")
         {
             JObject store = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(GameServer).Assembly.Location), "store.json")));
-            store["prizes"] = new JArray(store["prizes"].Where(prize => (int)prize["id"] == id));
+            store["prizes"] = JArray.Parse(new JArray(store["prizes"].Where(prize => (int)prize["id"] == id)).ToString().Replace("blank.png", image));
             File.WriteAllText(Path.Combine(play.Data, "store.json"), store.ToString());
         }
 
@@ -164,6 +164,20 @@ namespace Melrevex.Tests
                 Assert.Contains("[PrizeRight] Pit Lane Walk", screen);
                 Assert.Contains("MessageText: Your Race Day Ticket: Pit Lane Walk.", play.Do("tap PrizeRight", "wait 1"));
                 Assert.Equal(32, play.Records.accounts.Single().prizes.Last().exchanged_option);
+
+                // Prize images that fail to download: the two-option chest opens all the same, the single prize's says so.
+                OnlyPrize(play, 3, "missing.png");
+                play.Restart();
+                play.Do("wait 3");
+                play.Garage();
+                Assert.Contains("[PrizeLeft] Grandstand Seat", play.Do("tap Warchest", "wait 1", "tap Chest1", "wait 3"));
+                OnlyPrize(play, 1, "missing.png");
+                play.Restart();
+                play.Do("wait 3");
+                play.Garage();
+                screen = play.Do("tap Warchest", "wait 1", "tap Chest1", "wait 1");
+                Assert.Contains("MessageText: Server not responsive.", screen);
+                Assert.DoesNotContain("LoadingMessage", screen);
 
                 play.Restart(state => state.accounts[0].gem_balance = 0);
                 play.Do("wait 3");

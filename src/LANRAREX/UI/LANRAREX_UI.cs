@@ -1092,6 +1092,9 @@ namespace LANRAREX.UI
             {
                 loadedImage1 = true;
                 imageSprite1 = Sprite.Create(result.texture, new Rect(0, 0, result.texture.width, result.texture.height), new Vector2(0, 0));
+            }, error =>
+            {
+                loadedImage1 = true;
             });
 
             ObservableWWW.GetWWW(luckyDrawData.option[1].image).Subscribe(result =>
@@ -1099,11 +1102,14 @@ namespace LANRAREX.UI
                 loadedImage2 = true;
                 imageSprite2 = Sprite.Create(result.texture, new Rect(0, 0, result.texture.width, result.texture.height), new Vector2(0, 0));
 
+            }, error =>
+            {
+                loadedImage2 = true;
             });
 
             // Both downloads must finish before the chest opens. The flags are polled every two
             // seconds, so the result appears up to two seconds after the slower image arrives. The
-            // loop only ends once both subscriptions have delivered a result.
+            // loop only ends once both downloads have ended; a failed one builds no sprite.
             while (!loadedImage1 || !loadedImage2)
             {
                 yield return new WaitForSeconds(2);
@@ -1195,7 +1201,8 @@ namespace LANRAREX.UI
         private IEnumerator LoadLuckyChestResult(float choice, string image_url, string prize_name)
         {
             // The chest opens inside the download callback, so it stays closed and loading stays
-            // on until the prize image arrives. The coroutine itself returns immediately.
+            // on until the prize image arrives; a failed download clears loading and says so. The
+            // coroutine itself returns immediately.
             ObservableWWW.GetWWW(image_url).Subscribe(result =>
             {
                 LuckyChestSelectorAnimator.SetFloat("Select", choice);
@@ -1209,6 +1216,10 @@ namespace LANRAREX.UI
                 }
 
                 Game.Manager.ToggleLoading(false);
+            }, error =>
+            {
+                Game.Manager.ToggleLoading(false);
+                Game.Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("error", "Error"), LocalizationManager.GetLocalizedValue("server_not_responsive", "Server not responsive.\nPlease try again later."));
             });
             yield return null;
         }
