@@ -48,6 +48,13 @@ namespace Melrevex.Tests
             {
                 Assert.StartsWith("== Menu ==", play.Do("tap Malaysia", "wait 2", "tap Yes", "wait 2"));
                 Assert.Equal("60120000001", play.Records.accounts.Single().msisdn);
+
+                // Offline on a new phone: the failed lookup goes on to the guest fallback, which offers a retry.
+                File.Delete(Path.Combine(play.Data, "playerprefs.json"));
+                play.Restart();
+                play.Do("tap Malaysia", "wait 2");
+                play.Session.Server.Stop();
+                Assert.Contains("Request failed. Please check your connection. Retry?", play.Do("tap Yes", "wait 2"));
             }
         }
 

@@ -666,6 +666,9 @@ namespace LANRAREX.Classes
 			        const string message = "";
 			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
 			    }
+			}, error =>
+			{
+			    failed_callback.Invoke(new Unity.Error("888", LocalizationManager.GetLocalizedValue("server_not_responsive", "Server not responsive.\nPlease try again later.")));
 			});
 		}
 
