@@ -794,6 +794,8 @@ namespace LANRAREX.Classes
                                 LANRAREX.Unity.Game.Manager.LinkAccount(request_id, (accountdetaildata) => 
                                     {
 										LANRAREX.Unity.Game.Manager.ToggleLoading(false);
+                                        if (proceed_action != null)
+                                            proceed_action();
                                     }, 
                                     (error) => 
                                     {
