@@ -739,7 +739,7 @@ namespace LANRAREX.Classes
 		/// <param name="failed_callback">Failed callback.</param>
 		public void RegisterTemp(UnityAction<AccountDetailData> successful_callback, UnityAction<Unity.Error> failed_callback, UnityAction<bool, AccountDetailData> update_name_action = null)
 		{
-			SendAPIRequest(API.Requests.TempRegister(Game.Manager.Data.GetData().GetServiceName.Replace("  ", string.Empty).ToLowerInvariant(), delegate(LANRAREX_APIData result)
+			SendAPIRequest(API.Requests.TempRegister(Game.Manager.Data.GetData().GetServiceName.Replace(" ", string.Empty).ToLowerInvariant(), delegate(LANRAREX_APIData result)
 			{
 			    try
 			    {
@@ -1865,7 +1865,7 @@ namespace LANRAREX.Classes
 			        switch (class_object.status)
 			        {
 			            case "200":
-			                ObscuredPrefs.SetString("NAME", name);
+			                ObscuredPrefs.SetString("NAME", new_name);
 			                ObscuredPrefs.SetBool("NAMEUPDATED", true);
 			                ObscuredPrefs.Save();
 			                successful_callback.Invoke();
@@ -2373,7 +2373,7 @@ namespace LANRAREX.Classes
 		    }
 		    
 
-		    return false;
+		    return true;
 		}
 		#endregion
 

@@ -436,7 +436,7 @@ namespace LANRAREX.Classes
 		{
 			PlaySFX(LANRAREX.Audio.SFX.SELECT);
 
-			Audio.ToggleBGM(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("BGM") == false);
+			Audio.ToggleBGM(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("BGM", true) == false);
 			UI.ToggleBGM(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("BGM", true));
 		}
 		public void ToggleBGM(bool toggle)
@@ -450,7 +450,7 @@ namespace LANRAREX.Classes
 		{
 			PlaySFX(LANRAREX.Audio.SFX.SELECT);
 
-			Audio.ToggleSFX(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("SFX") == false);
+			Audio.ToggleSFX(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("SFX", true) == false);
 			UI.ToggleSFX(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("SFX", true));
 		}
 		public void ToggleSFX(bool toggle)

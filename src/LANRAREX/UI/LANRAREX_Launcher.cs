@@ -457,7 +457,7 @@ namespace LANRAREX.UI
                     Manager.ToggleLoading(false);
 
                     // Only 401, an invalid code, and 402, an expired code, reopen the code panel.
-                    // Other error codes give no message.
+                    // Other error codes say the request failed.
                     switch (error.error_code)
                     {
                         case "401":
@@ -475,6 +475,9 @@ namespace LANRAREX.UI
                                     ResetCodePanel.SetActive(true);
                                 });
                             }
+                            break;
+                        default:
+                            Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("reset", "Reset"), LocalizationManager.GetLocalizedValue("failed_retry", "Connection failed, please retry."));
                             break;
                     }
                 });
