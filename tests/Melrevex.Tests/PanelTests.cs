@@ -26,6 +26,16 @@ namespace Melrevex.Tests
             File.WriteAllText(Path.Combine(play.Data, "store.json"), store.ToString());
         }
 
+        /// <summary>The next start with only the given prize in the store data, then the garage's war chest and a tap on the chest.</summary>
+        static string Draw(Play play, int id, string chest, string image = "blank.png")
+        {
+            OnlyPrize(play, id, image);
+            play.Restart();
+            play.Do("wait 3");
+            play.Garage();
+            return play.Do("tap Warchest", "wait 1", "tap " + chest, "wait 3");
+        }
+
         [Fact]
         public void ShopListsGemPackagesAndBuyingEndsUnpaid()
         {
@@ -164,27 +174,15 @@ namespace Melrevex.Tests
                 Assert.Equal(99, account.gem_balance);
                 Assert.Equal(1, account.prizes.Single().prize_id);
 
-                OnlyPrize(play, 3);
-                play.Restart();
-                play.Do("wait 3");
-                play.Garage();
-                screen = play.Do("tap Warchest", "wait 1", "tap Chest1", "wait 3");
+                screen = Draw(play, 3, "Chest1");
                 Assert.Contains("[PrizeLeft] Grandstand Seat", screen);
                 Assert.Contains("[PrizeRight] Pit Lane Walk", screen);
                 Assert.Contains("MessageText: Your Race Day Ticket: Pit Lane Walk.", play.Do("tap PrizeRight", "wait 1"));
                 Assert.Equal(32, play.Records.accounts.Single().prizes.Last().exchanged_option);
 
                 // Prize images that fail to download: the two-option chest opens all the same, the single prize's says so.
-                OnlyPrize(play, 3, "missing.png");
-                play.Restart();
-                play.Do("wait 3");
-                play.Garage();
-                Assert.Contains("[PrizeLeft] Grandstand Seat", play.Do("tap Warchest", "wait 1", "tap Chest1", "wait 3"));
-                OnlyPrize(play, 1, "missing.png");
-                play.Restart();
-                play.Do("wait 3");
-                play.Garage();
-                screen = play.Do("tap Warchest", "wait 1", "tap Chest1", "wait 1");
+                Assert.Contains("[PrizeLeft] Grandstand Seat", Draw(play, 3, "Chest1", "missing.png"));
+                screen = Draw(play, 1, "Chest1", "missing.png");
                 Assert.Contains("MessageText: Server not responsive.", screen);
                 Assert.DoesNotContain("LoadingMessage", screen);
 

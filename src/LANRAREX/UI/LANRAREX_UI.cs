@@ -1067,7 +1067,7 @@ namespace LANRAREX.UI
             }, (Unity.Error error) =>
             {
                 // Loading is cleared here because the success path only clears it once the prize
-                // image has loaded.
+                // image download has ended.
                 Game.Manager.ToggleLoading(false);
                 Game.Manager.ToggleMessage(true, LocalizationManager.GetLocalizedValue("error", "Error"), error.error_message);
             });
