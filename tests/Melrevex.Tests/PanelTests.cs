@@ -18,12 +18,22 @@ namespace Melrevex.Tests
             return GameObject.Find(name).GetComponent<Image>().sprite.name;
         }
 
-        /// <summary>The server's store data with only the given lucky draw prize, read at its next start.</summary>
-        static void OnlyPrize(Play play, int id)
+        /// <summary>The server's store data with only the given lucky draw prize, read at its next start; its images may name a missing file.</summary>
+        static void OnlyPrize(Play play, int id, string image = "blank.png")
         {
             JObject store = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(GameServer).Assembly.Location), "store.json")));
-            store["prizes"] = new JArray(store["prizes"].Where(prize => (int)prize["id"] == id));
+            store["prizes"] = JArray.Parse(new JArray(store["prizes"].Where(prize => (int)prize["id"] == id)).ToString().Replace("blank.png", image));
             File.WriteAllText(Path.Combine(play.Data, "store.json"), store.ToString());
+        }
+
+        /// <summary>The next start with only the given prize in the store data, then the garage's war chest and a tap on the chest.</summary>
+        static string Draw(Play play, int id, string chest, string image = "blank.png")
+        {
+            OnlyPrize(play, id, image);
+            play.Restart();
+            play.Do("wait 3");
+            play.Garage();
+            return play.Do("tap Warchest", "wait 1", "tap " + chest, "wait 3");
         }
 
         [Fact]
@@ -120,6 +130,15 @@ namespace Melrevex.Tests
                 Assert.Contains("MessageText: Account linking successful.", screen);
                 Assert.Contains("GoogleStatus: <color=#00FF00>Connected</color>", screen);
                 Assert.Equal(PlayGamesPlatform.Instance.GetServerAuthCode(), play.Records.accounts.Single().google_code);
+
+                // The manager's own telco link, for a number no other account holds, goes on to the caller's next step.
+                play.Restart(state => state.accounts[0].msisdn = null);
+                play.Do("wait 3");
+                bool proceeded = false;
+                LANRAREX.Unity.Game.Manager.ToggleLinkTelco(true, () => proceeded = true);
+                play.Do("wait 1");
+                Assert.True(proceeded);
+                Assert.Equal("60120000001", play.Records.accounts.Single().msisdn);
             }
         }
 
@@ -155,15 +174,17 @@ namespace Melrevex.Tests
                 Assert.Equal(99, account.gem_balance);
                 Assert.Equal(1, account.prizes.Single().prize_id);
 
-                OnlyPrize(play, 3);
-                play.Restart();
-                play.Do("wait 3");
-                play.Garage();
-                screen = play.Do("tap Warchest", "wait 1", "tap Chest1", "wait 3");
+                screen = Draw(play, 3, "Chest1");
                 Assert.Contains("[PrizeLeft] Grandstand Seat", screen);
                 Assert.Contains("[PrizeRight] Pit Lane Walk", screen);
                 Assert.Contains("MessageText: Your Race Day Ticket: Pit Lane Walk.", play.Do("tap PrizeRight", "wait 1"));
                 Assert.Equal(32, play.Records.accounts.Single().prizes.Last().exchanged_option);
+
+                // Prize images that fail to download: the two-option chest opens all the same, the single prize's says so.
+                Assert.Contains("[PrizeLeft] Grandstand Seat", Draw(play, 3, "Chest1", "missing.png"));
+                screen = Draw(play, 1, "Chest1", "missing.png");
+                Assert.Contains("MessageText: Server not responsive.", screen);
+                Assert.DoesNotContain("LoadingMessage", screen);
 
                 play.Restart(state => state.accounts[0].gem_balance = 0);
                 play.Do("wait 3");

@@ -165,6 +165,7 @@ namespace LANRAREX.Classes
 					catch (Exception ex)
 					{
 						MelrevexException.ExceptionUtils.Instance.LogPrintErrorMessage(ex, string.Empty, null, string.Empty, string.Empty, 0, true);
+						carrier_name_acquired = true;
 					}
 					#endif
 					break;
@@ -435,7 +436,7 @@ namespace LANRAREX.Classes
 		{
 			PlaySFX(LANRAREX.Audio.SFX.SELECT);
 
-			Audio.ToggleBGM(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("BGM") == false);
+			Audio.ToggleBGM(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("BGM", true) == false);
 			UI.ToggleBGM(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("BGM", true));
 		}
 		public void ToggleBGM(bool toggle)
@@ -449,7 +450,7 @@ namespace LANRAREX.Classes
 		{
 			PlaySFX(LANRAREX.Audio.SFX.SELECT);
 
-			Audio.ToggleSFX(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("SFX") == false);
+			Audio.ToggleSFX(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("SFX", true) == false);
 			UI.ToggleSFX(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("SFX", true));
 		}
 		public void ToggleSFX(bool toggle)
@@ -793,6 +794,8 @@ namespace LANRAREX.Classes
                                 LANRAREX.Unity.Game.Manager.LinkAccount(request_id, (accountdetaildata) => 
                                     {
 										LANRAREX.Unity.Game.Manager.ToggleLoading(false);
+                                        if (proceed_action != null)
+                                            proceed_action();
                                     }, 
                                     (error) => 
                                     {
