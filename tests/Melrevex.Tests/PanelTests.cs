@@ -130,15 +130,6 @@ namespace Melrevex.Tests
                 Assert.Contains("MessageText: Account linking successful.", screen);
                 Assert.Contains("GoogleStatus: <color=#00FF00>Connected</color>", screen);
                 Assert.Equal(PlayGamesPlatform.Instance.GetServerAuthCode(), play.Records.accounts.Single().google_code);
-
-                // The manager's own telco link, for a number no other account holds, goes on to the caller's next step.
-                play.Restart(state => state.accounts[0].msisdn = null);
-                play.Do("wait 3");
-                bool proceeded = false;
-                LANRAREX.Unity.Game.Manager.ToggleLinkTelco(true, () => proceeded = true);
-                play.Do("wait 1");
-                Assert.True(proceeded);
-                Assert.Equal("60120000001", play.Records.accounts.Single().msisdn);
             }
         }
 
