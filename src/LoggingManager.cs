@@ -71,6 +71,9 @@ public class LoggingManager
     string strLogDatas, strLogData1;
     private void HandleException(string condition, string stackTrace, LogType type)
     {
+        // A write that fails logs its exception from inside the lock; that entry reaches the
+        // console only, so it cannot come back here and fail again.
+        if (rw.IsWriteLockHeld) return;
         try
         {
             rw.EnterWriteLock();
@@ -163,20 +166,24 @@ public class LoggingManager
         // This takes the same lock as HandleException, so gameplay lines and diagnostic entries
         // are never written at the same moment.
         rw.EnterWriteLock();
-
-        using (TextWriter tw = TextWriter.Synchronized(File.AppendText(filepath)))
+        try
         {
-            StringBuilder com = new StringBuilder();
-            com.Append(strAppendBasicInfor);
-            com.AppendFormat("[Log Type]={0}|", type);
-            com.AppendFormat("[Log Data]={0}", logData);
-            tw.Write(com.ToString() + Environment.NewLine);
+            using (TextWriter tw = TextWriter.Synchronized(File.AppendText(filepath)))
+            {
+                StringBuilder com = new StringBuilder();
+                com.Append(strAppendBasicInfor);
+                com.AppendFormat("[Log Type]={0}|", type);
+                com.AppendFormat("[Log Data]={0}", logData);
+                tw.Write(com.ToString() + Environment.NewLine);
 
-            tw.Flush();
-            tw.Close();
+                tw.Flush();
+                tw.Close();
+            }
         }
-
-        rw.ExitWriteLock();
+        finally
+        {
+            rw.ExitWriteLock();
+        }
         UnityEngine.Debug.Log(string.Empty);
     }
     #endregion

@@ -38,6 +38,19 @@ namespace Melrevex.Tests
                 Assert.Contains("[Log Type]=Level|[Log Data]=1", File.ReadAllText(Directory.GetFiles(play.Data + "/log").Single()));
                 using (ZipFile zip = ZipFile.Read(play.Data + "/log.zip"))
                     Assert.StartsWith("log/data_", zip.Entries.Single(e => !e.IsDirectory).FileName);
+
+                // Neither a log file nor a data file that can't be written stops later entries.
+                string logFile = Directory.GetFiles(play.Data + "/error", "log_*.text").Single();
+                string dataFile = Directory.GetFiles(play.Data + "/log").Single();
+                File.Delete(logFile);
+                Directory.CreateDirectory(logFile);
+                Debug.Log("lost");
+                Directory.Delete(logFile);
+                File.Delete(dataFile);
+                Directory.CreateDirectory(dataFile);
+                Assert.Throws<System.UnauthorizedAccessException>(() => LoggingManager.Instance.logToFile("Level", "2"));
+                Debug.Log("kept");
+                Assert.Contains("[Condition]=kept|", File.ReadAllText(logFile));
             }
         }
 
