@@ -269,7 +269,7 @@ public class UnityDeeplinks : MonoBehaviour
             Manager.ToggleRetryAPI(true, true, 
             delegate
             {
-                Start();
+                GetStoreItem(account_itme);
             },
             null);
         });    

@@ -70,6 +70,13 @@ namespace Melrevex.Tests
                 Assert.Contains("MessageText: Purchase success!", play.Do("send UnityDeeplinks onDeeplink sevengearxl://method=IOD&status=successful"));
                 Assert.DoesNotContain("Session Not Found", play.Do("tap OK", "wait 2"));
                 Assert.Contains("MessageText: Subscription activated.", play.Do("send UnityDeeplinks onDeeplink sevengearxl://method=Subscribe&status=registered"));
+
+                // The account answers, then the connection drops before the store's cars load: Yes asks the store again.
+                play.Do("send UnityDeeplinks onDeeplink sevengearxl://method=IOD&status=successful");
+                Engine.Post(play.Session.Server.Stop);
+                Assert.Contains("Retry?", play.Do("tap OK", "wait 1"));
+                play.Session.Server.Start();
+                Assert.DoesNotContain("Retrying request", play.Do("tap Yes", "wait 1"));
             }
         }
 
