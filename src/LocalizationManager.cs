@@ -123,7 +123,12 @@ public class LocalizationManager : MonoBehaviour
 			else
 			{
 				// A country without a language was saved, so only the language step is shown
-				// again.
+				// again, with Indonesia's options as SetCountry leaves them.
+				if (SelectedCountry == Country.IDN)
+				{
+					SinhalaLanguage.SetActive(value: false);
+					TamilLanguage.SetActive(value: false);
+				}
 				CountryPanel.SetActive(value: false);
 				LanguagePanel.SetActive(value: true);
 			}
@@ -251,6 +256,11 @@ public class LocalizationManager : MonoBehaviour
 
 	private void OnApplicationQuit()
 	{
+		// Nothing was loaded yet when the app quits from the country or language step.
+		if (localizedText == null)
+		{
+			return;
+		}
 		LocalizationData localizationData = new LocalizationData();
 		// Includes fallback entries added by SetDefaultText during the session.
 		List<LocalizationItem> list = new List<LocalizationItem>(localizedText.Values);

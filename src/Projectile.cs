@@ -32,6 +32,11 @@ public class Projectile : MonoBehaviour
             timeout -= Time.deltaTime;
             yield return null;
         }
+        // The copies that .material made above are not destroyed with the object.
+        foreach(Material M in Materials)
+        {
+            Destroy(M);
+        }
         Destroy(gameObject);
     }
 }

@@ -503,7 +503,7 @@ public class UnityDeeplinks : MonoBehaviour
                                 },
                                 delegate(Error error)
                                 {
-
+                                    Manager.ToggleMessage(true, title, error.error_message);
                                 });
                             });
                         break;
