@@ -269,7 +269,7 @@ public class UnityDeeplinks : MonoBehaviour
             Manager.ToggleRetryAPI(true, true, 
             delegate
             {
-                Start();
+                GetStoreItem(account_itme);
             },
             null);
         });    
@@ -503,7 +503,7 @@ public class UnityDeeplinks : MonoBehaviour
                                 },
                                 delegate(Error error)
                                 {
-
+                                    Manager.ToggleMessage(true, title, error.error_message);
                                 });
                             });
                         break;

@@ -38,6 +38,19 @@ namespace Melrevex.Tests
                 Assert.Contains("[Log Type]=Level|[Log Data]=1", File.ReadAllText(Directory.GetFiles(play.Data + "/log").Single()));
                 using (ZipFile zip = ZipFile.Read(play.Data + "/log.zip"))
                     Assert.StartsWith("log/data_", zip.Entries.Single(e => !e.IsDirectory).FileName);
+
+                // Neither a log file nor a data file that can't be written stops later entries.
+                string logFile = Directory.GetFiles(play.Data + "/error", "log_*.text").Single();
+                string dataFile = Directory.GetFiles(play.Data + "/log").Single();
+                File.Delete(logFile);
+                Directory.CreateDirectory(logFile);
+                Debug.Log("lost");
+                Directory.Delete(logFile);
+                File.Delete(dataFile);
+                Directory.CreateDirectory(dataFile);
+                Assert.Throws<System.UnauthorizedAccessException>(() => LoggingManager.Instance.logToFile("Level", "2"));
+                Debug.Log("kept");
+                Assert.Contains("[Condition]=kept|", File.ReadAllText(logFile));
             }
         }
 
@@ -57,6 +70,13 @@ namespace Melrevex.Tests
                 Assert.Contains("MessageText: Purchase success!", play.Do("send UnityDeeplinks onDeeplink sevengearxl://method=IOD&status=successful"));
                 Assert.DoesNotContain("Session Not Found", play.Do("tap OK", "wait 2"));
                 Assert.Contains("MessageText: Subscription activated.", play.Do("send UnityDeeplinks onDeeplink sevengearxl://method=Subscribe&status=registered"));
+
+                // The account answers, then the connection drops before the store's cars load: Yes asks the store again.
+                play.Do("send UnityDeeplinks onDeeplink sevengearxl://method=IOD&status=successful");
+                Engine.Post(play.Session.Server.Stop);
+                Assert.Contains("Retry?", play.Do("tap OK", "wait 1"));
+                play.Session.Server.Start();
+                Assert.DoesNotContain("Retrying request", play.Do("tap Yes", "wait 1"));
             }
         }
 
