@@ -93,6 +93,15 @@ namespace Melrevex.Tests
                 Assert.Contains("MessageText: You have been idle for too long. Tap anywhere to relaunch the app.", screen);
                 Assert.Contains("== Menu ==", play.Do("tap OK", "wait 2"));
                 Assert.Equal(new[] { "Launch", "Menu" }, loaded);
+
+                // The next relaunch's store request fails: Yes asks the store again.
+                Manager.PrintLog = true;
+                Application.logMessageReceivedThreaded += (text, trace, type) => { if (text.Contains("/store_item?")) play.Session.Server.Stop(); };
+                play.Do("send LANRAREX OnApplicationPause true", "wait 121", "send LANRAREX OnApplicationPause false");
+                Assert.Contains("Retry?", play.Do("tap OK", "wait 2"));
+                Manager.PrintLog = false;
+                play.Session.Server.Start();
+                Assert.Contains("== Menu ==", play.Do("tap Yes", "wait 2"));
             }
         }
         [Fact]

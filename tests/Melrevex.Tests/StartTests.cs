@@ -160,8 +160,14 @@ namespace Melrevex.Tests
         [Fact]
         public void ServerNotAnsweringOffersARetry()
         {
-            using (Play play = new Play(server: "http://127.0.0.1:9/"))
+            using (Play play = new Play())
+            {
+                play.Session.Server.Stop();
                 Assert.Contains("Request failed. Please check your connection. Retry?", play.Do("tap Malaysia", "wait 2"));
+                // The server answers again: Yes launches again.
+                play.Session.Server.Start();
+                Assert.Contains("Are you a Celcom Game Hero subscriber?", play.Do("tap Yes", "wait 2"));
+            }
         }
     }
 }

@@ -162,9 +162,8 @@ namespace LANRAREX.UI
 
             Manager.SetFailedAction = () =>
             {
-                // Retry reruns the whole of Start, so the pointer subscriptions are added again on
-                // every retry.
-                Manager.ToggleRetryAPI(true, true, () => Start());
+                // Retry launches again; the actions registered above stay.
+                Manager.ToggleRetryAPI(true, true, () => Launch());
             };
         }
 
@@ -185,9 +184,8 @@ namespace LANRAREX.UI
             }, failed_callback: error =>
             {
                 Manager.ToggleLoading(false);
-                // A store fetch failure offers a retry that restarts the whole Start flow, not
-                // just this request.
-                Manager.ToggleRetryAPI(true, true, () => Start());
+                // A store fetch failure offers a retry of this request.
+                Manager.ToggleRetryAPI(true, true, () => GetStoreItem(account_itme));
             });
         }
 
