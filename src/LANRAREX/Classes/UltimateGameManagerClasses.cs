@@ -591,9 +591,9 @@ namespace LANRAREX.Classes
                 Debug.Log("%%%%%% Profile 3 ");
                 ObscuredPrefs.SetBool("DAILYCREDITAVAILABLE", data.login_gem_timer <= 0);
                 ObscuredPrefs.SetInt("DAILYCREDIT", data.login_free_gem);
-                if (data.telco_subscription.ToLowerInvariant().Equals("a"))
+                if (string.Equals(data.telco_subscription, "a", StringComparison.OrdinalIgnoreCase) && int.TryParse(data.my_score.total, out int hiScore))
                 {
-                    ObscuredPrefs.SetInt("HiScore", int.Parse(data.my_score.total));
+                    ObscuredPrefs.SetInt("HiScore", hiScore);
                 }
                 Debug.Log("%%%%%% Profile 4 ");
                 callback(new Dictionary<ProductIdentifier, ObscuredInt>()
