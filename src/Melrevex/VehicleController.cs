@@ -176,10 +176,10 @@ public class VehicleController : MonoBehaviour {
             wheel.motorTorque = 0;
             wheel.brakeTorque = TorqueValue*5;
           }
-          float __ref = UnityEngine.Random.Range(25f,40f);
-          __ref = UnityEngine.Random.Range(0,2) == 0 ? -__ref : __ref;
+          float steer = UnityEngine.Random.Range(25f,40f);
+          steer = UnityEngine.Random.Range(0,2) == 0 ? -steer : steer;
           foreach (var wheel in SteerWheels) {
-            wheel.steerAngle = __ref;
+            wheel.steerAngle = steer;
           }
           Destroy(AutoRacerWaypoint);
           yield break;
