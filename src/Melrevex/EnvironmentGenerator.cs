@@ -30,7 +30,6 @@ namespace Melrevex
         private GameObject GeneratedObject;
         private Vector3 Generator;
         private float RandomScaleMultiplier;
-        private Coroutine cor1, cor2;
         private bool doBuildTrees;        
 
         public void AddTrackSections(BoxCollider trackSection) { RenderArea.Add(trackSection); }
