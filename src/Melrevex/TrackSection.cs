@@ -31,7 +31,7 @@ namespace Melrevex{
     	public void SetObject(){
     		if(TrackObjectsList.Count > 0){
 	    		foreach(Transform t in SpawnPoints){
-	    			GameObject tempobject = Instantiate(TrackObjectsList[Random.Range(0, TrackObjectsList.Count)], t.position, t.rotation);
+	    			Instantiate(TrackObjectsList[Random.Range(0, TrackObjectsList.Count)], t.position, t.rotation);
 	    		}
 	    	}
     	}
