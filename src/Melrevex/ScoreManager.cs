@@ -124,39 +124,39 @@ namespace Melrevex
 
             // Each remaining second is worth 40, capped at InitialTime*20; e.g. InitialTime 60 and
             // 20 s used gives min(40*40, 1200) = 1200.
-            ObscuredInt _completion_time = Mathf.Clamp(((ObscuredInt)InitialTime - (ObscuredInt)TimeElapsed) * 40, 0, ((ObscuredInt)InitialTime * 20));
+            ObscuredInt _completion_time = Mathf.Clamp((InitialTime - TimeElapsed) * 40, 0, (InitialTime * 20));
             // Points are parsed back from the on-screen counter, so PointIndicator must hold a
             // plain integer.
             ObscuredInt _points = (int.Parse(PointIndicator.text) * 20);
-            ObscuredInt _collision = (int)vehicle.GetCollisionCount * -20;
+            ObscuredInt _collision = vehicle.GetCollisionCount * -20;
             // This race's total is clamped to 0..20000 before the running score from earlier
             // levels is added, e.g. 1200+300-60 plus 500 saved gives 1940.
-            ObscuredInt _final = Mathf.Clamp((ObscuredInt)_completion_time + (ObscuredInt)_points + (ObscuredInt)_collision, 0, 20000) + (ObscuredInt)_previous_level_score;
+            ObscuredInt _final = Mathf.Clamp(_completion_time + _points + _collision, 0, 20000) + _previous_level_score;
 
             ObscuredPrefs.SetInt("PREVIOUSLEVELSCORE", _previous_level_score);
             // These keys add up over the levels of a run rather than hold only this race.
-            ObscuredPrefs.SetInt("COMPLETIONTIME", (ObscuredPrefs.GetInt("COMPLETIONTIME", 0) + (ObscuredInt)TimeElapsed));
-            ObscuredPrefs.SetInt("COMPLETIONTIMESCORE", (ObscuredPrefs.GetInt("COMPLETIONTIMESCORE", 0) + (ObscuredInt)_completion_time));
-            ObscuredPrefs.SetInt("STARCOLLECTIONSCORE", (ObscuredPrefs.GetInt("STARCOLLECTIONSCORE", 0) + (ObscuredInt)_points));
-            ObscuredPrefs.SetInt("COLLISIONSSCORE", (ObscuredPrefs.GetInt("COLLISIONSSCORE", 0) + (ObscuredInt)_collision));
+            ObscuredPrefs.SetInt("COMPLETIONTIME", (ObscuredPrefs.GetInt("COMPLETIONTIME", 0) + TimeElapsed));
+            ObscuredPrefs.SetInt("COMPLETIONTIMESCORE", (ObscuredPrefs.GetInt("COMPLETIONTIMESCORE", 0) + _completion_time));
+            ObscuredPrefs.SetInt("STARCOLLECTIONSCORE", (ObscuredPrefs.GetInt("STARCOLLECTIONSCORE", 0) + _points));
+            ObscuredPrefs.SetInt("COLLISIONSSCORE", (ObscuredPrefs.GetInt("COLLISIONSSCORE", 0) + _collision));
             ObscuredPrefs.Save();
 
             // D4 zero-pads to four digits, e.g. 95 shows "0095"; negative collision values show as
             // "-0060".
-            GameOverSavedScore.text = ((ObscuredInt)_previous_level_score).ToString("D4");
+            GameOverSavedScore.text = _previous_level_score.ToString("D4");
 
-            GameOverTimeDisplay.text = ((ObscuredInt)_completion_time).ToString("D4");
-            GameOverPointsDisplay.text = ((ObscuredInt)_points).ToString("D4");
-            GameOverCollisionDisplay.text = ((ObscuredInt)_collision).ToString("D4");
-            GameOverScoreDisplay.text = ((ObscuredInt)_final).ToString("D4");
-            ObscuredPrefs.SetInt("CURRENTSCORE", (ObscuredInt)_final);
+            GameOverTimeDisplay.text = _completion_time.ToString("D4");
+            GameOverPointsDisplay.text = _points.ToString("D4");
+            GameOverCollisionDisplay.text = _collision.ToString("D4");
+            GameOverScoreDisplay.text = _final.ToString("D4");
+            ObscuredPrefs.SetInt("CURRENTSCORE", _final);
             ObscuredPrefs.Save();
 
             GameOverUIAnimator.SetActive(true);
 
             // The high score is only written, and the badge only shown, when this total beats the
             // stored one.
-            if (ObscuredPrefs.GetInt("HiScore", 0) < (ObscuredInt)_final)
+            if (ObscuredPrefs.GetInt("HiScore", 0) < _final)
             {
                 BestScore.enabled = true;
                 ObscuredPrefs.SetInt("HiScore", _final);
@@ -167,7 +167,7 @@ namespace Melrevex
 
             // Reports the current level and the next one, clamped to 1..9; a failure is only
             // passed to the error report.
-            Game.Manager.TraceAction(ObscuredPrefs.GetInt("CURRENTLEVEL", 2).ToString(), Mathf.Clamp(((int)ObscuredPrefs.GetInt("CURRENTLEVEL", 2) + 1), 1, 9).ToString(), PlayerPrefsKeys.TraceActionAdditionalData("End Level Log"), 
+            Game.Manager.TraceAction(ObscuredPrefs.GetInt("CURRENTLEVEL", 2).ToString(), Mathf.Clamp((ObscuredPrefs.GetInt("CURRENTLEVEL", 2) + 1), 1, 9).ToString(), PlayerPrefsKeys.TraceActionAdditionalData("End Level Log"), 
                 delegate {
                 }, 
                 delegate (Error error) {
@@ -175,7 +175,7 @@ namespace Melrevex
                 });
 
             // Stored after the summary is shown so the next level starts from this total.
-            ObscuredPrefs.SetInt("PREVIOUSLEVELSCORE", (ObscuredInt)_final);
+            ObscuredPrefs.SetInt("PREVIOUSLEVELSCORE", _final);
             ObscuredPrefs.Save();
         }
 
@@ -186,13 +186,13 @@ namespace Melrevex
             ObscuredInt _previous_level_score = ObscuredPrefs.GetInt("CURRENTSCORE", 0);
 
             ObscuredPrefs.SetInt("PREVIOUSLEVELSCORE", _previous_level_score);
-            ObscuredPrefs.SetInt("COMPLETIONTIME", (ObscuredPrefs.GetInt("COMPLETIONTIME", 0) + (ObscuredInt)TimeElapsed));
+            ObscuredPrefs.SetInt("COMPLETIONTIME", (ObscuredPrefs.GetInt("COMPLETIONTIME", 0) + TimeElapsed));
             ObscuredPrefs.Save();
 
-            GameOverSavedScore.text = ((ObscuredInt)_previous_level_score).ToString("D4");
-            GameOverScoreDisplay.text = ((ObscuredInt)_previous_level_score).ToString("D4");
+            GameOverSavedScore.text = _previous_level_score.ToString("D4");
+            GameOverScoreDisplay.text = _previous_level_score.ToString("D4");
 
-            ObscuredPrefs.SetInt("CURRENTSCORE", (ObscuredInt)_previous_level_score);
+            ObscuredPrefs.SetInt("CURRENTSCORE", _previous_level_score);
             ObscuredPrefs.Save();
 
             PrematureEndingEvent.Invoke();
