@@ -94,13 +94,11 @@ namespace Melrevex
         {
             Object.SetActive(true);
 
-            VehicleColor preference_color = set_vehicle_color;
-
             // Only the first entry with a matching colour is applied. If nothing matches, the
             // renderers and brake material sets are left unchanged.
             foreach (VehicleColorElement vehicle_color in VehicleColorList)
             {
-                if (vehicle_color.SetColor.Equals(preference_color))
+                if (vehicle_color.SetColor.Equals(set_vehicle_color))
                 {
                     foreach (MeshRenderer render in currentRenderer)
                     {
