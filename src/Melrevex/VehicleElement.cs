@@ -171,7 +171,7 @@ namespace Melrevex
             {
                 if (vehicle_color.SetColor.Equals(preference_color))
                 {
-                    if ((CarType == VehicleType.LAMBORGHINI && (int)preference_color == 0) && (int)LocalizationManager.instance.SelectedCountry != 0 && nonTelderiaColor != null)
+                    if ((CarType == VehicleType.LAMBORGHINI && preference_color == VehicleColor.CHOICE_ONE) && LocalizationManager.instance.SelectedCountry != LocalizationManager.Country.MYS && nonTelderiaColor != null)
                     {
                         foreach (MeshRenderer render in currentRenderer)
                         {
