@@ -52,9 +52,9 @@ namespace Melrevex
 		{
 			// The delegate is kept in a field so that the same instance can be passed to
 			// DeregisterEvent.
-			RefreshEngineSFXSettingsAction = delegate (bool SFXMuted)
+			RefreshEngineSFXSettingsAction = delegate (bool SFXOn)
 			{
-				RefreshEngineSFXSettings(!SFXMuted);
+				RefreshEngineSFXSettings(!SFXOn);
 			};
 
 			LANRAREX.Unity.Game.Manager.RegisterEvent(SettingsType.SFX, RefreshEngineSFXSettingsAction);
