@@ -124,13 +124,13 @@ namespace Melrevex
 			// Takes away only the colour the player picked, and only from the vehicle type the
 			// player picked. The names are compared in lower case, so a saved "Ferrari" still
 			// matches FERRARI.
-			foreach (VehicleType In in VehicleColorAIPossibilities.Keys)
+			foreach (VehicleType vehicle_type in VehicleColorAIPossibilities.Keys)
 			{
-				foreach (VehicleColor Ic in System.Enum.GetValues(typeof(VehicleColor)))
+				foreach (VehicleColor vehicle_color in System.Enum.GetValues(typeof(VehicleColor)))
 				{
-					if (!VehicleSelection.Equals(In.ToString().ToLowerInvariant()) || !ColorSelection.Equals(Ic.ToString().ToLowerInvariant()))
+					if (!VehicleSelection.Equals(vehicle_type.ToString().ToLowerInvariant()) || !ColorSelection.Equals(vehicle_color.ToString().ToLowerInvariant()))
 						continue;
-					VehicleColorAIPossibilities[In].Remove(Ic);
+					VehicleColorAIPossibilities[vehicle_type].Remove(vehicle_color);
 					break;
 				}
 			}
@@ -163,16 +163,16 @@ namespace Melrevex
 				if (ActiveSelf)
 				{
 					InGameMenuObject.SetActive(ActiveSelf);
-					LANRAREX_UIToggle[] Tarr = FindObjectsOfType<LANRAREX_UIToggle>();
-					foreach (var T in Tarr)
+					LANRAREX_UIToggle[] toggles = FindObjectsOfType<LANRAREX_UIToggle>();
+					foreach (var T in toggles)
 					{
 						T.RegisterEvent();
 					}
 				}
 				else
 				{
-					LANRAREX_UIToggle[] Tarr = FindObjectsOfType<LANRAREX_UIToggle>();
-					foreach (var T in Tarr)
+					LANRAREX_UIToggle[] toggles = FindObjectsOfType<LANRAREX_UIToggle>();
+					foreach (var T in toggles)
 					{
 						T.DeregisterEvent();
 					}
@@ -187,8 +187,8 @@ namespace Melrevex
 		public void CloseInGameMenu()
 		{
 			try{
-				LANRAREX_UIToggle[] Tarr = FindObjectsOfType<LANRAREX_UIToggle>();
-				foreach (var T in Tarr)
+				LANRAREX_UIToggle[] toggles = FindObjectsOfType<LANRAREX_UIToggle>();
+				foreach (var T in toggles)
 				{
 					T.DeregisterEvent();
 				}
@@ -231,8 +231,8 @@ namespace Melrevex
 		private void OnDestroy()
 		{
 			try{
-				LANRAREX_UIToggle[] Tarr = FindObjectsOfType<LANRAREX_UIToggle>();
-				foreach (var T in Tarr)
+				LANRAREX_UIToggle[] toggles = FindObjectsOfType<LANRAREX_UIToggle>();
+				foreach (var T in toggles)
 				{
 					T.DeregisterEvent();
 				}
@@ -295,9 +295,9 @@ namespace Melrevex
 		public void SpawnClone(GameObject ToClone){
 			// Parented to the spawn point, so the clone's scale is reset to one instead of
 			// carrying over the parent's scale.
-			GameObject Temp = GameObject.Instantiate(ToClone, EndSceneSpawnPoint.position, EndSceneSpawnPoint.rotation, EndSceneSpawnPoint);
-			Temp.transform.localScale = Vector3.one;
-			Temp.SetActive(true);
+			GameObject clone = GameObject.Instantiate(ToClone, EndSceneSpawnPoint.position, EndSceneSpawnPoint.rotation, EndSceneSpawnPoint);
+			clone.transform.localScale = Vector3.one;
+			clone.SetActive(true);
 
 		}
 		public void ActivateInfinitePiece()
