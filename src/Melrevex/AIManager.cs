@@ -28,11 +28,11 @@ namespace Melrevex
                 // table is empty, so it needs at least as many pairs as personalities.
                 VehicleType vehicle_type = TypeColor.Keys.ToList()[Random.Range(0, TypeColor.Keys.ToList().Count)];
                 VehicleColor vehicle_color = TypeColor[vehicle_type][Random.Range(0, TypeColor[vehicle_type].ToList().Count)];
-                List<VehicleColor> vehicle_list = new List<VehicleColor>(TypeColor[vehicle_type]);
-                vehicle_list.Remove(vehicle_color);
+                List<VehicleColor> color_list = new List<VehicleColor>(TypeColor[vehicle_type]);
+                color_list.Remove(vehicle_color);
                 // The list is copied before removal, so the caller's original lists are not
                 // mutated, but the dictionary itself is.
-                TypeColor[vehicle_type] = vehicle_list;
+                TypeColor[vehicle_type] = color_list;
                 if (TypeColor[vehicle_type].Count < 1)
                 {
                     TypeColor.Remove(vehicle_type);
