@@ -48,8 +48,8 @@ namespace Melrevex{
 			this.gameObject.SetActive(false);
 
 			GhostCar[] ghostcars = FindObjectsOfType<GhostCar>();
-			foreach(GhostCar go in ghostcars){
-				go.StartProcess();
+			foreach(GhostCar ghostcar in ghostcars){
+				ghostcar.StartProcess();
 			}			
 		}
 
@@ -60,8 +60,8 @@ namespace Melrevex{
 			}
 
 			GhostCar[] ghostcars = FindObjectsOfType<GhostCar>();
-			foreach(GhostCar go in ghostcars){
-				go.StartProcess();
+			foreach(GhostCar ghostcar in ghostcars){
+				ghostcar.StartProcess();
 			}
 
 			Game.Manager.SetBackPressable = true;
