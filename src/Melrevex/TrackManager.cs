@@ -111,8 +111,8 @@ namespace Melrevex{
                 BuiltTrackSections.Add(currentSection.gameObject);
                 
                 foreach(Waypoint wp in currentSection.TrackWaypoints){
-                    foreach(GhostCar go in GhostCarList){
-                        go.AddTravelPoints(wp);
+                    foreach(GhostCar ghostcar in GhostCarList){
+                        ghostcar.AddTravelPoints(wp);
                     }
                     AutoRacer.AddWaypoint(wp);
                 }
