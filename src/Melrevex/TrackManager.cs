@@ -101,8 +101,7 @@ namespace Melrevex{
                 yield return new WaitForEndOfFrame();
                 // A random piece is drawn from the pool last picked by RecalculateTrackCollection;
                 // an empty pool throws.
-                GameObject currentSectionGameObject = Instantiate(TrackSections[Random.Range(0, TrackSections.Count)], currentSection.GetSnapPoint(), currentSection.GetSnapPointRotation());
-                currentSection = currentSectionGameObject.GetComponent<TrackSection>();
+                currentSection = Instantiate(TrackSections[Random.Range(0, TrackSections.Count)], currentSection.GetSnapPoint(), currentSection.GetSnapPointRotation()).GetComponent<TrackSection>();
                 currentSection.transform.SetParent(this.transform);
                 built += currentSection.SectionBuildValue;
 
@@ -140,9 +139,8 @@ namespace Melrevex{
         /// below uses left.
         /// </summary>
         private void RecalculateTrackCollection(){
-            int level = currentSection.Level;
             // Only level 1 has its own case; every other level falls back to level 0's sections.
-            switch(level){
+            switch(currentSection.Level){
                 default:
                     if(currentSection.SnapPoint.eulerAngles.y > 315  || currentSection.SnapPoint.eulerAngles.y < 45){
                         TrackSections = LevelledTrackSections[0].NeutralTrackSections;
