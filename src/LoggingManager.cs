@@ -68,7 +68,7 @@ public class LoggingManager
     /// <summary>
     /// These are shared fields. They are only written while the write lock is held.
     /// </summary>
-    string strLogDatas, strLogData1;
+    string logEntryBody, framedLogEntry;
     private void HandleException(string condition, string stackTrace, LogType type)
     {
         // A write that fails logs its exception from inside the lock; that entry reaches the
@@ -78,11 +78,11 @@ public class LoggingManager
         {
             rw.EnterWriteLock();
 
-            strLogDatas = string.Format("{0} \r\n[Type]={1}| \r\n[Condition]={2}| \r\n[StackTrace]={3}|", strAppendBasicInfor, type.ToString(), condition, stackTrace);
+            logEntryBody = string.Format("{0} \r\n[Type]={1}| \r\n[Condition]={2}| \r\n[StackTrace]={3}|", strAppendBasicInfor, type.ToString(), condition, stackTrace);
             // The &&&&&& and %%%%%% markers frame each entry, so entries whose stack traces span
             // several lines can still be split apart.
-            strLogData1 = string.Format("\r\n&&&&&& " + "\r\n[Time]={0}| {1} \r\n%%%%%% \r\n",
-                 System.DateTime.Now.ToString("yyyy-MM-dd-HH_mm_ss_fff"), strLogDatas);
+            framedLogEntry = string.Format("\r\n&&&&&& " + "\r\n[Time]={0}| {1} \r\n%%%%%% \r\n",
+                 System.DateTime.Now.ToString("yyyy-MM-dd-HH_mm_ss_fff"), logEntryBody);
 
             // Exception and Error go to the exception file. Log, Warning and Assert go to the log
             // file.
@@ -90,10 +90,10 @@ public class LoggingManager
             {
                 case LogType.Exception:
                 case LogType.Error:
-                    File.AppendAllText(filepathError, strLogData1);
+                    File.AppendAllText(filepathError, framedLogEntry);
                     break;
                 default:
-                    File.AppendAllText(filepathLog, strLogData1);
+                    File.AppendAllText(filepathLog, framedLogEntry);
                     break;
             }
         }
@@ -117,18 +117,18 @@ public class LoggingManager
     #region Inject Info for log
     private string AppendBasicInfor()
     {
-        StringBuilder com0 = new StringBuilder();
+        StringBuilder basicInfo = new StringBuilder();
 
-        com0.AppendFormat("\r\n[App Name]={0}|", Application.productName);
-        com0.AppendFormat("\r\n[App Version]={0}|", Application.version);
-        com0.AppendFormat("\r\n[Token]={0}|", MaskToken(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("TOKEN")));
-        com0.AppendFormat("\r\n[Device Name]={0}|", SystemInfo.deviceName);
-        com0.AppendFormat("\r\n[Device Model]={0}|", SystemInfo.deviceModel);
-        com0.AppendFormat("\r\n[Device ID]={0}|", SystemInfo.deviceUniqueIdentifier);
-        com0.AppendFormat("\r\n[Operation System]={0}|", SystemInfo.operatingSystem);
-        com0.AppendFormat("\r\n[Carrier]={0}|", UltimateGameManager.instance.GetDetectedTelco.ToString());
+        basicInfo.AppendFormat("\r\n[App Name]={0}|", Application.productName);
+        basicInfo.AppendFormat("\r\n[App Version]={0}|", Application.version);
+        basicInfo.AppendFormat("\r\n[Token]={0}|", MaskToken(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("TOKEN")));
+        basicInfo.AppendFormat("\r\n[Device Name]={0}|", SystemInfo.deviceName);
+        basicInfo.AppendFormat("\r\n[Device Model]={0}|", SystemInfo.deviceModel);
+        basicInfo.AppendFormat("\r\n[Device ID]={0}|", SystemInfo.deviceUniqueIdentifier);
+        basicInfo.AppendFormat("\r\n[Operation System]={0}|", SystemInfo.operatingSystem);
+        basicInfo.AppendFormat("\r\n[Carrier]={0}|", UltimateGameManager.instance.GetDetectedTelco.ToString());
 
-        return com0.ToString();
+        return basicInfo.ToString();
     }
 
     private static string MaskToken(string token)
@@ -170,11 +170,11 @@ public class LoggingManager
         {
             using (TextWriter tw = TextWriter.Synchronized(File.AppendText(filepath)))
             {
-                StringBuilder com = new StringBuilder();
-                com.Append(strAppendBasicInfor);
-                com.AppendFormat("[Log Type]={0}|", type);
-                com.AppendFormat("[Log Data]={0}", logData);
-                tw.Write(com.ToString() + Environment.NewLine);
+                StringBuilder logLine = new StringBuilder();
+                logLine.Append(strAppendBasicInfor);
+                logLine.AppendFormat("[Log Type]={0}|", type);
+                logLine.AppendFormat("[Log Data]={0}", logData);
+                tw.Write(logLine.ToString() + Environment.NewLine);
 
                 tw.Flush();
                 tw.Close();
