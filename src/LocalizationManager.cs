@@ -108,15 +108,15 @@ public class LocalizationManager : MonoBehaviour
 	{
 		// Stored values are enum names written by ToString, so Enum.Parse reads them back;
 		// renaming a member breaks saved choices.
-		string @string = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(PrefSelectedContry, string.Empty);
-		string string2 = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(PrefSelectedLanguage, string.Empty);
-		if (!string.IsNullOrEmpty(@string))
+		string savedCountry = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(PrefSelectedContry, string.Empty);
+		string savedLanguage = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(PrefSelectedLanguage, string.Empty);
+		if (!string.IsNullOrEmpty(savedCountry))
 		{
-			Country selectedCountry = (Country)System.Enum.Parse(typeof(Country), @string);
+			Country selectedCountry = (Country)System.Enum.Parse(typeof(Country), savedCountry);
 			SelectedCountry = selectedCountry;
-			if (!string.IsNullOrEmpty(string2))
+			if (!string.IsNullOrEmpty(savedLanguage))
 			{
-				Language selectedLanguage = (Language)System.Enum.Parse(typeof(Language), string2);
+				Language selectedLanguage = (Language)System.Enum.Parse(typeof(Language), savedLanguage);
 				SelectedLanguage = selectedLanguage;
 				loadLocalizationText();
 			}
