@@ -17,8 +17,7 @@ public class DynamicMaterials : MonoBehaviour
 		// keeps its material.
 		MaterialData source = MaterialList.Where(delegate(MaterialData x)
 		{
-			LocalizationManager.Country selectedCountry = LocalizationManager.instance.SelectedCountry;
-			return x.country == selectedCountry;
+			return x.country == LocalizationManager.instance.SelectedCountry;
 		}).FirstOrDefault();
 		if (source != null)
 		{

@@ -18,8 +18,7 @@ public class DynamicSprite : MonoBehaviour
 		// current sprite.
 		SpriteData source = SpriteList.Where(delegate(SpriteData x)
 		{
-			LocalizationManager.Country selectedCountry = LocalizationManager.instance.SelectedCountry;
-			return x.country == selectedCountry;
+			return x.country == LocalizationManager.instance.SelectedCountry;
 		}).FirstOrDefault();
 		if (source != null)
 		{

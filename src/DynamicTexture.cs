@@ -19,8 +19,7 @@ public class DynamicTexture : MonoBehaviour
 		// materials keep their texture.
 		TextureData source = TexttureList.Where(delegate(TextureData x)
 		{
-			LocalizationManager.Country selectedCountry = LocalizationManager.instance.SelectedCountry;
-			return x.country == selectedCountry;
+			return x.country == LocalizationManager.instance.SelectedCountry;
 		}).FirstOrDefault();
 		if (source != null)
 		{

@@ -112,12 +112,10 @@ public class LocalizationManager : MonoBehaviour
 		string savedLanguage = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(PrefSelectedLanguage, string.Empty);
 		if (!string.IsNullOrEmpty(savedCountry))
 		{
-			Country selectedCountry = (Country)System.Enum.Parse(typeof(Country), savedCountry);
-			SelectedCountry = selectedCountry;
+			SelectedCountry = (Country)System.Enum.Parse(typeof(Country), savedCountry);
 			if (!string.IsNullOrEmpty(savedLanguage))
 			{
-				Language selectedLanguage = (Language)System.Enum.Parse(typeof(Language), savedLanguage);
-				SelectedLanguage = selectedLanguage;
+				SelectedLanguage = (Language)System.Enum.Parse(typeof(Language), savedLanguage);
 				loadLocalizationText();
 			}
 			else
@@ -163,8 +161,7 @@ public class LocalizationManager : MonoBehaviour
 		{
 		case Country.MYS:
 		{
-			Language selectedLanguage = Language.ENG;
-			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString(PrefSelectedLanguage, selectedLanguage.ToString());
+			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString(PrefSelectedLanguage, Language.ENG.ToString());
 			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
 			LoadingPanel.SetActive(value: true);
 			// Invoke finds the method by name, so renaming loadLocalizationText silently stops
@@ -263,8 +260,7 @@ public class LocalizationManager : MonoBehaviour
 		}
 		LocalizationData localizationData = new LocalizationData();
 		// Includes fallback entries added by SetDefaultText during the session.
-		List<LocalizationItem> list = new List<LocalizationItem>(localizedText.Values);
-		localizationData.items = list;
+		localizationData.items = new List<LocalizationItem>(localizedText.Values);
 		string contents = JsonUtility.ToJson(localizationData);
 		string path = "Assets/StreamingAssets/" + "test.txt";
 		StreamWriter streamWriter = new StreamWriter(path);

@@ -55,8 +55,7 @@ public class UnityDeeplinks : MonoBehaviour
     void AlreadyRegisteredAccount()
     {
         Manager.ToggleLoading(true, LocalizationManager.GetLocalizedValue("initializing", "Initializing..."), 0);
-        var selectedCountry = LocalizationManager.instance.SelectedCountry;
-        switch (selectedCountry)
+        switch (LocalizationManager.instance.SelectedCountry)
         {
             case LocalizationManager.Country.IDN:
                 Manager.ToggleLoading(false, "", 0);
