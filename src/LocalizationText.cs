@@ -23,7 +23,6 @@ public class LocalizationText : MonoBehaviour, MelrevexSDK.ChangeLanguage
             Text text = GetComponent<Text>();
 
             string original = text.text;
-            original = text.text;
 
             string localized = LocalizationManager.GetLocalizedValue(key, original);
 
@@ -77,7 +76,6 @@ public class LocalizationText : MonoBehaviour, MelrevexSDK.ChangeLanguage
             // By now this is the text shown on screen, usually the earlier localized string, not
             // the text authored in the scene.
             string original = text.text;
-            original = text.text;
 
             string localized = LocalizationManager.GetLocalizedValue(key, original);
 
