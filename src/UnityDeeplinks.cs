@@ -631,7 +631,7 @@ public class UnityDeeplinks : MonoBehaviour
             },
             enableWKWebView: true);
 
-        webViewObject.SetMargins((int)Math.Abs((int)rect.offsetMin.x), (int)Math.Abs((int)rect.offsetMax.y), (int)Math.Abs((int)rect.offsetMax.x), (int)Math.Abs((int)rect.offsetMin.y));
+        webViewObject.SetMargins(Math.Abs((int)rect.offsetMin.x), Math.Abs((int)rect.offsetMax.y), Math.Abs((int)rect.offsetMax.x), Math.Abs((int)rect.offsetMin.y));
         webViewObject.SetVisibility(true);
 
         if (Url.StartsWith("http"))
