@@ -34,12 +34,12 @@ public class ProjectileEjector : MonoBehaviour
         }
         Debug.DrawLine(Muzzle.position, Target, Color.magenta, FiringCooldown);
         FiringTimestamp = FiringCooldown;
-        GameObject P = Instantiate(Projectiles[Random.Range(0, Projectiles.Count)], Muzzle.position, Turret.rotation);
-        Rigidbody RI = P.GetComponent<Rigidbody>();
+        GameObject projectile = Instantiate(Projectiles[Random.Range(0, Projectiles.Count)], Muzzle.position, Turret.rotation);
+        Rigidbody projectileBody = projectile.GetComponent<Rigidbody>();
         // Launch direction runs from turret pivot to muzzle, so the muzzle must sit ahead of the
         // pivot.
-        RI.AddForce((Muzzle.position - Turret.position).normalized * MuzzleSpeed, ForceMode.Impulse);
-        RI.AddTorque(Random.onUnitSphere*360*3, ForceMode.Impulse);
+        projectileBody.AddForce((Muzzle.position - Turret.position).normalized * MuzzleSpeed, ForceMode.Impulse);
+        projectileBody.AddTorque(Random.onUnitSphere*360*3, ForceMode.Impulse);
     }
 
     void Update()
