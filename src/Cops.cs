@@ -14,7 +14,7 @@ public class Cops : MonoBehaviour
     /// <summary>
     /// Set by Throttle to the sign of the spawner's side, either 1 or -1.
     /// </summary>
-    private float x = 1.0f;
+    private float spawnSide = 1.0f;
 
     private void OnTriggerEnter(Collider collider)
     {
@@ -28,7 +28,7 @@ public class Cops : MonoBehaviour
             foreach (WheelCollider Current in SteerWheels)
             {
                 // Turns 60 degrees toward the side opposite the spawn side.
-                Current.steerAngle = x * -60.0f;
+                Current.steerAngle = spawnSide * -60.0f;
             }
             foreach (Animator Current in transform.GetComponentsInChildren<Animator>())
             {
@@ -38,9 +38,9 @@ public class Cops : MonoBehaviour
         }
     }
 
-    public void Throttle(float KickStart, float set_x)
+    public void Throttle(float KickStart, float side)
     {
-        x = set_x;
+        spawnSide = side;
 
         foreach (WheelCollider Current in DriveWheels)
         {
