@@ -55,8 +55,7 @@ public class UnityDeeplinks : MonoBehaviour
     void AlreadyRegisteredAccount()
     {
         Manager.ToggleLoading(true, LocalizationManager.GetLocalizedValue("initializing", "Initializing..."), 0);
-        var selectedCountry = LocalizationManager.instance.SelectedCountry;
-        switch (selectedCountry)
+        switch (LocalizationManager.instance.SelectedCountry)
         {
             case LocalizationManager.Country.IDN:
                 Manager.ToggleLoading(false, "", 0);
@@ -632,7 +631,7 @@ public class UnityDeeplinks : MonoBehaviour
             },
             enableWKWebView: true);
 
-        webViewObject.SetMargins((int)Math.Abs((int)rect.offsetMin.x), (int)Math.Abs((int)rect.offsetMax.y), (int)Math.Abs((int)rect.offsetMax.x), (int)Math.Abs((int)rect.offsetMin.y));
+        webViewObject.SetMargins(Math.Abs((int)rect.offsetMin.x), Math.Abs((int)rect.offsetMax.y), Math.Abs((int)rect.offsetMax.x), Math.Abs((int)rect.offsetMin.y));
         webViewObject.SetVisibility(true);
 
         if (Url.StartsWith("http"))
