@@ -88,8 +88,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}), failed_callback);
 		}
@@ -127,8 +126,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			delegate
@@ -151,8 +149,7 @@ namespace LANRAREX.Classes
             }
             catch (Exception ex)
             {
-                const string message = "";
-                ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+                ExceptionUtils.Instance.LogPrintErrorMessage(ex);
             }
 
 			return valid;
@@ -237,8 +234,7 @@ namespace LANRAREX.Classes
 				    }
 				    catch (Exception ex)
 				    {
-				        const string message = "";
-				        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				    }
 				}), failed_callback);
 			}, delegate(Unity.Error error)
@@ -309,8 +305,7 @@ namespace LANRAREX.Classes
 				    }
 				    catch (Exception ex)
 				    {
-				        const string message = "";
-				        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				    }
 				}),failed_callback);
 			}, delegate(Unity.Error error)
@@ -415,8 +410,7 @@ namespace LANRAREX.Classes
 					    }
 					    catch (Exception ex)
 					    {
-					        const string message = "";
-					        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+					        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 					    }
 					}), failed_callback);
 				}, failed_callback);
@@ -485,8 +479,7 @@ namespace LANRAREX.Classes
 				    }
 				    catch (Exception ex)
 				    {
-				        const string message = "";
-				        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				    }
 				}), failed_callback);
 			}, failed_callback);
@@ -663,8 +656,7 @@ namespace LANRAREX.Classes
 			    {
 			        Debug.Log("%%%%%% failed_callback = " + failed_callback);
 			        failed_callback.Invoke(new Unity.Error("000", "Unknown exception."));
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}, error =>
 			{
@@ -721,8 +713,7 @@ namespace LANRAREX.Classes
 				    }
 				    catch (Exception ex)
 				    {
-				        const string message = "";
-				        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				    }
 				}), failed_callback);
 			}, failed_callback);
@@ -767,8 +758,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}), failed_callback);
 		}
@@ -849,8 +839,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			delegate(Unity.Error error)
@@ -921,8 +910,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -975,8 +963,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1025,8 +1012,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1111,8 +1097,7 @@ namespace LANRAREX.Classes
 						    }
 						    catch (Exception ex)
 						    {
-						        const string message = "";
-						        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+						        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 						    }
 						}),
 						failed_callback);
@@ -1185,8 +1170,7 @@ namespace LANRAREX.Classes
 					    }
 					    catch (Exception ex)
 					    {
-					        const string message = "";
-					        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+					        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 					    }
 					}),
 					failed_callback);
@@ -1265,8 +1249,7 @@ namespace LANRAREX.Classes
 		        failed_callback);
 		    } catch (Exception ex)
 		    {
-		        const string message = "";
-		        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+		        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 		    }
 		}
 		#endregion
@@ -1312,8 +1295,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1702,8 +1684,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1748,8 +1729,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1836,8 +1816,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1896,8 +1875,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1958,8 +1936,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1981,8 +1958,7 @@ namespace LANRAREX.Classes
 				}
 				catch (Exception ex)
 				{
-					const string message = "";
-					ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+					ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				}
 				if (classObject != null)
 				{
@@ -2104,8 +2080,7 @@ namespace LANRAREX.Classes
 				    }
 				    catch (Exception ex)
 				    {
-				        const string message = "";
-				        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				    }
 				}),
 				delegate(Unity.Error error)
@@ -2117,8 +2092,7 @@ namespace LANRAREX.Classes
 			catch (Exception ex)
 			{
 				ToggleLoading(false);
-				const string message = "";
-				ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			}
 		}
 
@@ -2156,8 +2130,7 @@ namespace LANRAREX.Classes
 		    }
 		    catch (Exception ex)
 		    {
-		        const string message = "";
-		        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+		        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 		    }
 		}
 
@@ -2317,8 +2290,7 @@ namespace LANRAREX.Classes
 		    }
 		    catch (Exception ex)
 		    {
-		        const string message = "";
-		        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+		        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 		    }
 		}
 
@@ -2368,8 +2340,7 @@ namespace LANRAREX.Classes
 		    }
 		    catch (Exception ex)
 		    {
-		        const string message = "";
-		        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+		        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 		    }
 		    
 
@@ -2414,8 +2385,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}), failed_callback);
 		}
@@ -2439,8 +2409,7 @@ namespace LANRAREX.Classes
 			        }
 			    } catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}), failed_callback);
 		}
