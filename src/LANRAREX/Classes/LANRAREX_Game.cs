@@ -876,9 +876,9 @@ namespace LANRAREX.Classes
 
 			                successful_callback.Invoke(class_object.data.gem_balance);
 
-			                Dictionary<string, string> eventValue1 = new Dictionary<string, string>();
+			                Dictionary<string, string> eventValues = new Dictionary<string, string>();
 
-			                AppsFlyer.trackRichEvent("af_claimGem", eventValue1);
+			                AppsFlyer.trackRichEvent("af_claimGem", eventValues);
 
 			                break;
 			            case "301":
@@ -1268,9 +1268,9 @@ namespace LANRAREX.Classes
 			            case "200":
                             successful_callback.Invoke(class_object.description);
 
-                            Dictionary<string, string> eventValue1 = new Dictionary<string, string>();
+                            Dictionary<string, string> eventValues = new Dictionary<string, string>();
 
-                            AppsFlyer.trackRichEvent("af_exchangeTicketEvent", eventValue1);
+                            AppsFlyer.trackRichEvent("af_exchangeTicketEvent", eventValues);
 
 			                break;
 			            case "301":
@@ -2033,8 +2033,8 @@ namespace LANRAREX.Classes
 				            case "200":
 				                successful_callback.Invoke(class_object);
 
-				                Dictionary<string, string> eventValue1 = new Dictionary<string, string>();
-				                AppsFlyer.trackRichEvent("af_uploadScore", eventValue1);
+				                Dictionary<string, string> eventValues = new Dictionary<string, string>();
+				                AppsFlyer.trackRichEvent("af_uploadScore", eventValues);
 
 				                break;
 				            case "301": // Sign-in failure
