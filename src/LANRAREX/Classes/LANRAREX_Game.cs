@@ -99,11 +99,11 @@ namespace LANRAREX.Classes
 		/// <param name="report_json_object">JSON Object</param>
 		public void ErrorReport(object report_json_object)
 		{
-			SendAPIRequest(API.Requests.Dispatch(report_json_object, delegate(LANRAREX_APIData json_string)
+			SendAPIRequest(API.Requests.Dispatch(report_json_object, delegate(LANRAREX_APIData result)
 			{
 			    try
 			    {
-			        var class_object = Deserialize<GenericJSON>(json_string);
+			        var class_object = Deserialize<GenericJSON>(result);
 			        switch (class_object.status)
 			        {
 			            case "200":
