@@ -2230,9 +2230,7 @@ namespace LANRAREX.Classes
 					
 				    case "999": // Fail deserialize
 					    Log("## ACTION ## Failed deserialize");
-                        Scene currentScene = SceneManager.GetActiveScene();
-                        int sceneIndex = currentScene.buildIndex;
-                        if (sceneIndex.Equals(1))
+                        if (SceneManager.GetActiveScene().buildIndex.Equals(1))
                         {
                             FailedAction();
                         }
@@ -2404,8 +2402,7 @@ namespace LANRAREX.Classes
 			        }
 			        else
 			        {
-			            Unity.Error error = new Unity.Error(class_json.status, class_json.description);
-			            failed_callback.Invoke(error);
+			            failed_callback.Invoke(new Unity.Error(class_json.status, class_json.description));
 			        }
 			    } catch (Exception ex)
 			    {
