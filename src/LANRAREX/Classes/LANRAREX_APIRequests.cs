@@ -153,9 +153,9 @@ namespace LANRAREX.Classes
         {
             return new LANRAREX_APIRequestInfo("lucky_draw", ServerURL, LuckyChestForm(chest), false, false, Callback);
         }
-        public LANRAREX_APIRequestInfo ExchangeEventTicket(string fullfullmentId, int exchangeId, UnityAction<LANRAREX_APIData> Callback)
+        public LANRAREX_APIRequestInfo ExchangeEventTicket(string fulfillmentId, int exchangeId, UnityAction<LANRAREX_APIData> Callback)
         {
-            return new LANRAREX_APIRequestInfo("lucky_draw_exchange", UnsecuredServerURL, ExchangeEventTicketForm(fullfullmentId, exchangeId), false, false, Callback);
+            return new LANRAREX_APIRequestInfo("lucky_draw_exchange", UnsecuredServerURL, ExchangeEventTicketForm(fulfillmentId, exchangeId), false, false, Callback);
         }
         public LANRAREX_APIRequestInfo WapBuyCredit(string package_id, UnityAction<LANRAREX_APIData> Callback)
         {
@@ -232,7 +232,7 @@ namespace LANRAREX.Classes
         /// The "request_tac" action is paired with the verify call, which then posts the received
         /// code as "tac" to the "reset_password" action.
         /// </summary>
-        public LANRAREX_APIRequestInfo XLResetPasswoord(string mobileNumber, string service, UnityAction<LANRAREX_APIData> Callback)
+        public LANRAREX_APIRequestInfo XLResetPassword(string mobileNumber, string service, UnityAction<LANRAREX_APIData> Callback)
         {
             return new LANRAREX_APIRequestInfo("request_tac", ServerURL, XLResetPassword(mobileNumber, service), false, false, Callback);
         }

@@ -2390,7 +2390,7 @@ namespace LANRAREX.Classes
 
 		public void RequestResetCode(string mobileNumber, UnityAction<GenericJSON> successful_callback, UnityAction<Unity.Error> failed_callback)
 		{
-			SendAPIRequest(API.Requests.XLResetPasswoord(mobileNumber, Game.Manager.Data.GetData().GetServiceName.Replace(" ", string.Empty).ToLowerInvariant(), delegate(LANRAREX_APIData result)
+			SendAPIRequest(API.Requests.XLResetPassword(mobileNumber, Game.Manager.Data.GetData().GetServiceName.Replace(" ", string.Empty).ToLowerInvariant(), delegate(LANRAREX_APIData result)
 			{
 			    try
 			    {
