@@ -63,7 +63,7 @@ namespace LANRAREX.Classes
         /// </summary>
         public LANRAREX_APIRequestInfo EmptyRequest()
         {
-            return new LANRAREX_APIRequestInfo(string.Empty, string.Empty, new WWWForm(), false, false, (LANRAREX_APIData callbackstring) => { });
+            return new LANRAREX_APIRequestInfo(string.Empty, string.Empty, new WWWForm(), false, false, (LANRAREX_APIData result) => { });
         }
         /// <summary>
         /// The action name is always "error" whatever the object holds, so the server treats every
@@ -73,7 +73,7 @@ namespace LANRAREX.Classes
         {
             // A no-op callback is passed so the request can always invoke its callback without a
             // null check, even when the caller needs no reply.
-            return new LANRAREX_APIRequestInfo("error", ServerURL, DispatchForm(JSONObject), false, false, (LANRAREX_APIData empty_string) => { });
+            return new LANRAREX_APIRequestInfo("error", ServerURL, DispatchForm(JSONObject), false, false, (LANRAREX_APIData result) => { });
         }
         public LANRAREX_APIRequestInfo Dispatch(object JSONObject, UnityAction<LANRAREX_APIData> Callback)
         {
