@@ -260,11 +260,11 @@ namespace LANRAREX.Classes
         public T Deserialize<T>(LANRAREX_APIData result) where T : new()
         {
             // The default instance is returned unchanged if JsonReader throws.
-            T Object = new T();
+            T deserialized = new T();
 
             try
             {
-                Object = JsonReader.Deserialize<T>(result.response);
+                deserialized = JsonReader.Deserialize<T>(result.response);
             }
             catch
             {
@@ -285,7 +285,7 @@ namespace LANRAREX.Classes
                 }
             }
 
-            return Object;
+            return deserialized;
         }
 
         private Dictionary<string, string> AuthorizeHeader(Dictionary<string, string> unauthorized_header)
