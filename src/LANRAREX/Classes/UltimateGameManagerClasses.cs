@@ -426,9 +426,9 @@ namespace LANRAREX.Classes
             {
                 var result = hash.ComputeHash(Encoding.UTF8.GetBytes(value));
 
-                foreach (var value2 in result)
+                foreach (var hash_byte in result)
                 {
-                    sb.Append(value2.ToString("x2"));
+                    sb.Append(hash_byte.ToString("x2"));
                 }
             }
 
@@ -481,9 +481,9 @@ namespace LANRAREX.Classes
         private AsymmetricKeyParameter ReadPublicKey(StreamReader file_stream)
         {
             var txt = (TextAsset) Resources.Load("error", typeof(TextAsset));
-            using (StreamReader csg_Stream = new StreamReader(GenerateStreamFromString(txt.text)))
+            using (StreamReader key_stream = new StreamReader(GenerateStreamFromString(txt.text)))
             {
-                PemReader pem_reader = new PemReader(csg_Stream);
+                PemReader pem_reader = new PemReader(key_stream);
                 AsymmetricKeyParameter read_Key = (AsymmetricKeyParameter) pem_reader.ReadObject();
                 file_stream.Close();
                 return read_Key;
