@@ -874,8 +874,8 @@ namespace LANRAREX.Classes
 					deeplinks.RequestMobileNumber(() => 
 					{
                         this.ClosePanelsEvent();
-						UnityDeeplinks localDeeplaink = GameObject.Find("UnityDeeplinks").GetComponent<UnityDeeplinks>();
-						localDeeplaink.OpenWeb("http://www.subscribe-portal.example/in-game-aoc");
+						UnityDeeplinks localDeeplinks = GameObject.Find("UnityDeeplinks").GetComponent<UnityDeeplinks>();
+						localDeeplinks.OpenWeb("http://www.subscribe-portal.example/in-game-aoc");
 					});
 				}
 			
