@@ -1083,34 +1083,34 @@ namespace LANRAREX.UI
                 ObservableWWW.GetWWW(luckyDrawData.option[0].image),
                 ObservableWWW.GetWWW(luckyDrawData.option[1].image));
 
-            bool loadedImage1 = false;
-            bool loadedImage2 = false;
-            Sprite imageSprite1 = null;
-            Sprite imageSprite2 = null;
+            bool leftImageLoaded = false;
+            bool rightImageLoaded = false;
+            Sprite leftSprite = null;
+            Sprite rightSprite = null;
 
             ObservableWWW.GetWWW(luckyDrawData.option[0].image).Subscribe(result =>
             {
-                loadedImage1 = true;
-                imageSprite1 = Sprite.Create(result.texture, new Rect(0, 0, result.texture.width, result.texture.height), new Vector2(0, 0));
+                leftImageLoaded = true;
+                leftSprite = Sprite.Create(result.texture, new Rect(0, 0, result.texture.width, result.texture.height), new Vector2(0, 0));
             }, error =>
             {
-                loadedImage1 = true;
+                leftImageLoaded = true;
             });
 
             ObservableWWW.GetWWW(luckyDrawData.option[1].image).Subscribe(result =>
             {
-                loadedImage2 = true;
-                imageSprite2 = Sprite.Create(result.texture, new Rect(0, 0, result.texture.width, result.texture.height), new Vector2(0, 0));
+                rightImageLoaded = true;
+                rightSprite = Sprite.Create(result.texture, new Rect(0, 0, result.texture.width, result.texture.height), new Vector2(0, 0));
 
             }, error =>
             {
-                loadedImage2 = true;
+                rightImageLoaded = true;
             });
 
             // Both downloads must finish before the chest opens. The flags are polled every two
             // seconds, so the result appears up to two seconds after the slower image arrives. The
             // loop only ends once both downloads have ended; a failed one builds no sprite.
-            while (!loadedImage1 || !loadedImage2)
+            while (!leftImageLoaded || !rightImageLoaded)
             {
                 yield return new WaitForSeconds(2);
             }
@@ -1120,22 +1120,22 @@ namespace LANRAREX.UI
             LuckyChestSelectorAnimator.SetFloat("Select", choice);
             LuckyChestSelectorAnimator.SetBool("Open", true);
 
-            Image img = eventPrizeLeft.GetComponent<Image>();
+            Image leftButtonImage = eventPrizeLeft.GetComponent<Image>();
 
             // A sprite is assigned only when one was built, so a missing sprite leaves the
             // button's current image in place.
-            if (imageSprite1 != null)
+            if (leftSprite != null)
             {
-                img.sprite = imageSprite1;
+                leftButtonImage.sprite = leftSprite;
             }
 
             prizeLeftName.text = luckyDrawData.option[0].prizeName;
 
-            Image img2 = eventPrizeRight.GetComponent<Image>();
+            Image rightButtonImage = eventPrizeRight.GetComponent<Image>();
 
-            if (imageSprite2 != null)
+            if (rightSprite != null)
             {
-                img2.sprite = imageSprite2;
+                rightButtonImage.sprite = rightSprite;
             }
 
             prizeRightName.text = luckyDrawData.option[1].prizeName;
