@@ -1583,11 +1583,11 @@ namespace LANRAREX.UI
             }
         }
 
-        public void ChangeLanguage(int country)
+        public void ChangeLanguage(int language)
         {
             // The int is cast to Language. A value outside the four cases gives an empty language
             // name in the prompt.
-            LocalizationManager.Language _selectedLanguage = (LocalizationManager.Language)country;
+            LocalizationManager.Language _selectedLanguage = (LocalizationManager.Language)language;
             string selectedLanguage = string.Empty;
 
             switch (_selectedLanguage)
