@@ -172,20 +172,20 @@ namespace LANRAREX.UI
         /// inventory. Only then does it load the Menu scene. A null list leaves the inventory
         /// untouched.
         /// </summary>
-        void GetStoreItem(List<AccountItem> account_itme = null)
+        void GetStoreItem(List<AccountItem> account_items = null)
         {
             Manager.StoreItem(ProductCategory.CAR.ToString(), car_store_item_data =>
             {
                 Manager.ToggleLoading(false);
                 Manager.SetupStore(ProductCategory.CAR, car_store_item_data);
-                if (account_itme != null)
-                    Manager.SetupUserInventory(account_itme);
+                if (account_items != null)
+                    Manager.SetupUserInventory(account_items);
                 SceneManager.LoadSceneAsync("Menu");
             }, failed_callback: error =>
             {
                 Manager.ToggleLoading(false);
                 // A store fetch failure offers a retry of this request.
-                Manager.ToggleRetryAPI(true, true, () => GetStoreItem(account_itme));
+                Manager.ToggleRetryAPI(true, true, () => GetStoreItem(account_items));
             });
         }
 
