@@ -211,7 +211,7 @@ namespace LANRAREX.UI
                 {
                     Manager.ToggleLoading(false);
                     GetStoreItem(account_detail_data.account_item);
-                }, failed_callback: error2 =>
+                }, failed_callback: guest_error =>
                 {
                     Manager.ToggleLoading(false);
                     Manager.ToggleRetryAPI(true, true, () =>
@@ -281,7 +281,7 @@ namespace LANRAREX.UI
                         {
                             Manager.ToggleLoading(false);
                             GetStoreItem(account_detail_data.account_item);
-                        }, failed_callback: error2 =>
+                        }, failed_callback: guest_error =>
                         {
                             Manager.ToggleLoading(false);
                             Manager.ToggleRetryAPI(true, true, () =>
@@ -495,7 +495,7 @@ namespace LANRAREX.UI
                 Manager.ToggleLoading(false);
                 Manager.SetupUserInventory(account_detail_data.account_item);
                 SceneManager.LoadSceneAsync("Menu");
-            }, failed_callback: error2 =>
+            }, failed_callback: guest_error =>
             {
                 Manager.ToggleLoading(false);
                 Manager.ToggleRetryAPI(true, true, () =>
