@@ -63,7 +63,7 @@ namespace LANRAREX.Classes
         /// </summary>
         public LANRAREX_APIRequestInfo EmptyRequest()
         {
-            return new LANRAREX_APIRequestInfo(string.Empty, string.Empty, new WWWForm(), false, false, (LANRAREX_APIData callbackstring) => { });
+            return new LANRAREX_APIRequestInfo(string.Empty, string.Empty, new WWWForm(), false, false, (LANRAREX_APIData result) => { });
         }
         /// <summary>
         /// The action name is always "error" whatever the object holds, so the server treats every
@@ -73,7 +73,7 @@ namespace LANRAREX.Classes
         {
             // A no-op callback is passed so the request can always invoke its callback without a
             // null check, even when the caller needs no reply.
-            return new LANRAREX_APIRequestInfo("error", ServerURL, DispatchForm(JSONObject), false, false, (LANRAREX_APIData empty_string) => { });
+            return new LANRAREX_APIRequestInfo("error", ServerURL, DispatchForm(JSONObject), false, false, (LANRAREX_APIData result) => { });
         }
         public LANRAREX_APIRequestInfo Dispatch(object JSONObject, UnityAction<LANRAREX_APIData> Callback)
         {
@@ -153,9 +153,9 @@ namespace LANRAREX.Classes
         {
             return new LANRAREX_APIRequestInfo("lucky_draw", ServerURL, LuckyChestForm(chest), false, false, Callback);
         }
-        public LANRAREX_APIRequestInfo ExchangeEventTicket(string fullfullmentId, int exchangeId, UnityAction<LANRAREX_APIData> Callback)
+        public LANRAREX_APIRequestInfo ExchangeEventTicket(string fulfillmentId, int exchangeId, UnityAction<LANRAREX_APIData> Callback)
         {
-            return new LANRAREX_APIRequestInfo("lucky_draw_exchange", UnsecuredServerURL, ExchangeEventTicketForm(fullfullmentId, exchangeId), false, false, Callback);
+            return new LANRAREX_APIRequestInfo("lucky_draw_exchange", UnsecuredServerURL, ExchangeEventTicketForm(fulfillmentId, exchangeId), false, false, Callback);
         }
         public LANRAREX_APIRequestInfo WapBuyCredit(string package_id, UnityAction<LANRAREX_APIData> Callback)
         {
@@ -232,7 +232,7 @@ namespace LANRAREX.Classes
         /// The "request_tac" action is paired with the verify call, which then posts the received
         /// code as "tac" to the "reset_password" action.
         /// </summary>
-        public LANRAREX_APIRequestInfo XLResetPasswoord(string mobileNumber, string service, UnityAction<LANRAREX_APIData> Callback)
+        public LANRAREX_APIRequestInfo XLResetPassword(string mobileNumber, string service, UnityAction<LANRAREX_APIData> Callback)
         {
             return new LANRAREX_APIRequestInfo("request_tac", ServerURL, XLResetPassword(mobileNumber, service), false, false, Callback);
         }

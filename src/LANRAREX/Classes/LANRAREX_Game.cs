@@ -88,8 +88,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}), failed_callback);
 		}
@@ -100,11 +99,11 @@ namespace LANRAREX.Classes
 		/// <param name="report_json_object">JSON Object</param>
 		public void ErrorReport(object report_json_object)
 		{
-			SendAPIRequest(API.Requests.Dispatch(report_json_object, delegate(LANRAREX_APIData json_string)
+			SendAPIRequest(API.Requests.Dispatch(report_json_object, delegate(LANRAREX_APIData result)
 			{
 			    try
 			    {
-			        var class_object = Deserialize<GenericJSON>(json_string);
+			        var class_object = Deserialize<GenericJSON>(result);
 			        switch (class_object.status)
 			        {
 			            case "200":
@@ -127,8 +126,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			delegate
@@ -151,8 +149,7 @@ namespace LANRAREX.Classes
             }
             catch (Exception ex)
             {
-                const string message = "";
-                ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+                ExceptionUtils.Instance.LogPrintErrorMessage(ex);
             }
 
 			return valid;
@@ -237,8 +234,7 @@ namespace LANRAREX.Classes
 				    }
 				    catch (Exception ex)
 				    {
-				        const string message = "";
-				        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				    }
 				}), failed_callback);
 			}, delegate(Unity.Error error)
@@ -309,8 +305,7 @@ namespace LANRAREX.Classes
 				    }
 				    catch (Exception ex)
 				    {
-				        const string message = "";
-				        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				    }
 				}),failed_callback);
 			}, delegate(Unity.Error error)
@@ -415,8 +410,7 @@ namespace LANRAREX.Classes
 					    }
 					    catch (Exception ex)
 					    {
-					        const string message = "";
-					        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+					        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 					    }
 					}), failed_callback);
 				}, failed_callback);
@@ -485,8 +479,7 @@ namespace LANRAREX.Classes
 				    }
 				    catch (Exception ex)
 				    {
-				        const string message = "";
-				        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				    }
 				}), failed_callback);
 			}, failed_callback);
@@ -663,8 +656,7 @@ namespace LANRAREX.Classes
 			    {
 			        Debug.Log("%%%%%% failed_callback = " + failed_callback);
 			        failed_callback.Invoke(new Unity.Error("000", "Unknown exception."));
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}, error =>
 			{
@@ -721,8 +713,7 @@ namespace LANRAREX.Classes
 				    }
 				    catch (Exception ex)
 				    {
-				        const string message = "";
-				        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				    }
 				}), failed_callback);
 			}, failed_callback);
@@ -767,8 +758,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}), failed_callback);
 		}
@@ -849,8 +839,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			delegate(Unity.Error error)
@@ -887,9 +876,9 @@ namespace LANRAREX.Classes
 
 			                successful_callback.Invoke(class_object.data.gem_balance);
 
-			                Dictionary<string, string> eventValue1 = new Dictionary<string, string>();
+			                Dictionary<string, string> eventValues = new Dictionary<string, string>();
 
-			                AppsFlyer.trackRichEvent("af_claimGem", eventValue1);
+			                AppsFlyer.trackRichEvent("af_claimGem", eventValues);
 
 			                break;
 			            case "301":
@@ -921,8 +910,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -975,8 +963,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1025,8 +1012,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1111,8 +1097,7 @@ namespace LANRAREX.Classes
 						    }
 						    catch (Exception ex)
 						    {
-						        const string message = "";
-						        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+						        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 						    }
 						}),
 						failed_callback);
@@ -1185,8 +1170,7 @@ namespace LANRAREX.Classes
 					    }
 					    catch (Exception ex)
 					    {
-					        const string message = "";
-					        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+					        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 					    }
 					}),
 					failed_callback);
@@ -1265,8 +1249,7 @@ namespace LANRAREX.Classes
 		        failed_callback);
 		    } catch (Exception ex)
 		    {
-		        const string message = "";
-		        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+		        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 		    }
 		}
 		#endregion
@@ -1285,9 +1268,9 @@ namespace LANRAREX.Classes
 			            case "200":
                             successful_callback.Invoke(class_object.description);
 
-                            Dictionary<string, string> eventValue1 = new Dictionary<string, string>();
+                            Dictionary<string, string> eventValues = new Dictionary<string, string>();
 
-                            AppsFlyer.trackRichEvent("af_exchangeTicketEvent", eventValue1);
+                            AppsFlyer.trackRichEvent("af_exchangeTicketEvent", eventValues);
 
 			                break;
 			            case "301":
@@ -1312,8 +1295,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1702,8 +1684,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1748,8 +1729,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1836,8 +1816,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1896,8 +1875,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1958,8 +1936,7 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}),
 			failed_callback);
@@ -1981,8 +1958,7 @@ namespace LANRAREX.Classes
 				}
 				catch (Exception ex)
 				{
-					const string message = "";
-					ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+					ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				}
 				if (classObject != null)
 				{
@@ -2057,8 +2033,8 @@ namespace LANRAREX.Classes
 				            case "200":
 				                successful_callback.Invoke(class_object);
 
-				                Dictionary<string, string> eventValue1 = new Dictionary<string, string>();
-				                AppsFlyer.trackRichEvent("af_uploadScore", eventValue1);
+				                Dictionary<string, string> eventValues = new Dictionary<string, string>();
+				                AppsFlyer.trackRichEvent("af_uploadScore", eventValues);
 
 				                break;
 				            case "301": // Sign-in failure
@@ -2104,8 +2080,7 @@ namespace LANRAREX.Classes
 				    }
 				    catch (Exception ex)
 				    {
-				        const string message = "";
-				        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 				    }
 				}),
 				delegate(Unity.Error error)
@@ -2117,8 +2092,7 @@ namespace LANRAREX.Classes
 			catch (Exception ex)
 			{
 				ToggleLoading(false);
-				const string message = "";
-				ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+				ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			}
 		}
 
@@ -2156,8 +2130,7 @@ namespace LANRAREX.Classes
 		    }
 		    catch (Exception ex)
 		    {
-		        const string message = "";
-		        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+		        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 		    }
 		}
 
@@ -2257,9 +2230,7 @@ namespace LANRAREX.Classes
 					
 				    case "999": // Fail deserialize
 					    Log("## ACTION ## Failed deserialize");
-                        Scene currentScene = SceneManager.GetActiveScene();
-                        int sceneIndex = currentScene.buildIndex;
-                        if (sceneIndex.Equals(1))
+                        if (SceneManager.GetActiveScene().buildIndex.Equals(1))
                         {
                             FailedAction();
                         }
@@ -2317,8 +2288,7 @@ namespace LANRAREX.Classes
 		    }
 		    catch (Exception ex)
 		    {
-		        const string message = "";
-		        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+		        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 		    }
 		}
 
@@ -2368,8 +2338,7 @@ namespace LANRAREX.Classes
 		    }
 		    catch (Exception ex)
 		    {
-		        const string message = "";
-		        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+		        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 		    }
 		    
 
@@ -2414,15 +2383,14 @@ namespace LANRAREX.Classes
 			    }
 			    catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}), failed_callback);
 		}
 
 		public void RequestResetCode(string mobileNumber, UnityAction<GenericJSON> successful_callback, UnityAction<Unity.Error> failed_callback)
 		{
-			SendAPIRequest(API.Requests.XLResetPasswoord(mobileNumber, Game.Manager.Data.GetData().GetServiceName.Replace(" ", string.Empty).ToLowerInvariant(), delegate(LANRAREX_APIData result)
+			SendAPIRequest(API.Requests.XLResetPassword(mobileNumber, Game.Manager.Data.GetData().GetServiceName.Replace(" ", string.Empty).ToLowerInvariant(), delegate(LANRAREX_APIData result)
 			{
 			    try
 			    {
@@ -2434,13 +2402,11 @@ namespace LANRAREX.Classes
 			        }
 			        else
 			        {
-			            Unity.Error error = new Unity.Error(class_json.status, class_json.description);
-			            failed_callback.Invoke(error);
+			            failed_callback.Invoke(new Unity.Error(class_json.status, class_json.description));
 			        }
 			    } catch (Exception ex)
 			    {
-			        const string message = "";
-			        ExceptionUtils.Instance.LogPrintErrorMessage(ex, message);
+			        ExceptionUtils.Instance.LogPrintErrorMessage(ex);
 			    }
 			}), failed_callback);
 		}

@@ -172,20 +172,20 @@ namespace LANRAREX.UI
         /// inventory. Only then does it load the Menu scene. A null list leaves the inventory
         /// untouched.
         /// </summary>
-        void GetStoreItem(List<AccountItem> account_itme = null)
+        void GetStoreItem(List<AccountItem> account_items = null)
         {
             Manager.StoreItem(ProductCategory.CAR.ToString(), car_store_item_data =>
             {
                 Manager.ToggleLoading(false);
                 Manager.SetupStore(ProductCategory.CAR, car_store_item_data);
-                if (account_itme != null)
-                    Manager.SetupUserInventory(account_itme);
+                if (account_items != null)
+                    Manager.SetupUserInventory(account_items);
                 SceneManager.LoadSceneAsync("Menu");
             }, failed_callback: error =>
             {
                 Manager.ToggleLoading(false);
                 // A store fetch failure offers a retry of this request.
-                Manager.ToggleRetryAPI(true, true, () => GetStoreItem(account_itme));
+                Manager.ToggleRetryAPI(true, true, () => GetStoreItem(account_items));
             });
         }
 
@@ -211,7 +211,7 @@ namespace LANRAREX.UI
                 {
                     Manager.ToggleLoading(false);
                     GetStoreItem(account_detail_data.account_item);
-                }, failed_callback: error2 =>
+                }, failed_callback: guest_error =>
                 {
                     Manager.ToggleLoading(false);
                     Manager.ToggleRetryAPI(true, true, () =>
@@ -281,7 +281,7 @@ namespace LANRAREX.UI
                         {
                             Manager.ToggleLoading(false);
                             GetStoreItem(account_detail_data.account_item);
-                        }, failed_callback: error2 =>
+                        }, failed_callback: guest_error =>
                         {
                             Manager.ToggleLoading(false);
                             Manager.ToggleRetryAPI(true, true, () =>
@@ -495,7 +495,7 @@ namespace LANRAREX.UI
                 Manager.ToggleLoading(false);
                 Manager.SetupUserInventory(account_detail_data.account_item);
                 SceneManager.LoadSceneAsync("Menu");
-            }, failed_callback: error2 =>
+            }, failed_callback: guest_error =>
             {
                 Manager.ToggleLoading(false);
                 Manager.ToggleRetryAPI(true, true, () =>
