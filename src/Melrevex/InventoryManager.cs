@@ -150,7 +150,7 @@ namespace Melrevex
             string PlayerVehicleSelection = ObscuredPrefs.GetString("VEHICLESELECTION", VehicleType.LAMBORGHINI.ToString());
             string PlayerColorSelection = ObscuredPrefs.GetString("COLORSELECTION", VehicleColor.CHOICE_ONE.ToString());
 
-            PurchasableItem tempFavorites = null;
+            PurchasableItem favourite = null;
 
             foreach (PurchasableItem pi in PurchasableItems)
             {
@@ -159,13 +159,13 @@ namespace Melrevex
                 if (pi.attribute_type.ToString().ToLowerInvariant().Equals(PlayerVehicleSelection.ToLowerInvariant())
                     && pi.attribute_color.ToString().ToLowerInvariant().Equals(PlayerColorSelection.ToLowerInvariant()))
                 {
-                    tempFavorites = pi;
+                    favourite = pi;
 
                     // Only the favourite's own panel is touched: its item is equipped and every
                     // sibling on that panel unequipped.
-                    foreach (PurchasableItem sel in VehicleSelectionUIPanelReference[tempFavorites.attribute_type].GetPurchasableItems())
+                    foreach (PurchasableItem sel in VehicleSelectionUIPanelReference[favourite.attribute_type].GetPurchasableItems())
                     {
-                        if (sel.product_id.Equals(tempFavorites.product_id))
+                        if (sel.product_id.Equals(favourite.product_id))
                         {
                             sel.Equip(true);
                         }
@@ -186,12 +186,12 @@ namespace Melrevex
 
             // If no item matched the saved vehicle and colour, the LAMBORGHINI's default preview
             // is shown.
-            if (tempFavorites == null)
+            if (favourite == null)
             {
-                tempFavorites = EquippedItemMatrix[VehicleType.LAMBORGHINI];
+                favourite = EquippedItemMatrix[VehicleType.LAMBORGHINI];
             }
-            tempFavorites.PreviewProduct();
-            EquippedItemMatrix[tempFavorites.attribute_type] = tempFavorites;
+            favourite.PreviewProduct();
+            EquippedItemMatrix[favourite.attribute_type] = favourite;
 
             foreach (var e in EquippedItemMatrix)
             {
